@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using IXRANEX.Managed.Unit;
+using static IXRANEX.Managed.Unit;
 using System.Xml.Serialization;
 using System.IO;
 using IXRANEX.Managed.Collections;

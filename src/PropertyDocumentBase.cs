@@ -6,7 +6,7 @@ using IXRANEX.Managed.Utility;
 using IXRANEX.Managed.History;
 using IXRANEX.Managed;
 using IXRANEX.Managed.Collections;
-using IXRANEX.Managed.Unit;
+using static IXRANEX.Managed.Unit;
 using IXRANEX.Managed.Operation;
 
 namespace IXRANEX.Managed

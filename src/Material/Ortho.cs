@@ -1,4 +1,4 @@
-using IXRANEX.Managed.Unit;
+using static IXRANEX.Managed.Unit;
 using IXRANEX.Managed.Utility;
 using System.Xml;
 using System;

@@ -1,0 +1,9 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// A design frame.
+	/// </summary>
+	public interface IDesignFrame
+	{
+	}
+}

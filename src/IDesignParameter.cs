@@ -1,0 +1,9 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// A design parameter.
+	/// </summary>
+	public interface IDesignParameter
+	{
+	}
+}

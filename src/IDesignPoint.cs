@@ -1,0 +1,9 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// A design point.
+	/// </summary>
+	public interface IDesignPoint
+	{
+	}
+}

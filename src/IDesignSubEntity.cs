@@ -1,0 +1,9 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// A design sub-entity.
+	/// </summary>
+	public interface IDesignSubEntity
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// Something that keeps other documents open.
+	/// </summary>
+	public interface IDocumentOwner
+	{
+		void GetOwnedDocuments(System.Collections.Generic.LinkedList<Document> lstOwned);
+	}
+}

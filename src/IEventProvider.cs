@@ -1,0 +1,10 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// A source of update events.
+	/// </summary>
+	public interface IEventProvider
+	{
+		bool SkipUpdateObject();
+	}
+}

@@ -1,0 +1,9 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// A group of objects.
+	/// </summary>
+	public interface IGroup
+	{
+	}
+}

@@ -1,0 +1,13 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// What a link container needs of the links it owns.
+	/// </summary>
+	internal interface ILinkBase
+	{
+		LinkContainer Target { get; }
+		void Register();
+		void OwnerDestroyed();
+		void SetModifiedLink();
+	}
+}

@@ -1,0 +1,9 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// A model object.
+	/// </summary>
+	public interface IObject
+	{
+	}
+}

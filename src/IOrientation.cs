@@ -1,0 +1,10 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// Something with an orientation.
+	/// </summary>
+	public interface IOrientation
+	{
+		OMatrix Orientation { get; }
+	}
+}

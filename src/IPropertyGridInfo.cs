@@ -1,0 +1,9 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// Shown in a property grid.
+	/// </summary>
+	public interface IPropertyGridInfo
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// A spline curve.
+	/// </summary>
+	public interface ISpline
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// A named value.
+	/// </summary>
+	public interface IVariable
+	{
+		double Value { get; }
+		string GetFullName();
+	}
+}

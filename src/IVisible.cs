@@ -1,0 +1,10 @@
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// Something on a layer.
+	/// </summary>
+	public interface IVisible
+	{
+		Layer Layer { get; set; }
+	}
+}

@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+
+namespace IXRANEX.Managed
+{
+	/// <summary>
+	/// Owns links to other objects and hears what happens to them. Its notices go through its
+	/// event core; its owner is the container that holds it as a child.
+	/// </summary>
+	[Serializable]
+	public class LinkContainer : ILinkContainer, IDeserializationCallback
+	{
+		/// <summary>
+		/// Routes the target's notices to the owner's LinkRequestUpdate.
+		/// </summary>
+		[Serializable]
+		public struct Update : ILinkContainerEvent.ILinkEventBuilder
+		{
+			public EventHandler<LinkEventArgs> CreateLinkEvent(object obj)
+			{
+				return ((LinkContainer)obj).LinkRequestUpdate;
+			}
+		}
+
+		/// <summary>
+		/// Routes the target's notices to the owner's LinkRequestDestroy.
+		/// </summary>
+		[Serializable]
+		public struct Destroy : ILinkContainerEvent.ILinkEventBuilder
+		{
+			public EventHandler<LinkEventArgs> CreateLinkEvent(object obj)
+			{
+				return ((LinkContainer)obj).LinkRequestDestroy;
+			}
+		}
+
+		/// <summary>
+		/// No handler.
+		/// </summary>
+		[Serializable]
+		public struct None : ILinkContainerEvent.ILinkEventBuilder
+		{
+			public EventHandler<LinkEventArgs> CreateLinkEvent(object obj)
+			{
+				return null;
+			}
+		}
+
+		internal ObjectEventCore m_core;
+
+		private LinkContainer m_owner;
+
+		internal List<ILinkBase> m_links = new List<ILinkBase>();
+
+		public LinkContainer()
+		{
+			m_core = CreateEventCore();
+			m_core.Container = this;
+		}
+
+		internal virtual ObjectEventCore CreateEventCore()
+		{
+			return new ObjectEventCore();
+		}
+
+		[XmlIgnore]
+		public LinkContainer Owner
+		{
+			get { return m_owner; }
+		}
+
+		public void SetContainer(ILinkContainer container, bool bBackup)
+		{
+			m_owner = container as LinkContainer;
+		}
+
+		/// <summary>
+		/// Passes "modified" up to the owning document.
+		/// </summary>
+		public void SetModified()
+		{
+			SetModifiedInternal();
+		}
+
+		internal virtual void SetModifiedInternal()
+		{
+			if (null != m_owner)
+				m_owner.SetModifiedInternal();
+		}
+
+		/// <summary>
+		/// Calls every subscriber with the given sender and notice.
+		/// </summary>
+		public void raise_OnUpdate(object sender, LinkEventArgs arg)
+		{
+			m_core.RaiseUpdate(sender, arg);
+		}
+
+		public virtual void LinkRequestUpdate(object objNotifier, LinkEventArgs arg)
+		{
+		}
+
+		public virtual void LinkRequestDestroy(object objNotifier, LinkEventArgs arg)
+		{
+		}
+
+		protected virtual void OnDeserialization(object sender)
+		{
+		}
+
+		void IDeserializationCallback.OnDeserialization(object sender)
+		{
+			m_core.Container = this;
+			foreach (ILinkBase link in m_links)
+				link.Register();
+			OnDeserialization(sender);
+		}
+
+		/// <summary>
+		/// Unhooks every owned link and destroys the objects it owns as children.
+		/// </summary>
+		internal void DestroyLinks()
+		{
+			foreach (ILinkBase link in m_links.ToArray())
+				link.OwnerDestroyed();
+		}
+
+		internal void SetOwner(LinkContainer owner)
+		{
+			m_owner = owner;
+		}
+
+		void ILinkContainer.SetModifiedAllLink()
+		{
+			SetModified();
+			foreach (ILinkBase link in m_links)
+				link.SetModifiedLink();
+		}
+
+		bool ILinkContainer.ClearChildInfoBeforeDeserialize
+		{
+			get { return false; }
+		}
+
+		void ILinkContainer.ClearLinkBeforeDeserialize()
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace IXRANEX.Managed.Material
+{
+	/// <summary>
+	/// A material.
+	/// </summary>
+	public interface IMaterial
+	{
+		double DensityValue { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace IXRANEX.Managed.Symmetric
+{
+	/// <summary>
+	/// Keeps a symmetric pair.
+	/// </summary>
+	public interface ISymmetricManager
+	{
+		bool NonSymmetric { get; }
+	}
+}

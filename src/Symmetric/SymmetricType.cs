@@ -1,0 +1,12 @@
+namespace IXRANEX.Managed.Symmetric
+{
+	/// <summary>
+	/// Side of a symmetric pair.
+	/// </summary>
+	public enum SymmetricType
+	{
+		LEFT,
+		RIGHT,
+		UNKNOWN,
+	}
+}

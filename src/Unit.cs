@@ -1,0 +1,183 @@
+using System;
+
+namespace IXRANEX.Managed
+{
+    /// <summary>
+    /// A unit system: force, length, mass, time and temperature units. Power (F·L/T) and
+    /// work/energy (F·L) are derived; angle is always radian.
+    /// </summary>
+    [Serializable]
+    public class Unit : IDisposable
+    {
+        private readonly string m_strForce;
+        private readonly string m_strLength;
+        private readonly string m_strMass;
+        private readonly string m_strTime;
+        private readonly string m_strTemperature;
+
+        // SI value of one unit of each quantity.
+        private readonly double m_dForce;
+        private readonly double m_dLength;
+        private readonly double m_dMass;
+        private readonly double m_dTime;
+        private readonly double m_dTemperature;
+
+        /// <summary>SI: N, m, kg, s, K (so power W and work J).</summary>
+        public Unit()
+            : this("N", "m", "kg", "s", "K")
+        {
+        }
+
+        /// <summary>
+        /// Force "N", "kN", "mN", "kgf"; length "m", "cm", "mm", "km"; mass "kg", "g", "t";
+        /// time "s", "ms", "min", "h"; temperature "K", "C" (Celsius).
+        /// </summary>
+        public Unit(string strForce, string strLength, string strMass, string strTime, string strTemperature)
+        {
+            m_strForce = strForce;
+            m_strLength = strLength;
+            m_strMass = strMass;
+            m_strTime = strTime;
+            m_strTemperature = strTemperature;
+
+            m_dForce = Lookup(strForce, new[] { "N", "kN", "mN", "kgf" }, new[] { 1.0, 1e3, 1e-3, 9.80665 });
+            m_dLength = Lookup(strLength, new[] { "m", "cm", "mm", "km" }, new[] { 1.0, 1e-2, 1e-3, 1e3 });
+            m_dMass = Lookup(strMass, new[] { "kg", "g", "t" }, new[] { 1.0, 1e-3, 1e3 });
+            m_dTime = Lookup(strTime, new[] { "s", "ms", "min", "h" }, new[] { 1.0, 1e-3, 60.0, 3600.0 });
+            m_dTemperature = Lookup(strTemperature, new[] { "K", "C" }, new[] { 1.0, 1.0 });
+        }
+
+        /// <summary>Kelvin value of zero in this temperature unit (273.15 for Celsius).</summary>
+        internal double TemperatureOffset
+        {
+            get { return m_strTemperature == "C" ? 273.15 : 0.0; }
+        }
+
+        /// <summary>A new Unit with the same units.</summary>
+        public Unit Clone()
+        {
+            return new Unit(m_strForce, m_strLength, m_strMass, m_strTime, m_strTemperature);
+        }
+
+        /// <summary>Nothing to release.</summary>
+        public void Dispose()
+        {
+        }
+
+        /// <summary>SI value of one unit of the quantity symbol F, L, M, T, K, P, W or A.</summary>
+        internal double Scale(char symbol)
+        {
+            switch (symbol)
+            {
+                case 'F': return m_dForce;
+                case 'L': return m_dLength;
+                case 'M': return m_dMass;
+                case 'T': return m_dTime;
+                case 'K': return m_dTemperature;
+                case 'P': return m_dForce * m_dLength / m_dTime;
+                case 'W': return m_dForce * m_dLength;
+                case 'A': return 1.0;
+                default: throw new ArgumentException("Unknown dimension symbol '" + symbol + "'.");
+            }
+        }
+
+        private static double Lookup(string name, string[] names, double[] scales)
+        {
+            int i = System.Array.IndexOf(names, name);
+            if (i < 0)
+                throw new ArgumentException("Unknown unit '" + name + "'.");
+            return scales[i];
+        }
+
+        /// <summary>
+        /// Conversion factors from one unit system to another.
+        /// </summary>
+        [Serializable]
+        public class ConvertFactor : IDisposable
+        {
+            private readonly Unit m_unitFrom;
+            private readonly Unit m_unitTo;
+
+            public ConvertFactor(Unit unitFrom, Unit unitTo)
+            {
+                if (unitFrom == null)
+                    throw new ArgumentNullException("unitFrom");
+                if (unitTo == null)
+                    throw new ArgumentNullException("unitTo");
+                m_unitFrom = unitFrom.Clone();
+                m_unitTo = unitTo.Clone();
+            }
+
+            /// <summary>
+            /// How many "to" units one "from" unit of the dimension is. Symbols F, L, M, T, K, P, W, A,
+            /// each with an optional integer exponent "^n"; every symbol after "/" is in the
+            /// denominator ("P/LK" = P/(L·K)); "1" may stand as numerator ("1/K").
+            /// Temperature is an interval here (scale only).
+            /// </summary>
+            public double this[string strDimension]
+            {
+                get
+                {
+                    if (strDimension == null)
+                        throw new ArgumentNullException("strDimension");
+
+                    // Numerator and denominator are multiplied up separately and divided once,
+                    // which keeps round factors exact (1e-6, 1e-12).
+                    double num = 1.0, den = 1.0;
+                    bool denominator = false;
+                    int i = 0;
+                    while (i < strDimension.Length)
+                    {
+                        char c = strDimension[i++];
+                        if (c == ' ' || c == '1')
+                            continue;
+                        if (c == '/')
+                        {
+                            denominator = true;
+                            continue;
+                        }
+
+                        double f = m_unitFrom.Scale(c) / m_unitTo.Scale(c);
+                        int exponent = 1;
+                        if (i < strDimension.Length && strDimension[i] == '^')
+                        {
+                            int start = ++i;
+                            if (i < strDimension.Length && strDimension[i] == '-')
+                                i++;
+                            while (i < strDimension.Length && char.IsDigit(strDimension[i]))
+                                i++;
+                            exponent = int.Parse(strDimension.Substring(start, i - start));
+                        }
+                        if (denominator)
+                            exponent = -exponent;
+                        for (int n = 0; n < Math.Abs(exponent); n++)
+                        {
+                            if (exponent > 0)
+                                num *= f;
+                            else
+                                den *= f;
+                        }
+                    }
+                    return num / den;
+                }
+            }
+
+            /// <summary>
+            /// Converts a value. For "K" it is an absolute temperature (offset included, e.g.
+            /// 27 °C → 300.15 K); any other dimension is only scaled.
+            /// </summary>
+            public double CalculateShiftingUnit(string strDimension, double dValue)
+            {
+                if (strDimension != "K")
+                    return dValue * this[strDimension];
+                double kelvin = dValue * m_unitFrom.Scale('K') + m_unitFrom.TemperatureOffset;
+                return (kelvin - m_unitTo.TemperatureOffset) / m_unitTo.Scale('K');
+            }
+
+            /// <summary>Nothing to release.</summary>
+            public void Dispose()
+            {
+            }
+        }
+    }
+}

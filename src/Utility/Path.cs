@@ -1,0 +1,20 @@
+namespace IXRANEX.Managed.Utility
+{
+    /// <summary>
+    /// Path helpers.
+    /// </summary>
+    public static class Path
+    {
+        /// <summary>
+        /// A rooted path is only normalised; a relative one is taken from strBaseDir.
+        /// </summary>
+        public static string GetAbsolutePath(string strPath, string strBaseDir)
+        {
+            if (System.IO.Path.IsPathRooted(strPath))
+            {
+                return System.IO.Path.GetFullPath(strPath);
+            }
+            return System.IO.Path.GetFullPath(System.IO.Path.Combine(strBaseDir, strPath));
+        }
+    }
+}
