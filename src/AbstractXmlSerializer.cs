@@ -23,6 +23,19 @@ namespace IXRANEX.Managed
 
 		public T Data { get; set; }
 
+		/// <summary>
+		/// XmlSerializer's generated code casts a member of type T to and from this wrapper.
+		/// </summary>
+		public static implicit operator AbstractXmlSerializer<T>(T data)
+		{
+			return null == (object)data ? null : new AbstractXmlSerializer<T>(data);
+		}
+
+		public static implicit operator T(AbstractXmlSerializer<T> wrapper)
+		{
+			return null == wrapper ? default(T) : wrapper.Data;
+		}
+
 		XmlSchema IXmlSerializable.GetSchema()
 		{
 			return null;

@@ -9,7 +9,34 @@ namespace IXRANEX.Managed
 	/// the owner.
 	/// </summary>
 	[Serializable]
-	public class Child<T, TUpdate> : Link<T, TUpdate, TUpdate, LinkContainer.None>
+	public class Child<T, TUpdate> : Child<T, TUpdate, TUpdate>
+	{
+		public Child(ILinkContainer objParent)
+			: base(objParent)
+		{
+		}
+
+		public Child(ILinkContainer objParent, T obj)
+			: base(objParent, obj)
+		{
+		}
+
+		protected Child(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+		}
+
+		public static implicit operator T(Child<T, TUpdate> child)
+		{
+			return null == child ? default(T) : child.Object;
+		}
+	}
+
+	/// <summary>
+	/// An owning link whose object's destruction reaches the owner through TDestroy.
+	/// </summary>
+	[Serializable]
+	public class Child<T, TUpdate, TDestroy> : Link<T, TUpdate, TDestroy, LinkContainer.None>
 	{
 		public Child(ILinkContainer objParent)
 			: base(objParent)
@@ -49,11 +76,6 @@ namespace IXRANEX.Managed
 				ob.DestroyObject();
 			else if (null != target)
 				target.DestroyLinks();
-		}
-
-		public static implicit operator T(Child<T, TUpdate> child)
-		{
-			return null == child ? default(T) : child.Object;
 		}
 	}
 }

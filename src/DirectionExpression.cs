@@ -8,11 +8,19 @@ namespace IXRANEX.Managed
 	[Serializable]
 	public class DirectionExpression
 	{
+		/// <summary>
+		/// Zero until Value is set (for the XmlSerializer).
+		/// </summary>
+		public DirectionExpression()
+			: this(new Vector())
+		{
+		}
+
 		public DirectionExpression(Vector v)
 		{
 			Value = new Vector(v);
 		}
 
-		public Vector Value { get; private set; }
+		public Vector Value { get; set; }
 	}
 }

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml;
 using IXRANEX.Managed.Operation;
 
@@ -14,11 +17,14 @@ namespace IXRANEX.Managed
 	{
 		private static readonly Dictionary<string, Document> g_dicOpen = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
 
-		private readonly List<Child<ObjectBase, Update>> m_lstChild = new List<Child<ObjectBase, Update>>();
+		private readonly List<Child<ObjectBase, Update, Destroy>> m_lstChild = new List<Child<ObjectBase, Update, Destroy>>();
 
 		private Unit m_unit = new Unit();
 
+		[NonSerialized]
 		private string m_strFilePath;
+
+		private static readonly Dictionary<string, Func<string, Document>> g_dicReader = new Dictionary<string, Func<string, Document>>(StringComparer.OrdinalIgnoreCase);
 
 		[field: NonSerialized]
 		public event EventHandler<DocumentEventArgs> OnChildAdded;
@@ -28,9 +34,46 @@ namespace IXRANEX.Managed
 			return Open(strPath, (string)null);
 		}
 
+		/// <summary>
+		/// The document open for that path (relative to strDirectory), else the file read by the
+		/// reader registered for its extension.
+		/// </summary>
 		public static Document Open(string strPath, string strDirectory)
 		{
-			throw new NotImplementedException();
+			string strAbsPath = null == strDirectory ? System.IO.Path.GetFullPath(strPath) : Utility.Path.GetAbsolutePath(strPath, strDirectory);
+			Document doc = GetOpenDocument(strAbsPath);
+			if (null != doc)
+				return doc;
+
+			Func<string, Document> reader;
+			lock (g_dicReader)
+				g_dicReader.TryGetValue(System.IO.Path.GetExtension(strAbsPath), out reader);
+			if (null == reader)
+				throw new NotSupportedException("No document reads " + strAbsPath + ".");
+			doc = reader(strAbsPath);
+			doc.FilePath = strAbsPath;
+			return doc;
+		}
+
+		/// <summary>
+		/// Open reads files of this extension (".ext") with reader, given the absolute path; e.g.
+		/// Document.ReadBinary for model documents.
+		/// </summary>
+		public static void RegisterFileType(string strExtension, Func<string, Document> reader)
+		{
+			lock (g_dicReader)
+				g_dicReader[strExtension] = reader;
+		}
+
+		/// <summary>
+		/// Reads a document that Save wrote; file properties are found relative to its folder.
+		/// </summary>
+		public static Document ReadBinary(string strPath)
+		{
+			StreamingContext context = new StreamingContext(StreamingContextStates.File,
+				new LoadSerializeContext(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(strPath))));
+			using (FileStream stm = new FileStream(strPath, FileMode.Open, FileAccess.Read))
+				return (Document)new BinaryFormatter(null, context).Deserialize(stm);
 		}
 
 		public static Document TryOpen(string strPath, string strDirectory, bool b)
@@ -110,9 +153,16 @@ namespace IXRANEX.Managed
 			get { return new Unit.ConvertFactor(new Unit(), m_unit); }
 		}
 
+		/// <summary>
+		/// Writes the document with binary serialization; file properties are stored relative to
+		/// the file's folder. The document keeps its FilePath.
+		/// </summary>
 		public virtual void Save(string strPath)
 		{
-			throw new NotImplementedException();
+			StreamingContext context = new StreamingContext(StreamingContextStates.File,
+				new SaveSerializeContext(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(strPath))));
+			using (FileStream stm = new FileStream(strPath, FileMode.Create, FileAccess.Write))
+				new BinaryFormatter(null, context).Serialize(stm, this);
 		}
 
 		/// <summary>
@@ -129,7 +179,7 @@ namespace IXRANEX.Managed
 
 		public virtual ObjectBase FindLocal(string strName)
 		{
-			foreach (Child<ObjectBase, Update> child in m_lstChild)
+			foreach (Child<ObjectBase, Update, Destroy> child in m_lstChild)
 			{
 				INamed named = child.Object as INamed;
 				if (null != named && named.Name == strName)
@@ -144,7 +194,7 @@ namespace IXRANEX.Managed
 		public virtual void Add(ObjectBase obj)
 		{
 			IsTypeSupported(obj.GetType());
-			m_lstChild.Add(new Child<ObjectBase, Update>(this, obj));
+			m_lstChild.Add(new Child<ObjectBase, Update, Destroy>(this, obj));
 			obj.AddedToDocument(this);
 			Modified = true;
 			INavigatorItem navItem = obj as INavigatorItem;
@@ -158,7 +208,7 @@ namespace IXRANEX.Managed
 		{
 			get
 			{
-				foreach (Child<ObjectBase, Update> child in m_lstChild)
+				foreach (Child<ObjectBase, Update, Destroy> child in m_lstChild)
 					yield return child.Object;
 			}
 		}
@@ -166,21 +216,18 @@ namespace IXRANEX.Managed
 		/// <summary>
 		/// A child that is destroyed leaves the document.
 		/// </summary>
-		public override void LinkRequestUpdate(object objNotifier, LinkEventArgs arg)
+		public override void LinkRequestDestroy(object objNotifier, LinkEventArgs arg)
 		{
-			if (arg is DestroyEventArgs)
+			Child<ObjectBase, Update, Destroy> child = m_lstChild.Find(c => c.Object == objNotifier);
+			if (null != child)
 			{
-				Child<ObjectBase, Update> child = m_lstChild.Find(c => c.Object == objNotifier);
-				if (null != child)
-				{
-					m_lstChild.Remove(child);
-					ObjectBase ob = child.Object;
-					child.Release();
-					ob.RemovedFromDocument(this);
-					Modified = true;
-				}
+				m_lstChild.Remove(child);
+				ObjectBase ob = child.Object;
+				child.Release();
+				ob.RemovedFromDocument(this);
+				Modified = true;
 			}
-			base.LinkRequestUpdate(objNotifier, arg);
+			base.LinkRequestDestroy(objNotifier, arg);
 		}
 
 		public virtual void IsTypeSupported(Type type)

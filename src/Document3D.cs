@@ -26,7 +26,8 @@ namespace IXRANEX.Managed
 
 		private readonly List<string> m_lstInterfaceXml = new List<string>();
 
-		private readonly List<Document> m_lstDependent = new List<Document>();
+		[NonSerialized]
+		private List<Document> m_lstDependent = new List<Document>();
 
 		[NonSerialized]
 		private HistoryManager m_history;
@@ -139,15 +140,45 @@ namespace IXRANEX.Managed
 		{
 		}
 
+		/// <summary>
+		/// A property document lists this document as one that references it.
+		/// </summary>
 		void IRelatedDocument.RegisterDependentDocument(Document doc)
 		{
+			if (null == doc)
+				return;
 			if (!m_lstDependent.Contains(doc))
 				m_lstDependent.Add(doc);
+			PropertyDocumentBase propDoc = doc as PropertyDocumentBase;
+			if (null != propDoc)
+				propDoc.AddReferenceDocument(this);
 		}
 
 		void IRelatedDocument.UnregisterDependentDocument(Document doc)
 		{
 			m_lstDependent.Remove(doc);
+			PropertyDocumentBase propDoc = doc as PropertyDocumentBase;
+			if (null != propDoc)
+				propDoc.RemoveReferenceDocument(this);
+		}
+
+		/// <summary>
+		/// The documents this one depends on are not saved with it; after a load they are those
+		/// its children own.
+		/// </summary>
+		protected override void OnDeserialization(object sender)
+		{
+			base.OnDeserialization(sender);
+			m_lstDependent = new List<Document>();
+			LinkedList<Document> lstOwned = new LinkedList<Document>();
+			foreach (ObjectBase ob in Children)
+			{
+				IDocumentOwner owner = ob as IDocumentOwner;
+				if (null != owner)
+					owner.GetOwnedDocuments(lstOwned);
+			}
+			foreach (Document doc in lstOwned)
+				((IRelatedDocument)this).RegisterDependentDocument(doc);
 		}
 
 		void IUnitChange.ChangeUnit(Unit unit)

@@ -130,6 +130,14 @@ namespace IXRANEX.Managed
 		internal void SetOwner(LinkContainer owner)
 		{
 			m_owner = owner;
+			OwnerChanged();
+		}
+
+		/// <summary>
+		/// Called after the owner was set (a Variable looks up its names then).
+		/// </summary>
+		internal virtual void OwnerChanged()
+		{
 		}
 
 		void ILinkContainer.SetModifiedAllLink()

@@ -288,6 +288,8 @@ namespace IXRANEX.Managed
 				return;
 			m_state = ObjectStateType.DELETE;
 			raise_OnDestroy(this, arg);
+			// (null, null) tells the object of its own removal (InstanceContainer, SymmetricManager).
+			LinkRequestDestroy(null, null);
 			DestroyLinks();
 			SetOwner(null);
 		}
@@ -307,9 +309,13 @@ namespace IXRANEX.Managed
 			ITemplateObjectImpl.ReadVariable(strName, var, reader, false);
 		}
 
+		/// <summary>
+		/// Reads the XML into ob, keeping the objects whose key nodes match (see
+		/// Utility.Serialization).
+		/// </summary>
 		public static ObjectBase UpdateContents(XmlReader reader, ObjectBase ob, string strElementName)
 		{
-			throw new NotImplementedException();
+			return Utility.Serialization.UpdateContents(reader, ob, strElementName);
 		}
 	}
 }

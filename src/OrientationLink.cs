@@ -1,23 +1,50 @@
 using System;
+using System.Xml.Serialization;
 
 namespace IXRANEX.Managed
 {
 	/// <summary>
-	/// An orientation that follows another object's orientation.
+	/// An orientation that follows another object's orientation. Its notices reach the owner as
+	/// PointLink's do.
 	/// </summary>
 	[Serializable]
 	public class OrientationLink : OrientationBase
 	{
 		private readonly Link<IOrientation, Update, Destroy, None> m_link;
 
+		/// <summary>
+		/// Follows nothing until LinkOrientationKey is set (for the XmlSerializer).
+		/// </summary>
+		public OrientationLink()
+		{
+			m_link = new Link<IOrientation, Update, Destroy, None>(this);
+		}
+
 		public OrientationLink(IOrientation orientation)
 		{
 			m_link = new Link<IOrientation, Update, Destroy, None>(this, orientation);
 		}
 
+		[XmlIgnore]
 		public IOrientation LinkOrientation
 		{
 			get { return m_link.Object; }
+		}
+
+		/// <summary>
+		/// Key of the followed object; setting follows the live object of that key.
+		/// </summary>
+		public ulong LinkOrientationKey
+		{
+			get
+			{
+				ObjectBase ob = LinkOrientation as ObjectBase;
+				return null == ob ? 0 : ob.Key.ToUInt64();
+			}
+			set
+			{
+				m_link.Object = ObjectBase.GetObjectByKey((nuint)value) as IOrientation;
+			}
 		}
 
 		public override OMatrix Value
@@ -32,7 +59,7 @@ namespace IXRANEX.Managed
 
 		public override bool IsUsed(object ob)
 		{
-			return ob == LinkOrientation;
+			return null != ob && ob == LinkOrientation;
 		}
 
 		public override void LinkRequestUpdate(object objNotifier, LinkEventArgs arg)
@@ -43,6 +70,7 @@ namespace IXRANEX.Managed
 
 		public override void LinkRequestDestroy(object objNotifier, LinkEventArgs arg)
 		{
+			raise_OnUpdate(objNotifier, arg);
 			if (null != Owner)
 				Owner.LinkRequestDestroy(objNotifier, arg);
 			base.LinkRequestDestroy(objNotifier, arg);

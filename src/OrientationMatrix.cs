@@ -8,7 +8,15 @@ namespace IXRANEX.Managed
 	[Serializable]
 	public class OrientationMatrix : OrientationBase
 	{
-		private readonly OMatrix m_mat;
+		private OMatrix m_mat;
+
+		/// <summary>
+		/// Identity.
+		/// </summary>
+		public OrientationMatrix()
+			: this(new OMatrix())
+		{
+		}
 
 		public OrientationMatrix(OMatrix mat)
 		{
@@ -18,6 +26,15 @@ namespace IXRANEX.Managed
 		public override OMatrix Value
 		{
 			get { return new OMatrix(m_mat.Array); }
+		}
+
+		/// <summary>
+		/// The 9 values, row-major (what the XmlSerializer keeps).
+		/// </summary>
+		public double[] Array
+		{
+			get { return m_mat.Array; }
+			set { m_mat = new OMatrix(value); }
 		}
 	}
 }

@@ -8,22 +8,30 @@ namespace IXRANEX.Managed
 	[Serializable]
 	public class OrientationTwoDirections : OrientationBase
 	{
-		private readonly DirectionExpression m_z;
-
-		private readonly DirectionExpression m_x;
+		/// <summary>
+		/// Z along Z, X along X (for the XmlSerializer).
+		/// </summary>
+		public OrientationTwoDirections()
+			: this(new DirectionExpression(new Vector(0, 0, 1)), new DirectionExpression(new Vector(1, 0, 0)))
+		{
+		}
 
 		public OrientationTwoDirections(DirectionExpression dir1, DirectionExpression dir2)
 		{
-			m_z = dir1;
-			m_x = dir2;
+			DirectionZ = dir1;
+			DirectionX = dir2;
 		}
+
+		public DirectionExpression DirectionZ { get; set; }
+
+		public DirectionExpression DirectionX { get; set; }
 
 		public override OMatrix Value
 		{
 			get
 			{
 				TMatrix mat = new TMatrix();
-				mat.SetOrientation(Plane.ZX, m_z.Value, m_x.Value);
+				mat.SetOrientation(Plane.ZX, DirectionZ.Value, DirectionX.Value);
 				return mat.Orientation;
 			}
 		}

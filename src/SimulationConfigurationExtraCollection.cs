@@ -79,6 +79,7 @@ namespace IXRANEX.Managed
                         // Moves past the end tag of this ExtraConfig so the next iteration reads
                         // the next entry's name attribute.
                         readerTotalTree.ReadEndElement();
+                        readerTotalTree.MoveToContent();
                     }                
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Xml.Serialization;
 
 namespace IXRANEX.Managed
 {
@@ -8,6 +9,10 @@ namespace IXRANEX.Managed
 	[Serializable]
 	public abstract class TransformBase : ObjectBase
 	{
+		/// <summary>
+		/// A copy of the placement. Setting a different one raises TRANSFORM.
+		/// </summary>
+		[XmlIgnore]
 		public abstract TMatrix TransformationMatrix { get; set; }
 
 		public VectorBase Position
@@ -20,11 +25,17 @@ namespace IXRANEX.Managed
 			get { return TransformationMatrix.Orientation; }
 		}
 
+		/// <summary>
+		/// True when the placement follows something else.
+		/// </summary>
 		public virtual bool IsParameterized
 		{
 			get { return false; }
 		}
 
+		/// <summary>
+		/// True when the placement follows ob.
+		/// </summary>
 		public virtual bool IsUsed(object ob)
 		{
 			return false;

@@ -1,4 +1,5 @@
 using System;
+using System.Xml.Serialization;
 
 namespace IXRANEX.Managed
 {
@@ -20,10 +21,30 @@ namespace IXRANEX.Managed
 			m_mat = new TMatrix(mat.Array);
 		}
 
+		[XmlIgnore]
 		public override TMatrix TransformationMatrix
 		{
-			get { return new TMatrix(m_mat.Array); }
-			set { m_mat = new TMatrix(value.Array); }
+			get
+			{
+				return new TMatrix(m_mat.Array);
+			}
+			set
+			{
+				TMatrix mat = new TMatrix(value.Array);
+				if (mat == m_mat)
+					return;
+				m_mat = mat;
+				raise_OnUpdate(this, new LinkEventArgs(NotifyReason.TRANSFORM));
+			}
+		}
+
+		/// <summary>
+		/// The 12 values: rotation row-major, then position (what the XmlSerializer keeps).
+		/// </summary>
+		public double[] Array
+		{
+			get { return m_mat.Array; }
+			set { m_mat = new TMatrix(value); }
 		}
 	}
 }

@@ -1,9 +1,11 @@
 using System;
+using System.Xml.Serialization;
 
 namespace IXRANEX.Managed
 {
 	/// <summary>
-	/// A placement made of a point term and an orientation term; their notices reach the owner.
+	/// A placement made of a point term and an orientation term; their notices reach the owner,
+	/// a changed dimension as TRANSFORM.
 	/// </summary>
 	[Serializable]
 	public class TransformPointAndOrientation : TransformBase
@@ -23,19 +25,27 @@ namespace IXRANEX.Managed
 			m_orientation = new Child<OrientationBase, Update>(this, orientation);
 		}
 
+		/// <summary>
+		/// Setting swaps the term without a notice (the XmlSerializer sets it).
+		/// </summary>
+		[XmlElement("PointTerm", typeof(AbstractXmlSerializer<PointBase>))]
 		public PointBase PointTerm
 		{
 			get { return m_point.Object; }
+			set { m_point.Object = value; }
 		}
 
+		[XmlElement("OrientationTerm", typeof(AbstractXmlSerializer<OrientationBase>))]
 		public OrientationBase OrientationTerm
 		{
 			get { return m_orientation.Object; }
+			set { m_orientation.Object = value; }
 		}
 
 		/// <summary>
-		/// Setting replaces both terms with plain values.
+		/// Setting a different placement replaces both terms with plain values.
 		/// </summary>
+		[XmlIgnore]
 		public override TMatrix TransformationMatrix
 		{
 			get
@@ -47,8 +57,11 @@ namespace IXRANEX.Managed
 			}
 			set
 			{
+				if (value == TransformationMatrix)
+					return;
 				m_point.Object = new PointExpression(value.Position);
 				m_orientation.Object = new OrientationMatrix(value.Orientation);
+				raise_OnUpdate(this, new LinkEventArgs(NotifyReason.TRANSFORM));
 			}
 		}
 
@@ -64,7 +77,10 @@ namespace IXRANEX.Managed
 
 		public override void LinkRequestUpdate(object objNotifier, LinkEventArgs arg)
 		{
-			raise_OnUpdate(objNotifier, arg);
+			if (NotifyReason.DimensionChanged == arg.Reason)
+				raise_OnUpdate(this, new LinkEventArgs(NotifyReason.TRANSFORM));
+			else
+				raise_OnUpdate(objNotifier, arg);
 			base.LinkRequestUpdate(objNotifier, arg);
 		}
 

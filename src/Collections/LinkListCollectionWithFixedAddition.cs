@@ -58,10 +58,18 @@ namespace IXRANEX.Managed.Collections
 			m_list.Add((TChild)Activator.CreateInstance(typeof(TChild), m_owner, item));
 		}
 
+		/// <summary>
+		/// Lets go of the items without destroying them, so they can be added again.
+		/// </summary>
 		public void Clear()
 		{
+			LinkContainer owner = m_owner as LinkContainer;
 			foreach (TChild child in m_list)
-				((ILinkBase)child).OwnerDestroyed();
+			{
+				((Linker<T>)(object)child).Object = default(T);
+				if (null != owner)
+					owner.m_links.Remove((ILinkBase)child);
+			}
 			m_list.Clear();
 		}
 
