@@ -1,5 +1,6 @@
 using System;
 using IXRANEX.Managed;
+using IXRANEX.Managed.Material;
 
 namespace Example
 {
@@ -14,12 +15,31 @@ namespace Example
 			matrix.SetData(new Variable(5.0), 1, 0);
 			Console.WriteLine("Matrix: " + matrix.GetAllValue());
 
-			Document3D doc = new Document3D();
+			Document3D doc = new Document3D(new Unit("N", "mm", "t", "s", "K"));
 			doc.SimulationConfiguration = new SimulationConfiguration();
-			DesignVariable dv = new DesignVariable("DV1");
+			DesignVariable dv = new DesignVariable("E1");
+			dv.Variable = new Variable(210000.0);
 			doc.Add(dv);
 			dv.Enabled = false;
 			Console.WriteLine(dv.FullName + " enabled: " + dv.Enabled + ", disabled entities: " + doc.SimulationConfiguration.DisableEntities.Length);
+
+			ISO iso = new ISO("Steel");
+			doc.Add(iso);
+			iso.Initialize(doc.InitialConvertFactor);
+			Console.WriteLine("Steel default E [N/mm^2]: " + iso.YoungsModulus.Value);
+			iso.YoungsModulus = new Variable("E1*2");
+			dv.Variable = new Variable(220000.0);
+			Console.WriteLine("Steel E = E1*2: " + iso.YoungsModulus.Value);
+
+			DesignPoint p = new DesignPoint("P1");
+			doc.Add(p);
+			DesignFrame frame = new DesignFrame("F1");
+			doc.Add(frame);
+			frame.Transformation = new TransformPointAndOrientation(new PointLink(p), new OrientationMatrix(new OMatrix()));
+			TMatrix move = new TMatrix();
+			move.Position = new Vector(10, 0, 0);
+			((ITransformable)p).Transform(move);
+			Console.WriteLine("Frame follows P1 to: " + frame.Position);
 		}
 	}
 }

@@ -382,9 +382,13 @@ namespace IXRANEX.Managed
             if (reader.ReadToDescendant("PropertyFile"))
             {
                 string strPath = reader.ReadElementString();
-                // Relative paths are resolved against the folder of the owning document, so
+                // Relative paths are resolved against the folder of the owning document (of its
+                // template when one is set, as WriteTemplateImpl wrote them), so
                 // Document must already be set.
-                string strAbsPath = IXRANEX.Managed.Utility.Path.GetAbsolutePath(strPath, System.IO.Path.GetDirectoryName(Document.FilePath));
+                string strDir = System.IO.Path.GetDirectoryName(Document.FilePath);
+                if (Document is Document3D && !string.IsNullOrEmpty((Document as Document3D).TemplatePath))
+                    strDir = System.IO.Path.GetDirectoryName(IXRANEX.Managed.Utility.Path.GetAbsolutePath((Document as Document3D).TemplatePath, strDir));
+                string strAbsPath = IXRANEX.Managed.Utility.Path.GetAbsolutePath(strPath, strDir);
 
                 IFileProperty fileProp = UntypedProperty as IFileProperty;
                 if (fileProp != null && fileProp.AbsolutePath.ToUpper().CompareTo(strAbsPath.ToUpper()) == 0)
@@ -393,7 +397,7 @@ namespace IXRANEX.Managed
                     return;
                 }
 
-                Document doc = Document.TryOpen(strPath, System.IO.Path.GetDirectoryName(Document.FilePath), false);
+                Document doc = Document.TryOpen(strPath, strDir, false);
                 IPropertyDocument propDoc = doc as IPropertyDocument;
                 if (propDoc == null)
                     return;

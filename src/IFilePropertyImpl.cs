@@ -12,12 +12,19 @@ namespace IXRANEX.Managed
 			return new List<ObjectBase>(((IPropertyDocument)doc).DesignVariables).ToArray();
 		}
 
+		/// <summary>
+		/// Adds the children the document does not hold yet (a load reads the others in place).
+		/// </summary>
 		public static void SetChilds(ObjectBase[] childs, PropertyDocumentBase doc)
 		{
 			if (null == childs)
 				return;
+			List<ObjectBase> lstHeld = new List<ObjectBase>(((IPropertyDocument)doc).DesignVariables);
 			foreach (ObjectBase ob in childs)
-				doc.Add(ob);
+			{
+				if (!lstHeld.Contains(ob))
+					doc.Add(ob);
+			}
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace IXRANEX.Managed
 	/// through its owners, and the notices of being added, removed and destroyed.
 	/// </summary>
 	[Serializable]
-	public abstract class ObjectBase : LinkContainer, IEventProvider, IObject
+	public abstract class ObjectBase : LinkContainer, IEventProvider, IObject, IOwned
 	{
 		/// <summary>
 		/// Key of an object, pointer-sized.
@@ -136,6 +136,11 @@ namespace IXRANEX.Managed
 				}
 				return null;
 			}
+		}
+
+		object IOwned.Owner
+		{
+			get { return Owner; }
 		}
 
 		[XmlIgnore]
@@ -287,9 +292,10 @@ namespace IXRANEX.Managed
 			if (ObjectStateType.DELETE == m_state)
 				return;
 			m_state = ObjectStateType.DELETE;
-			raise_OnDestroy(this, arg);
-			// (null, null) tells the object of its own removal (InstanceContainer, SymmetricManager).
+			// (null, null) tells the object of its own removal (InstanceContainer, SymmetricManager),
+			// while it is still in its document.
 			LinkRequestDestroy(null, null);
+			raise_OnDestroy(this, arg);
 			DestroyLinks();
 			SetOwner(null);
 		}

@@ -37,6 +37,7 @@ namespace IXRANEX.Managed
                 // its property.
                 IPropertyDocument propDoc = (IPropertyDocument)Document.Open(path, false);
                 Data = propDoc.Property;
+                reader.Skip();
                 return;
 	        }
 	        base.ReadXml(reader);

@@ -30,6 +30,14 @@ namespace IXRANEX.Managed
 		[NonSerialized]
 		private bool m_bUpdating;
 
+		/// <summary>
+		/// For XmlSerializer, which then sets String.
+		/// </summary>
+		public Variable()
+			: this(0.0)
+		{
+		}
+
 		public Variable(double dValue)
 		{
 			m_dValue = dValue;
@@ -70,8 +78,9 @@ namespace IXRANEX.Managed
 
 		/// <summary>
 		/// The evaluated value; while a name is not found the last value stays.
-		/// Setting makes it a plain number.
+		/// Setting makes it a plain number. Not in XML: String carries it there.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public double Value
 		{
 			get

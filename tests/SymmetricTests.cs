@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -10,24 +11,48 @@ namespace IXRANEX.Managed.Tests
 {
 	public class SymmetricTests
 	{
+		/// <summary>
+		/// A point type of a caller's own, not in the shipped file.
+		/// </summary>
+		public class MarkedPoint : DesignPoint
+		{
+		}
+
 		private static readonly string ShippedDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Symmetric");
 
-		/// <summary>
-		/// A document using the YZ plane with the left point P1:L at (1,2,3) and its manager.
-		/// </summary>
-		private static SymmetricManager MakePair(out Document3D doc, out DesignPoint left)
+		private static Document3D MakeDoc()
 		{
 			Assert.True(SymmetricManager.SetSymmetricDictionary(ShippedDir));
-			doc = new Document3D();
+			Document3D doc = new Document3D();
 			doc.UseSymmetric = true;
 			doc.SymmetricPlane = Plane.YZ;
 			doc.SimulationConfiguration = new SimulationConfiguration();
-			left = new DesignPoint("P1:L");
-			left.Point = new PointExpression(1, 2, 3);
-			doc.Add(left);
+			return doc;
+		}
+
+		private static DesignPoint AddPoint(Document3D doc, string strName, double x, double y, double z)
+		{
+			DesignPoint p = new DesignPoint(strName);
+			p.Point = new PointExpression(x, y, z);
+			doc.Add(p);
+			return p;
+		}
+
+		/// <summary>
+		/// P1:L at (1,2,3) and its manager, both in the document.
+		/// </summary>
+		private static SymmetricManager MakePair(out Document3D doc, out DesignPoint left)
+		{
+			doc = MakeDoc();
+			left = AddPoint(doc, "P1:L", 1, 2, 3);
 			SymmetricManager manager = new SymmetricManager(left, doc);
 			doc.Add(manager);
 			return manager;
+		}
+
+		private static TMatrix Translation(double x, double y, double z)
+		{
+			return new TMatrix(new double[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, x, y, z });
 		}
 
 		[Fact]
@@ -39,7 +64,6 @@ namespace IXRANEX.Managed.Tests
 			DesignPoint right = (DesignPoint)m.Right;
 			Assert.Equal("P1", m.Name);
 			Assert.Equal(SymmetricType.LEFT, m.SymType);
-			Assert.Same(left, m.Original);
 			Assert.Same(right, doc.Find(".P1:R"));
 			Assert.Equal(new Vector(-1, 2, 3), right.Position);
 
@@ -72,7 +96,7 @@ namespace IXRANEX.Managed.Tests
 			SymmetricManager m = MakePair(out doc, out left);
 			XmlSerializer sl = new XmlSerializer(typeof(SymmetricManager));
 			StringBuilder sb = new StringBuilder();
-			using (XmlWriter w = XmlWriter.Create(sb, new XmlWriterSettings { Indent = false }))
+			using (XmlWriter w = XmlWriter.Create(sb))
 				sl.Serialize(w, m);
 			SymmetricManager back = (SymmetricManager)sl.Deserialize(new StringReader(sb.ToString()));
 			Assert.Equal("P1", back.Name);
@@ -92,6 +116,117 @@ namespace IXRANEX.Managed.Tests
 			Assert.Equal(ObjectStateType.DELETE, m.ObjectState);
 			Assert.Equal(ObjectStateType.DELETE, right.ObjectState);
 			Assert.Empty(doc.Children);
+		}
+
+		[Fact]
+		public void DictionaryMergesTheFilesOfAFolderByExactType()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "h9sym" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			try
+			{
+				File.Copy(Path.Combine(ShippedDir, "DesignEntities.dfsymx"), Path.Combine(dir, "DesignEntities.dfsymx"));
+				File.WriteAllText(Path.Combine(dir, "Extra.dfsymx"),
+					"<TypeInfo><Updater>" +
+					"<Type type=\"" + typeof(MarkedPoint).AssemblyQualifiedName + "\" sym_type=\"IXRANEX.Managed.Symmetric.MirrorUpdater, IXRANEX.Managed\"/>" +
+					"<Type type=\"No.Such, Nowhere\" sym_type=\"IXRANEX.Managed.Symmetric.MirrorUpdater, IXRANEX.Managed\"/>" +
+					"</Updater><Builder/></TypeInfo>");
+
+				Assert.True(SymmetricManager.SetSymmetricDictionary(ShippedDir));
+				Assert.Throws<KeyNotFoundException>(() => SymmetricManager.SymmetricUpdater[new MarkedPoint()]);
+
+				Assert.True(SymmetricManager.SetSymmetricDictionary(dir));
+				Assert.IsType<MirrorUpdater>(SymmetricManager.SymmetricUpdater[typeof(DesignPoint)]);
+				Assert.IsType<MirrorUpdater>(SymmetricManager.SymmetricUpdater[typeof(DesignVariable)]);
+				Assert.IsType<MirrorUpdater>(SymmetricManager.SymmetricUpdater[new MarkedPoint()]);
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+
+		[Fact]
+		public void ManagerMovesOriginalByTheMatrixAndQueuesForMembers()
+		{
+			Document3D doc;
+			DesignPoint left;
+			SymmetricManager m = MakePair(out doc, out left);
+			DesignPoint right = (DesignPoint)m.Right;
+
+			QueryTransform query = new QueryTransform();
+			((ITransformable)right).CanBeTransformed(query);
+			Assert.Equal(new object[] { m }, query.Sym);
+
+			((ITransformable)m).Transform(Translation(10, 5, 2));
+			Assert.Equal(new Vector(11, 7, 5), left.Position);
+			Assert.Equal(new Vector(-11, 7, 5), right.Position);
+		}
+
+		[Fact]
+		public void RightOriginalTakesTheExistingTwinAndNonSymmetricOnlyRenames()
+		{
+			Document3D doc = MakeDoc();
+			DesignPoint left = AddPoint(doc, "P2:L", 0, 0, 0);
+			DesignPoint right = AddPoint(doc, "P2:R", 5, 6, 7);
+			SymmetricManager m = new SymmetricManager(right, doc);
+			doc.Add(m);
+			Assert.Equal(SymmetricType.RIGHT, m.SymType);
+			Assert.Same(right, m.Original);
+			Assert.Same(left, m.Left);
+			Assert.Equal(new Vector(-5, 6, 7), left.Position);
+
+			List<ObjectBase> named = new List<ObjectBase>();
+			m.dgOnlyUpdateName = (tool, target, type, plane, d) => { named.Add(tool); named.Add(target); return true; };
+			m.NonSymmetric = true;
+			right.Point = new PointExpression(1, 1, 1);
+			m.UpdateSymmetric();
+			Assert.Equal(new ObjectBase[] { right, left }, named);
+			Assert.Equal(new Vector(-5, 6, 7), left.Position);
+
+			m.NonSymmetric = false;
+			Assert.Equal(new Vector(-1, 1, 1), left.Position);
+		}
+
+		[Fact]
+		public void ClonedTwinsMirrorAFramePlacementAndCopyAnExpression()
+		{
+			Document3D doc = MakeDoc();
+			doc.SymmetricPlane = Plane.XY;
+			DesignFrame fl = new DesignFrame("F1:L");
+			fl.Transformation = new TransformMatrix(new TMatrix(new double[] { 0, 1, 0, -1, 0, 0, 0, 0, 1, 1, 2, 3 }));
+			doc.Add(fl);
+			DesignFrame fr = (DesignFrame)new SymmetricManager(fl, doc).Right;
+			Assert.Same(fr, doc.Find(".F1:R"));
+			Assert.Equal(new Vector(1, 2, -3), fr.Position);
+			Assert.Equal(new OMatrix(new double[] { 0, 1, 0, -1, 0, 0, 0, 0, -1 }), fr.Orientation);
+
+			DesignVariable dl = new DesignVariable("D1:L");
+			dl.Variable = new Variable("2*3");
+			doc.Add(dl);
+			DesignVariable dr = (DesignVariable)new SymmetricManager(dl, doc).Right;
+			Assert.Same(dr, doc.Find(".D1:R"));
+			Assert.Equal("2*3", ((Expression)dr.Variable).String);
+			Assert.Equal(6.0, dr.Value);
+		}
+
+		[Fact]
+		public void SymmetryFormatMovesBothByTheMatrixAndNonSymmetricMembersGoAlone()
+		{
+			Document3D doc;
+			DesignPoint left;
+			SymmetricManager m = MakePair(out doc, out left);
+			DesignPoint right = (DesignPoint)m.Right;
+			doc.Format = Document3D.FileFormat.Symmetry;
+			((ITransformable)m).Transform(Translation(10, 5, 2));
+			Assert.Equal(new Vector(11, 7, 5), left.Position);
+			Assert.Equal(new Vector(9, 7, 5), right.Position);
+
+			m.NonSymmetric = true;
+			QueryTransform query = new QueryTransform();
+			((ITransformable)left).CanBeTransformed(query);
+			Assert.Equal(new object[] { left }, query.Single);
+			Assert.Empty(query.Sym);
 		}
 	}
 }

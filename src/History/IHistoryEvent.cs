@@ -10,6 +10,11 @@ namespace IXRANEX.Managed.History
 		/// </summary>
 		string Name { get; }
 
+		/// <summary>
+		/// Work for the document after the step is undone or redone, or null.
+		/// </summary>
+		IUpdateDocAddOn[] Addons { get; }
+
 		void Undo();
 
 		void Redo();

@@ -5,5 +5,9 @@ namespace IXRANEX.Managed.History
 	/// </summary>
 	public interface IUpdateDocAddOn
 	{
+		/// <summary>
+		/// Runs once after a step that names this addon is undone or redone.
+		/// </summary>
+		void AfterUndoRedo(Document doc);
 	}
 }

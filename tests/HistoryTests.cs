@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using IXRANEX.Managed.History;
+using IXRANEX.Managed.Material;
+using IXRANEX.Managed.Utility;
+using Xunit;
+
+namespace IXRANEX.Managed.Tests
+{
+	public class HistoryTests
+	{
+		private class ModelDocument : Document3D
+		{
+		}
+
+		private class Part : InstanceContainer
+		{
+			public Part(string strName, Instance instance)
+				: base(strName, instance)
+			{
+			}
+		}
+
+		private static Document3D NewDocWithPoint(string strName, out DesignPoint p)
+		{
+			Document3D doc = new Document3D();
+			p = new DesignPoint(strName);
+			doc.Add(p);
+			return doc;
+		}
+
+		[Fact]
+		public void InterfaceFollowsUndoRedoAndDestroy()
+		{
+			DesignPoint outside = new DesignPoint("P0");
+			outside.IsInterface = true;
+			Assert.False(outside.IsInterface);
+
+			DesignPoint p;
+			Document3D doc = NewDocWithPoint("P1", out p);
+			InterfaceManager itfs = doc.Interfaces;
+			p.IsInterface = true;
+			Assert.True(p.IsInterface);
+			string strXml = Assert.Single(doc.InterfaceXmls);
+			Assert.Contains("Name=\"P1\"", strXml);
+			itfs.SetInterfaceNames(p, new List<string> { "a", "b" });
+			Assert.Equal(new[] { "a", "b" }, itfs.GetInterfaceNames(p));
+
+			HistoryManager history = doc.HistoryManager;
+			history.Undo();
+			Assert.Empty(itfs.GetInterfaceNames(p));
+			history.Undo();
+			Assert.False(p.IsInterface);
+			Assert.Empty(doc.InterfaceXmls);
+			history.Redo();
+			Assert.True(p.IsInterface);
+			Assert.Equal(new[] { strXml }, doc.InterfaceXmls);
+			history.Redo();
+			Assert.Equal(new[] { "a", "b" }, itfs.GetInterfaceNames(p));
+
+			p.IsInterface = false;
+			Assert.False(p.IsInterface);
+			Assert.Empty(doc.InterfaceXmls);
+			history.Undo();
+			Assert.True(p.IsInterface);
+			Assert.Equal(new[] { strXml }, doc.InterfaceXmls);
+			p.IsInterface = true;
+			Assert.Equal("DocumentSimpleValueModifiedEvent", history.UndoNames[0]);
+			history.Undo();
+			Assert.Equal(new[] { strXml }, doc.InterfaceXmls);
+			Assert.Equal(new[] { "a", "b" }, itfs.GetInterfaceNames(p));
+
+			p.DestroyObject();
+			Assert.Equal(0, itfs.GetNumInterfaceObject());
+		}
+
+		[Fact]
+		public void CadOperationsRunAsOneNamedStep()
+		{
+			Document3D doc = new Document3D();
+			ISO iso = new ISO("S1");
+			iso.Initialize(null);
+			doc.Add(iso);
+			string strOld = iso.ShearModulus.String;
+			CADOperation.SetShearModulus(iso, true, "8.0e4");
+			Assert.True(iso.UseShearModulusWithUserInput);
+			Assert.Equal(80000.0, iso.ShearModulus.Value);
+			Assert.Equal(new[] { Resource.GetText("ID_OPERATION_Set_ShearModulus") }, doc.HistoryManager.UndoNames);
+			doc.HistoryManager.Undo();
+			Assert.False(iso.UseShearModulusWithUserInput);
+			Assert.Equal(strOld, iso.ShearModulus.String);
+			Assert.Equal(1.0, iso.ShearModulus.Value);
+
+			DesignFrame f = new DesignFrame("F1");
+			doc.Add(f);
+			List<LinkEventArgs> events = new List<LinkEventArgs>();
+			f.OnUpdate += (s, a) => events.Add(a);
+			TransformBase t = f.Transformation;
+			CADOperation.SetMarkerTramsform(f, new TransformMatrix());
+			Assert.Same(t, f.Transformation);
+			Assert.Empty(events);
+			Assert.Empty(doc.HistoryManager.UndoNames);
+
+			DesignPoint p = new DesignPoint("P1");
+			doc.Add(p);
+			p.IsInterface = true;
+			CADOperation.SetInterfaceNames(doc, new Dictionary<IInterface, List<string>> { { p, new List<string> { "x" } } });
+			Assert.Equal(new[] { "x" }, doc.Interfaces.GetInterfaceNames(p));
+			Assert.Equal(Resource.GetText("ID_OPERATION_Set_InterfaceNames"), doc.HistoryManager.UndoNames[0]);
+		}
+
+		[Fact]
+		public void DestroyCascadesCircularUndoFailsAndRenameUndoes()
+		{
+			DesignPoint p1;
+			Document3D doc = NewDocWithPoint("P1", out p1);
+			DesignPoint p2 = new DesignPoint("P2");
+			doc.Add(p2);
+			p2.Point = new PointLink(p1);
+			p1.DestroyObject();
+			Assert.Empty(doc.Children);
+
+			DesignPoint a;
+			doc = NewDocWithPoint("A", out a);
+			DesignPoint b = new DesignPoint("B");
+			doc.Add(b);
+			b.Point = new PointLink(a);
+			b.SetModified(ModifiedResult.ModifiedType.CHANGE, doc);
+			PointBase plain = new PointExpression(1, 2, 3);
+			b.Point = plain;
+			a.Point = new PointLink(b);
+			Assert.Throws<DFException>(() => doc.HistoryManager.Undo());
+			Assert.Same(plain, b.Point);
+			Assert.True(doc.HistoryManager.CanUndo);
+			Assert.False(doc.HistoryManager.CanRedo);
+
+			a.Name = "A2";
+			doc.HistoryManager.Undo();
+			Assert.Equal("A", a.Name);
+			doc.HistoryManager.Redo();
+			Assert.Equal("A2", a.Name);
+		}
+
+		[Fact]
+		public void SnapshotRestoresReplacedChildAndLinks()
+		{
+			DesignPoint p;
+			Document3D doc = NewDocWithPoint("P1", out p);
+			DesignPoint q = new DesignPoint("Q1");
+			doc.Add(q);
+			PointBase old = p.Point;
+			p.SetModified(ModifiedResult.ModifiedType.CHANGE, doc);
+			p.Point = new PointLink(q);
+			q.Point = new PointExpression(4, 0, 0);
+			Assert.Equal(4.0, p.X);
+			PointBase link = p.Point;
+
+			doc.HistoryManager.Undo();
+			Assert.Same(old, p.Point);
+			Assert.Same(p, old.Owner);
+			Assert.Null(link.Owner);
+			List<LinkEventArgs> events = new List<LinkEventArgs>();
+			p.OnUpdate += (s, a) => events.Add(a);
+			q.Point = new PointExpression(5, 0, 0);
+			Assert.Empty(events);
+
+			doc.HistoryManager.Redo();
+			Assert.Same(link, p.Point);
+			q.Point = new PointExpression(6, 0, 0);
+			Assert.Equal(6.0, p.X);
+			Assert.NotEmpty(events);
+		}
+
+		[Fact]
+		public void MergingOperationsShareOneStepUntilSomethingElseComes()
+		{
+			Document3D doc = new Document3D();
+			ISO iso = new ISO("S1");
+			iso.Initialize(null);
+			doc.Add(iso);
+			CADOperation.SetShearModulus(iso, true, "2");
+			CADOperation.SetShearModulus(iso, false, "3");
+			Assert.Single(doc.HistoryManager.UndoNames);
+			doc.HistoryManager.Undo();
+			Assert.Equal(1.0, iso.ShearModulus.Value);
+			doc.HistoryManager.Redo();
+			Assert.Equal(3.0, iso.ShearModulus.Value);
+			Assert.False(iso.UseShearModulusWithUserInput);
+
+			doc.HistoryManager.Undo();
+			CADOperation.SetShearModulus(iso, true, "4");
+			Assert.False(doc.HistoryManager.CanRedo);
+			iso.Name = "S2";
+			CADOperation.SetShearModulus(iso, true, "5");
+			Assert.Equal(3, doc.HistoryManager.UndoNames.Count);
+			doc.HistoryManager.Undo();
+			Assert.Equal(4.0, iso.ShearModulus.Value);
+		}
+
+		[Fact]
+		public void SimpleValueSwapsAPrivateFieldOfABaseType()
+		{
+			ModelDocument doc = new ModelDocument();
+			DocumentSimpleValueModifiedEvent<List<string>>.DocumentSimpleValueModified(doc, doc, "m_lstInterfaceXml", new List<string>());
+			doc.AddInterface("<Interface />");
+			doc.HistoryManager.Undo();
+			Assert.Empty(doc.InterfaceXmls);
+			doc.HistoryManager.Redo();
+			Assert.Equal(new[] { "<Interface />" }, doc.InterfaceXmls);
+		}
+
+		[Fact]
+		public void InstancesPutInAndTakenOutAreRecorded()
+		{
+			Document3D doc = new Document3D();
+			Part part = new Part("I1", new Instance(new Document3D().CreateAssembly(), new TransformMatrix()));
+			doc.Add(part);
+			Assert.Equal(new[] { "CreatedInstanceContainerHistEvent" }, doc.HistoryManager.UndoNames);
+			part.LinkRequestDestroy(null, null);
+			Assert.Equal("RemovedInstanceContainerHistEvent", doc.HistoryManager.UndoNames[0]);
+		}
+	}
+}
