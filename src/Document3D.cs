@@ -123,9 +123,13 @@ namespace IXRANEX.Managed
 			}
 		}
 
+		/// <summary>
+		/// Puts a newly made object (a symmetric twin) into this document unless it is there.
+		/// </summary>
 		public void AddNewReference(ObjectBase ob)
 		{
-			throw new NotImplementedException();
+			if (!System.Linq.Enumerable.Contains(Children, ob))
+				Add(ob);
 		}
 
 		public Assembly CreateAssembly()

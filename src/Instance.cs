@@ -20,14 +20,9 @@ namespace IXRANEX.Managed
 		{
 			m_assembly = assembly;
 			m_transf = new Child<TransformBase, Update>(this, transf);
-			LinkedList<Reference> lst = new LinkedList<Reference>();
-			foreach (ObjectBase ob in assembly.OriginalDocument.Children)
-			{
-				IReferencable referencable = ob as IReferencable;
-				if (null != referencable && referencable.Referencable)
-					referencable.MakeReference(lst);
-			}
-			foreach (Reference refer in lst)
+			// The instance subscribes to each reference before anything else can, so it hears a
+			// reference's notices first (InstanceContainer drops a table before the table clears it).
+			foreach (Reference refer in assembly.References)
 				m_lstReference.Add(new Child<Reference, Update>(this, refer));
 		}
 
@@ -61,6 +56,10 @@ namespace IXRANEX.Managed
 			return null;
 		}
 
+		/// <summary>
+		/// Passes every notice of a reference (a destroyed target arrives as LINK_DESTROY) and of
+		/// the placement on to the owner, with the notifier as sender.
+		/// </summary>
 		public override void LinkRequestUpdate(object objNotifier, LinkEventArgs arg)
 		{
 			raise_OnUpdate(objNotifier, arg);

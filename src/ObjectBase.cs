@@ -121,7 +121,8 @@ namespace IXRANEX.Managed
 		}
 
 		/// <summary>
-		/// The document of the nearest owner that is one.
+		/// The document of the nearest owner that is one. An object still being created that no one
+		/// owns yet belongs to the current document (InstanceContainer's path constructor needs it).
 		/// </summary>
 		[XmlIgnore]
 		public Document Document
@@ -134,8 +135,21 @@ namespace IXRANEX.Managed
 					if (null != doc)
 						return doc;
 				}
-				return null;
+				return ObjectStateType.CREATE == m_state && null == Owner ? t_docCurrent : null;
 			}
+		}
+
+		[ThreadStatic]
+		private static Document t_docCurrent;
+
+		/// <summary>
+		/// The session's current document on this thread: the one new objects are created for
+		/// until a document takes them in. The host sets it (and resets it to null); null by default.
+		/// </summary>
+		public static Document CurrentDocument
+		{
+			get { return t_docCurrent; }
+			set { t_docCurrent = value; }
 		}
 
 		object IOwned.Owner

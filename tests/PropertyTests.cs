@@ -98,17 +98,25 @@ namespace IXRANEX.Managed.Tests
 		}
 	}
 
-	public class PropertyTests
+	public class PropertyTests : IDisposable
 	{
+		private readonly string m_strRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "h4-" + Guid.NewGuid().ToString("N"));
+
 		static PropertyTests()
 		{
 			Document.RegisterFileType(".myprop", p => { MyDoc doc = MyDoc.Make(); doc.Load(p); return doc; });
 			Document.RegisterFileType(".model", Document.ReadBinary);
 		}
 
-		private static string NewDir(string strSub)
+		public void Dispose()
 		{
-			string strDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "h4-" + Guid.NewGuid().ToString("N"), strSub);
+			if (Directory.Exists(m_strRoot))
+				Directory.Delete(m_strRoot, true);
+		}
+
+		private string NewDir(string strSub)
+		{
+			string strDir = System.IO.Path.Combine(m_strRoot, strSub);
 			Directory.CreateDirectory(strDir);
 			return strDir;
 		}
@@ -184,6 +192,10 @@ namespace IXRANEX.Managed.Tests
 			Assert.Same(pd.Property, b2.Property);
 			Assert.Same(doc2, b2.Document);
 			Assert.False(pd.CanClose);
+			b.DestroyObject();
+			Assert.False(pd.CanClose);
+			b2.DestroyObject();
+			Assert.True(pd.CanClose);
 		}
 
 		[Fact]
@@ -256,7 +268,7 @@ namespace IXRANEX.Managed.Tests
 			Assert.Same(pd.Property, ser.Data);
 			Assert.Equal("Next", r.Name);
 
-			string strBase = Directory.GetParent(strDir).FullName;
+			string strBase = m_strRoot;
 			string strModelDir = System.IO.Path.Combine(strBase, "m", "deep");
 			Directory.CreateDirectory(strModelDir);
 			new Document3D().Save(System.IO.Path.Combine(strModelDir, "m.model"));
