@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using Xunit;
 
+// The model keeps process-wide state (the template update map, history sessions, licence
+// requests), so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace IXRANEX.Managed.Tests
 {
 	public class CoreTests

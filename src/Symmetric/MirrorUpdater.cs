@@ -8,6 +8,9 @@ namespace IXRANEX.Managed.Symmetric
 	/// </summary>
 	public class MirrorUpdater : ISymmetricUpdater
 	{
+		/// <summary>
+		/// Keeps nothing: one instance serves every manager.
+		/// </summary>
 		public void Initialize(SymmetricManager manager)
 		{
 		}
