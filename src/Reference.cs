@@ -36,7 +36,7 @@ namespace IXRANEX.Managed
 			get
 			{
 				Reference refer = Object as Reference;
-				return Object;
+				return null == refer ? Object : refer.Prototype;
 			}
 		}
 

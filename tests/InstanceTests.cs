@@ -8,11 +8,11 @@ namespace IXRANEX.Managed.Tests
 	public class InstanceTests
 	{
 		/// <summary>
-		/// A model document known by its path, as if opened from it.
+		/// A document known by its path, as if opened from it.
 		/// </summary>
-		private class ModelDocument : Document3D
+		private class DocumentAt : Document3D
 		{
-			public ModelDocument(Unit unit, string strPath)
+			public DocumentAt(Unit unit, string strPath)
 				: base(unit)
 			{
 				FilePath = strPath;
@@ -86,29 +86,38 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		/// <summary>
-		/// m.dfm (metres, P1 at (1,0,0), DV1 = 2.5) placed as C1 in an mm document of the same folder.
+		/// Saves m.dfm (metres, P1 at (1,0,0), DV1 = 2.5) and places it as C1 in an mm document of
+		/// the same folder; model is the document the part opened.
 		/// </summary>
-		private static Part PlaceModel(TMatrix placement, out ModelDocument model, out ModelDocument asm)
+		private static Part PlaceModel(TMatrix placement, out Document3D model, out DocumentAt asm)
 		{
 			string strDir = Path.Combine(Path.GetTempPath(), "InstanceTests-" + Guid.NewGuid().ToString("N"));
-			model = new ModelDocument(new Unit(), Path.Combine(strDir, "m.dfm"));
-			Point(model, "P1", 1);
-			Variable(model, "DV1", "2.5");
-			asm = new ModelDocument(Millimetre(), Path.Combine(strDir, "asm.dfm"));
-			return Place(asm, "C1", "m.dfm", placement);
+			Directory.CreateDirectory(strDir);
+			Document3D saved = new Document3D();
+			Point(saved, "P1", 1);
+			Variable(saved, "DV1", "2.5");
+			saved.Save(Path.Combine(strDir, "m.dfm"));
+			Document.RegisterFileType(".dfm", Document.ReadBinary);
+			asm = new DocumentAt(Millimetre(), Path.Combine(strDir, "asm.dfm"));
+			Part part = Place(asm, "C1", "m.dfm", placement);
+			model = (Document3D)part.Instance.Assembly.OriginalDocument;
+			return part;
 		}
 
 		[Fact]
 		public void Job11_PartEmbedsAModelFoundBesideItsDocument()
 		{
-			ModelDocument model, asm;
+			Document3D model;
+			DocumentAt asm;
 			Part part = PlaceModel(new TMatrix(), out model, out asm);
 			Assert.Equal(new[] { "CreatedInstanceContainerHistEvent" }, asm.HistoryManager.UndoNames);
 			Assert.Same(part.Instance, part.Find("*Instance"));
 			Assert.Same(part.Instance.References[0], asm.Find(".C1.P1"));
+			Assert.Equal(Path.Combine(Path.GetDirectoryName(asm.FilePath), "m.dfm"), model.FilePath);
 			LinkedList<Document> owned = new LinkedList<Document>();
 			((IDocumentOwner)part).GetOwnedDocuments(owned);
 			Assert.Same(model, Assert.Single(owned));
+			Assert.Throws<FileNotFoundException>(() => Place(asm, "C9", "none.dfm", new TMatrix()));
 
 			Reference[] refs = part.Instance.References;
 			((IVisible)refs[0]).Layer = asm.LayerManager.HiddenLayer;
@@ -123,7 +132,8 @@ namespace IXRANEX.Managed.Tests
 		[Fact]
 		public void Job12_ReferencesReadTheModelInThisDocumentsUnitAndPlacement()
 		{
-			ModelDocument model, asm;
+			Document3D model;
+			DocumentAt asm;
 			Part part = PlaceModel(Move(10, 0, 0), out model, out asm);
 			ReferenceDesignPoint rp = (ReferenceDesignPoint)part.Find("P1");
 			Assert.True(rp.Position == new Vector(1010, 0, 0));
@@ -135,9 +145,10 @@ namespace IXRANEX.Managed.Tests
 		[Fact]
 		public void NestedReferencesComposePlacementsAndReadTheRootOriginal()
 		{
-			ModelDocument model, sub;
+			Document3D model;
+			DocumentAt sub;
 			PlaceModel(Move(10, 0, 0), out model, out sub);
-			ModelDocument top = new ModelDocument(Millimetre(), Path.Combine(Path.GetDirectoryName(sub.FilePath), "top.dfm"));
+			DocumentAt top = new DocumentAt(Millimetre(), Path.Combine(Path.GetDirectoryName(sub.FilePath), "top.dfm"));
 			Part outer = Place(top, "C2", sub.FilePath, new TMatrix(new double[] { 0, 1, 0, -1, 0, 0, 0, 0, 1, 0, 0, 0 }));
 
 			Reference[] refs = outer.Instance.References;
@@ -176,7 +187,8 @@ namespace IXRANEX.Managed.Tests
 		[Fact]
 		public void TablesBindAndFollowTheDestructionOfEitherSide()
 		{
-			ModelDocument model, asm;
+			Document3D model;
+			DocumentAt asm;
 			Part part = PlaceModel(new TMatrix(), out model, out asm);
 			DesignPoint outP = Point(asm, "P9", 0);
 			DesignVariable outDV = Variable(asm, "DV9", "0");
