@@ -1,6 +1,7 @@
 using System;
 using IXRANEX.Managed;
 using IXRANEX.Managed.Material;
+using IXRANEX.Managed.Symmetric;
 
 namespace Example
 {
@@ -30,6 +31,9 @@ namespace Example
 			iso.YoungsModulus = new Variable("E1*2");
 			dv.Variable = new Variable(220000.0);
 			Console.WriteLine("Steel E = E1*2: " + iso.YoungsModulus.Value);
+			CADOperation.SetShearModulus(iso, true, "8.0e4");
+			doc.HistoryManager.Undo();
+			Console.WriteLine("Undone '" + doc.HistoryManager.RedoNames[0] + "': G = " + iso.ShearModulus.Value);
 
 			DesignPoint p = new DesignPoint("P1");
 			doc.Add(p);
@@ -40,6 +44,16 @@ namespace Example
 			move.Position = new Vector(10, 0, 0);
 			((ITransformable)p).Transform(move);
 			Console.WriteLine("Frame follows P1 to: " + frame.Position);
+
+			SymmetricManager.SetSymmetricDictionary(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Symmetric"));
+			doc.UseSymmetric = true;
+			doc.SymmetricPlane = Plane.YZ;
+			DesignPoint left = new DesignPoint("Q:L");
+			doc.Add(left);
+			left.Point = new PointExpression(1, 2, 3);
+			SymmetricManager pair = new SymmetricManager(left, doc);
+			doc.Add(pair);
+			Console.WriteLine("Mirror of Q:L across YZ: " + ((DesignPoint)pair.Right).Position);
 		}
 	}
 }
