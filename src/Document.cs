@@ -29,6 +29,12 @@ namespace IXRANEX.Managed
 		[field: NonSerialized]
 		public event EventHandler<DocumentEventArgs> OnChildAdded;
 
+		/// <summary>
+		/// A child's navigator entry changed, so the host's views show it anew.
+		/// </summary>
+		[field: NonSerialized]
+		public event EventHandler<DocumentEventArgs> OnChildUpdated;
+
 		public static Document Open(string strPath, bool b)
 		{
 			return Open(strPath, (string)null);
@@ -166,10 +172,12 @@ namespace IXRANEX.Managed
 		}
 
 		/// <summary>
-		/// The display of an enabled state is the host's; the model has nothing to refresh.
+		/// The host's views show the object's entry anew with its enabled state.
 		/// </summary>
 		public void UpdateEnable(ObjectBase ob, bool bEnable)
 		{
+			INavigatorItem navItem = ob as INavigatorItem;
+			raise_OnChildUpdated(ob, new DocumentEventArgs(null == navItem ? null : navItem.GetModelNavigatorInformation()));
 		}
 
 		protected override ObjectBase FindChild(string strName)
@@ -249,6 +257,13 @@ namespace IXRANEX.Managed
 
 		public virtual void SetData(XmlNode reader)
 		{
+		}
+
+		protected void raise_OnChildUpdated(object sender, DocumentEventArgs args)
+		{
+			EventHandler<DocumentEventArgs> h = OnChildUpdated;
+			if (null != h)
+				h(sender, args);
 		}
 
 		protected void raise_OnChildAdded(object sender, DocumentEventArgs args)

@@ -138,10 +138,11 @@ namespace IXRANEX.Managed
 		}
 
 		/// <summary>
-		/// A child's navigator entry changed; the navigator is the host's.
+		/// A child's navigator entry changed: the host's views hear it.
 		/// </summary>
 		public void ChildUpdate(ObjectBase ob, string strInfo)
 		{
+			raise_OnChildUpdated(ob, new DocumentEventArgs(strInfo));
 		}
 
 		/// <summary>

@@ -5,7 +5,7 @@ namespace IXRANEX.Managed
 	/// </summary>
 	internal interface ILinkBase
 	{
-		LinkContainer Target { get; }
+		LinkContainer Target { get; set; }
 		void Register();
 		void OwnerDestroyed();
 		void SetModifiedLink();

@@ -170,6 +170,7 @@ namespace IXRANEX.Managed
 		LinkContainer ILinkBase.Target
 		{
 			get { return null == m_obj ? null : m_obj.Container; }
+			set { Object = (T)(object)value; }
 		}
 
 		void ILinkBase.Register()

@@ -66,7 +66,10 @@ namespace IXRANEX.Managed.Tests
 			Assert.Equal(new[] { strXml }, doc.InterfaceXmls);
 			p.IsInterface = true;
 			Assert.Equal("DocumentSimpleValueModifiedEvent", history.UndoNames[0]);
+			List<object> lstUpdated = new List<object>();
+			doc.OnChildUpdated += (s, a) => lstUpdated.Add(s);
 			history.Undo();
+			Assert.Contains(p, lstUpdated);
 			Assert.Equal(new[] { strXml }, doc.InterfaceXmls);
 			Assert.Equal(new[] { "a", "b" }, itfs.GetInterfaceNames(p));
 

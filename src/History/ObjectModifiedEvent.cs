@@ -139,29 +139,14 @@ namespace IXRANEX.Managed.History
 				if (!lstLive.Contains(pair.Key))
 					lstLive.Add(pair.Key);
 				if (pair.Key.Target != pair.Value)
-					SetLinkTarget(pair.Key, pair.Value);
+					pair.Key.Target = pair.Value;
 			}
 			foreach (ILinkBase link in lstLive.ToArray())
 			{
 				if (lstKept.Contains(link))
 					continue;
-				SetLinkTarget(link, null);
+				link.Target = null;
 				lstLive.Remove(link);
-			}
-		}
-
-		/// <summary>
-		/// Assigns the link's Object, which unhooks the old target and hooks the new one.
-		/// </summary>
-		private static void SetLinkTarget(ILinkBase link, LinkContainer target)
-		{
-			for (Type t = link.GetType(); null != t; t = t.BaseType)
-			{
-				if (t.IsGenericType && typeof(Link<,,,>) == t.GetGenericTypeDefinition())
-				{
-					t.GetProperty("Object", BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).SetValue(link, target, null);
-					return;
-				}
 			}
 		}
 	}
