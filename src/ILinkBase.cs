@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace IXRANEX.Managed
 {
 	/// <summary>
@@ -6,8 +8,12 @@ namespace IXRANEX.Managed
 	internal interface ILinkBase
 	{
 		LinkContainer Target { get; set; }
+		ILinkContainer LinkOwner { set; }
 		void Register();
 		void OwnerDestroyed();
 		void SetModifiedLink();
+		void ClearBeforeDeserialize();
+		void GetChilds(HashSet<ILinkContainer> lstObjs);
+		IEnumerable<IObject> GetFirstDesignEntities();
 	}
 }

@@ -45,9 +45,18 @@ namespace IXRANEX.Managed
 			Object = obj;
 		}
 
+		/// <summary>
+		/// An undo snapshot names a target that is an object by its key.
+		/// </summary>
 		protected Link(SerializationInfo info, StreamingContext context)
 		{
 			m_obj = (ObjectEventCore)info.GetValue("Object", typeof(ObjectEventCore));
+			if (context.Context is UndoRedoSerializeContext)
+			{
+				ulong nKey = info.GetUInt64("key");
+				if (0 != nKey)
+					m_obj = ObjectBase.GetObjectByKey((nuint)nKey).UntypedEventCore;
+			}
 			m_objLinkOwner = (ILinkContainer)info.GetValue("Owner", typeof(ILinkContainer));
 		}
 
@@ -139,7 +148,11 @@ namespace IXRANEX.Managed
 		[SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
 		protected virtual void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
-			info.AddValue("Object", m_obj);
+			UndoRedoSerializeContext undo = context.Context as UndoRedoSerializeContext;
+			ObjectBase ob = null == undo || null == m_obj ? null : m_obj.Object;
+			info.AddValue("Object", null == ob ? m_obj : null);
+			if (null != undo)
+				info.AddValue("key", undo.Keep(ob));
 			info.AddValue("Owner", m_objLinkOwner);
 		}
 
@@ -173,9 +186,29 @@ namespace IXRANEX.Managed
 			set { Object = (T)(object)value; }
 		}
 
+		ILinkContainer ILinkBase.LinkOwner
+		{
+			set { m_objLinkOwner = value; }
+		}
+
 		void ILinkBase.Register()
 		{
 			RegisterEvent(false);
+		}
+
+		void ILinkBase.ClearBeforeDeserialize()
+		{
+			ClearBeforeDeserialize();
+		}
+
+		void ILinkBase.GetChilds(HashSet<ILinkContainer> lstObjs)
+		{
+			GetChilds(lstObjs);
+		}
+
+		IEnumerable<IObject> ILinkBase.GetFirstDesignEntities()
+		{
+			return GetFirstDesignEntities();
 		}
 
 		void ILinkBase.OwnerDestroyed()

@@ -54,6 +54,15 @@ namespace IXRANEX.Managed
 
 		internal List<ILinkBase> m_links = new List<ILinkBase>();
 
+		/// <summary>
+		/// Read from an undo snapshot: its links stay unhooked until the snapshot is restored.
+		/// </summary>
+		[NonSerialized]
+		internal bool m_bSnapshot;
+
+		[NonSerialized]
+		private LinkContainer m_ownerKept;
+
 		public LinkContainer()
 		{
 			m_core = CreateEventCore();
@@ -112,10 +121,46 @@ namespace IXRANEX.Managed
 
 		void IDeserializationCallback.OnDeserialization(object sender)
 		{
+			if (!m_bSnapshot)
+				Deserialized(sender);
+		}
+
+		/// <summary>
+		/// Hooks the links up and runs the type's own step after a load or a restore.
+		/// </summary>
+		internal void Deserialized(object sender)
+		{
 			m_core.Container = this;
 			foreach (ILinkBase link in m_links)
 				link.Register();
 			OnDeserialization(sender);
+		}
+
+		/// <summary>
+		/// An undo snapshot holds the container's own state, not its owner.
+		/// </summary>
+		[OnSerializing]
+		private void OnSerializingOwner(StreamingContext context)
+		{
+			if (context.Context is UndoRedoSerializeContext)
+			{
+				m_ownerKept = m_owner;
+				m_owner = null;
+			}
+		}
+
+		[OnSerialized]
+		private void OnSerializedOwner(StreamingContext context)
+		{
+			if (context.Context is UndoRedoSerializeContext)
+				m_owner = m_ownerKept;
+			m_ownerKept = null;
+		}
+
+		[OnDeserializing]
+		private void OnDeserializingSnapshot(StreamingContext context)
+		{
+			m_bSnapshot = context.Context is UndoRedoSerializeContext;
 		}
 
 		/// <summary>

@@ -103,11 +103,14 @@ namespace IXRANEX.Managed
 		}
 
 		/// <summary>
-		/// A loaded object keeps its key unless a live object already holds it.
+		/// A loaded object keeps its key unless a live object already holds it. An undo snapshot
+		/// is no live object and takes no key.
 		/// </summary>
 		[OnDeserialized]
 		private void OnDeserializedKey(StreamingContext context)
 		{
+			if (context.Context is UndoRedoSerializeContext)
+				return;
 			ObjectBase ob = GetObjectByKey((nuint)m_key.ToUInt64());
 			if (null != ob && ob != this)
 			{
@@ -299,19 +302,25 @@ namespace IXRANEX.Managed
 		}
 
 		/// <summary>
-		/// Raises the destroy notice, then lets go of every link and destroys the owned children.
+		/// Records the object as it was in its document, raises the destroy notice, then lets go
+		/// of every link and destroys the owned children; what the destruction reaches is
+		/// recorded in the same undo step.
 		/// </summary>
 		public void DestroyObject(DestroyEventArgs arg)
 		{
 			if (ObjectStateType.DELETE == m_state)
 				return;
-			m_state = ObjectStateType.DELETE;
-			// (null, null) tells the object of its own removal (InstanceContainer, SymmetricManager),
-			// while it is still in its document.
-			LinkRequestDestroy(null, null);
-			raise_OnDestroy(this, arg);
-			DestroyLinks();
-			SetOwner(null);
+			History.HistoryManager.RunStep(null, null, delegate
+			{
+				SetModified(ModifiedResult.ModifiedType.TOPOLOGY, Document);
+				m_state = ObjectStateType.DELETE;
+				// (null, null) tells the object of its own removal (InstanceContainer,
+				// SymmetricManager), while it is still in its document.
+				LinkRequestDestroy(null, null);
+				raise_OnDestroy(this, arg);
+				DestroyLinks();
+				SetOwner(null);
+			});
 		}
 
 		protected void raise_OnDestroy(object sender, LinkEventArgs arg)

@@ -13,6 +13,7 @@ namespace IXRANEX.Managed.Tests
 		{
 		}
 
+		[Serializable]
 		private class Part : InstanceContainer
 		{
 			public Part(string strName, Instance instance)
@@ -221,6 +222,74 @@ namespace IXRANEX.Managed.Tests
 			Assert.Equal(new[] { "CreatedInstanceContainerHistEvent" }, doc.HistoryManager.UndoNames);
 			part.LinkRequestDestroy(null, null);
 			Assert.Equal("RemovedInstanceContainerHistEvent", doc.HistoryManager.UndoNames[0]);
+		}
+
+		[Fact]
+		public void UndoGivesOgdenItsTermsBack()
+		{
+			Document3D doc = new Document3D(new Unit("N", "mm", "t", "s", "K"));
+			Ogden ogden = new Ogden("O1");
+			ogden.Initialize(doc.InitialConvertFactor);
+			doc.Add(ogden);
+			ogden.SetModified(ModifiedResult.ModifiedType.CHANGE, doc);
+			Ogden.Contents extra = new Ogden.Contents();
+			extra.Mu.String = "7";
+			ogden.ArrayContent = new List<Ogden.Contents>(ogden.ArrayContent) { extra }.ToArray();
+			doc.HistoryManager.Undo();
+			Assert.Equal(new[] { 0.63, 0.0012, -0.01 }, Array.ConvertAll(ogden.ArrayContent, c => Math.Round(c.Mu.Value, 6)));
+			doc.HistoryManager.Redo();
+			Assert.Equal(7.0, ogden.ArrayContent[3].Mu.Value);
+		}
+
+		[Fact]
+		public void UndoOfADestroyBringsTheLinkedPairBack()
+		{
+			DesignPoint p1;
+			Document3D doc = NewDocWithPoint("P1", out p1);
+			p1.Point = new PointExpression(1, 2, 3);
+			DesignPoint p2 = new DesignPoint("P2");
+			doc.Add(p2);
+			p2.Point = new PointLink(p1);
+			p1.DestroyObject();
+			Assert.Null(p2.Document);
+			Assert.Single(doc.HistoryManager.UndoNames);
+
+			doc.HistoryManager.Undo();
+			Assert.Same(p1, doc.Find(".P1"));
+			Assert.Same(p2, doc.Find(".P2"));
+			doc.HistoryManager.Redo();
+			Assert.Empty(doc.Children);
+			doc.HistoryManager.Undo();
+			p1.Point = new PointExpression(4, 0, 0);
+			Assert.Equal(4.0, p2.X);
+		}
+
+		[Fact]
+		public void UndoOfAValueReachesItsDependents()
+		{
+			Document3D doc = new Document3D();
+			DesignVariable span = new DesignVariable("Span");
+			doc.Add(span);
+			span.Variable.Value = 10;
+			DesignVariable twice = new DesignVariable("Twice");
+			doc.Add(twice);
+			twice.Variable = new Variable("Span*2");
+			DesignPoint p;
+			doc.Add(p = new DesignPoint("P1"));
+			((PointExpression)p.Point).Set("Span, 0, 0");
+			span.Variable.Value = 20;
+			Assert.Equal(40.0, twice.Value);
+			List<NotifyReason> reasons = new List<NotifyReason>();
+			twice.OnUpdate += (s, a) => reasons.Add(a.Reason);
+			p.OnUpdate += (s, a) => reasons.Add(a.Reason);
+
+			doc.HistoryManager.Undo();
+			Assert.Equal(20.0, twice.Value);
+			Assert.Equal(10.0, p.X);
+			Assert.Equal(new[] { NotifyReason.DimensionChanged, NotifyReason.DimensionChanged }, reasons.ToArray());
+			doc.HistoryManager.Redo();
+			Assert.Equal(40.0, twice.Value);
+			Assert.Equal(20.0, p.X);
 		}
 	}
 }

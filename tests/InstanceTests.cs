@@ -22,6 +22,7 @@ namespace IXRANEX.Managed.Tests
 		/// <summary>
 		/// A caller's container: each table makes the outside object take the model's object.
 		/// </summary>
+		[Serializable]
 		private class Part : InstanceContainer
 		{
 			public Part(string strName, string strPath, TransformBase transf)

@@ -202,7 +202,7 @@ namespace IXRANEX.Managed.History
 			if (m_bBusy)
 				return;
 			HistoryStep step = OpenStep(null);
-			ObjectModifiedEvent.Record(lc, step);
+			ObjectModifiedEvent.Record(lc, m_doc, step);
 			if (null == g_session)
 				CloseStep(step);
 		}

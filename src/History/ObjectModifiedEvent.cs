@@ -1,28 +1,37 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using IXRANEX.Managed.Utility;
 
 namespace IXRANEX.Managed.History
 {
 	/// <summary>
-	/// The state of an object before a change: its own fields (as a detached object of the same
-	/// type) and the targets of the links it owns. Undo and redo swap it with the live state, then
-	/// run the object's FixUp with the state it had before.
+	/// The state of an object before a change, binary serialized with an UndoRedoSerializeContext
+	/// (links as keys), and whether the object was then a child of its document. Undo and redo
+	/// swap it with the live state, then run the object's FixUp with the state it had before.
 	/// </summary>
 	internal class ObjectModifiedEvent : IHistoryEvent
 	{
 		private readonly LinkContainer m_target;
 
-		private object m_image;
+		private readonly Document m_doc;
 
-		private List<KeyValuePair<ILinkBase, LinkContainer>> m_lstLink;
+		private byte[] m_arState;
 
-		private ObjectModifiedEvent(LinkContainer target)
+		private bool m_bInDocument;
+
+		/// <summary>
+		/// The objects the stored state names by key.
+		/// </summary>
+		private List<ObjectBase> m_lstKept;
+
+		private ObjectModifiedEvent(LinkContainer target, Document doc)
 		{
 			m_target = target;
-			Capture(out m_image, out m_lstLink);
+			m_doc = doc;
+			Capture(out m_arState, out m_lstKept, out m_bInDocument);
 		}
 
 		public LinkContainer Target
@@ -41,18 +50,28 @@ namespace IXRANEX.Managed.History
 		}
 
 		/// <summary>
-		/// Adds the state of lc and then of the objects it owns to the step, each once.
+		/// Adds the state of lc and then of the objects it owns to the step, each once. An owned
+		/// container that is no object (has no key) is held in its owner's state.
 		/// </summary>
-		public static void Record(LinkContainer lc, HistoryStep step)
+		public static void Record(LinkContainer lc, Document doc, HistoryStep step)
 		{
-			if (null == lc || lc is Document || !step.Snapshots.Add(lc))
+			if (lc is Document || !step.Snapshots.Add(lc))
 				return;
-			step.Events.Add(new ObjectModifiedEvent(lc));
+			step.Events.Add(new ObjectModifiedEvent(lc, doc));
+			RecordOwned(lc, doc, step);
+		}
+
+		private static void RecordOwned(LinkContainer lc, Document doc, HistoryStep step)
+		{
 			foreach (ILinkBase link in lc.m_links.ToArray())
 			{
 				LinkContainer child = link.Target;
-				if (null != child && child.Owner == lc)
-					Record(child, step);
+				if (null == child || child.Owner != lc)
+					continue;
+				if (child is ObjectBase)
+					Record(child, doc, step);
+				else
+					RecordOwned(child, doc, step);
 			}
 		}
 
@@ -66,88 +85,143 @@ namespace IXRANEX.Managed.History
 			Swap();
 		}
 
-		private void Swap()
+		private static BinaryFormatter Formatter(UndoRedoSerializeContext context)
 		{
-			object image;
-			List<KeyValuePair<ILinkBase, LinkContainer>> lstLink;
-			Capture(out image, out lstLink);
-			Apply();
-			m_image = image;
-			m_lstLink = lstLink;
-			ObjectBase ob = m_target as ObjectBase;
-			if (null != ob)
-				ob.FixUp((ObjectBase)image);
+			return new BinaryFormatter(null, new StreamingContext(StreamingContextStates.Clone, context));
+		}
+
+		private void Capture(out byte[] arState, out List<ObjectBase> lstKept, out bool bInDocument)
+		{
+			UndoRedoSerializeContext context = new UndoRedoSerializeContext();
+			using (MemoryStream stm = new MemoryStream())
+			{
+				Formatter(context).Serialize(stm, m_target);
+				arState = stm.ToArray();
+			}
+			lstKept = context.Kept;
+			bInDocument = m_target.Owner == m_doc;
 		}
 
 		/// <summary>
-		/// The fields a snapshot holds: those below LinkContainer and ObjectBase (key, owner,
-		/// links and events stay live), without transient fields and event handlers.
+		/// A detached copy of a stored state; its links name the live objects but are not hooked up.
 		/// </summary>
-		private static IEnumerable<FieldInfo> Fields(Type type)
+		private static LinkContainer Read(byte[] arState)
 		{
-			for (Type t = type; null != t && typeof(ObjectBase) != t && typeof(LinkContainer) != t; t = t.BaseType)
+			using (MemoryStream stm = new MemoryStream(arState))
+				return (LinkContainer)Formatter(new UndoRedoSerializeContext()).Deserialize(stm);
+		}
+
+		/// <summary>
+		/// Restores the stored state after the live links are cleared, and stores the live one.
+		/// A state whose links lead back to the object is refused before anything changes. A
+		/// value that changed is told to the object's listeners the way a change is.
+		/// </summary>
+		private void Swap()
+		{
+			LinkContainer image = Read(m_arState);
+			if (ClosesLoop(image))
+				throw new DFException(Resource.GetText("ID_INFORM_CircularReferenceSimpleMSG"));
+			byte[] arState;
+			List<ObjectBase> lstKept;
+			bool bInDocument;
+			Capture(out arState, out lstKept, out bInDocument);
+			NotifyReason reason;
+			object value = Value(m_target, out reason);
+
+			foreach (ILinkBase link in m_target.m_links.ToArray())
 			{
-				foreach (FieldInfo fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				link.ClearBeforeDeserialize();
+				link.Target = null;
+			}
+			MemberInfo[] members = FormatterServices.GetSerializableMembers(m_target.GetType());
+			ObjectEventCore core = m_target.m_core;
+			LinkContainer owner = m_target.Owner;
+			FormatterServices.PopulateObjectMembers(m_target, members, FormatterServices.GetObjectData(image, members));
+			m_target.m_core = core;
+			m_target.SetOwner(owner);
+			foreach (ILinkBase link in m_target.m_links)
+				link.LinkOwner = m_target;
+			ObjectBase ob = m_target as ObjectBase;
+			if (null == ob || ObjectStateType.DELETE != ob.ObjectState)
+				Hook(m_target);
+
+			if (m_bInDocument && m_target.Owner != m_doc)
+				m_doc.Add(ob);
+			else if (!m_bInDocument && m_target.Owner == m_doc)
+				m_doc.LinkRequestDestroy(ob, null);
+
+			m_arState = arState;
+			m_lstKept = lstKept;
+			m_bInDocument = bInDocument;
+			if (null != ob)
+				ob.FixUp((ObjectBase)Read(arState));
+			NotifyReason reasonNow;
+			if (!Equals(value, Value(m_target, out reasonNow)))
+				m_target.raise_OnUpdate(m_target, new LinkEventArgs(reason));
+		}
+
+		/// <summary>
+		/// Hooks up the links of a restored container, and the containers its state holds itself.
+		/// </summary>
+		private static void Hook(LinkContainer lc)
+		{
+			lc.Deserialized(null);
+			foreach (ILinkBase link in lc.m_links)
+			{
+				LinkContainer child = link.Target;
+				if (null != child && child.m_bSnapshot)
 				{
-					if (fi.IsNotSerialized || typeof(Delegate).IsAssignableFrom(fi.FieldType))
-						continue;
-					yield return fi;
+					child.m_bSnapshot = false;
+					Hook(child);
 				}
 			}
 		}
 
-		private void Capture(out object image, out List<KeyValuePair<ILinkBase, LinkContainer>> lstLink)
-		{
-			image = FormatterServices.GetUninitializedObject(m_target.GetType());
-			foreach (FieldInfo fi in Fields(m_target.GetType()))
-				fi.SetValue(image, Copy(fi.GetValue(m_target)));
-			lstLink = new List<KeyValuePair<ILinkBase, LinkContainer>>();
-			foreach (ILinkBase link in m_target.m_links)
-				lstLink.Add(new KeyValuePair<ILinkBase, LinkContainer>(link, link.Target));
-		}
-
 		/// <summary>
-		/// Lists, dictionaries and arrays are copied, so that a change made in place later does
-		/// not reach the snapshot.
+		/// True when the design entities the state links to lead, through their links, back to
+		/// the object: restoring it would close a loop.
 		/// </summary>
-		private static object Copy(object value)
+		private bool ClosesLoop(LinkContainer image)
 		{
-			if (null == value)
-				return null;
-			Array arr = value as Array;
-			if (null != arr)
-				return arr.Clone();
-			Type type = value.GetType();
-			if (type.IsGenericType && (typeof(List<>) == type.GetGenericTypeDefinition() || typeof(Dictionary<,>) == type.GetGenericTypeDefinition()))
-				return Activator.CreateInstance(type, value);
-			return value;
-		}
-
-		/// <summary>
-		/// Puts the stored fields back, gives each stored link its stored target again (taking a
-		/// released link back) and lets go of the links made since.
-		/// </summary>
-		private void Apply()
-		{
-			foreach (FieldInfo fi in Fields(m_target.GetType()))
-				fi.SetValue(m_target, fi.GetValue(m_image));
-			List<ILinkBase> lstLive = m_target.m_links;
-			List<ILinkBase> lstKept = new List<ILinkBase>();
-			foreach (KeyValuePair<ILinkBase, LinkContainer> pair in m_lstLink)
+			Stack<ILinkContainer> stkTodo = new Stack<ILinkContainer>();
+			foreach (ILinkBase link in image.m_links)
 			{
-				lstKept.Add(pair.Key);
-				if (!lstLive.Contains(pair.Key))
-					lstLive.Add(pair.Key);
-				if (pair.Key.Target != pair.Value)
-					pair.Key.Target = pair.Value;
+				foreach (IObject ob in link.GetFirstDesignEntities())
+					stkTodo.Push((ILinkContainer)ob);
 			}
-			foreach (ILinkBase link in lstLive.ToArray())
+			HashSet<ILinkContainer> setSeen = new HashSet<ILinkContainer>();
+			while (0 < stkTodo.Count)
 			{
-				if (lstKept.Contains(link))
+				ILinkContainer lc = stkTodo.Pop();
+				if (lc == m_target)
+					return true;
+				if (!setSeen.Add(lc))
 					continue;
-				link.Target = null;
-				lstLive.Remove(link);
+				HashSet<ILinkContainer> setChilds = new HashSet<ILinkContainer>();
+				foreach (ILinkBase link in ((LinkContainer)lc).m_links)
+					link.GetChilds(setChilds);
+				foreach (ILinkContainer child in setChilds)
+					stkTodo.Push(child);
 			}
+			return false;
+		}
+
+		/// <summary>
+		/// The value whose change the object tells, and the reason it tells it with: a variable's
+		/// number (DimensionChanged), a placement (Transform), a point term's position
+		/// (DimensionChanged); null for other objects.
+		/// </summary>
+		private static object Value(LinkContainer lc, out NotifyReason reason)
+		{
+			reason = NotifyReason.DimensionChanged;
+			if (lc is IVariable)
+				return ((IVariable)lc).Value;
+			if (lc is ITransform)
+			{
+				reason = NotifyReason.Transform;
+				return ((ITransform)lc).TransformationMatrix;
+			}
+			return lc is IPoint ? ((IPoint)lc).Position : null;
 		}
 	}
 }
