@@ -53,6 +53,25 @@ namespace IXRANEX.Managed
 		{
 		}
 
+		/// <summary>
+		/// Replacing the object by another records the owner's state before the change and marks
+		/// its document modified, when the owner is an object in a document.
+		/// </summary>
+		public override T Object
+		{
+			get
+			{
+				return base.Object;
+			}
+			set
+			{
+				ObjectBase owner = Owner as ObjectBase;
+				if (null != owner && null != m_obj && null != (object)value && m_obj.Container != (object)value)
+					owner.SetModified(ModifiedResult.ModifiedType.CHANGE, owner.Document);
+				base.Object = value;
+			}
+		}
+
 		protected override void RegisterEvent(bool bBackup)
 		{
 			base.RegisterEvent(bBackup);

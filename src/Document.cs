@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml;
+using IXRANEX.Managed.History;
 using IXRANEX.Managed.Operation;
 
 namespace IXRANEX.Managed
@@ -13,7 +14,7 @@ namespace IXRANEX.Managed
 	/// found again by its file path while it is open.
 	/// </summary>
 	[Serializable]
-	public abstract class Document : Container
+	public abstract class Document : Container, IHistorySupport
 	{
 		private static readonly Dictionary<string, Document> g_dicOpen = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
 
@@ -23,6 +24,9 @@ namespace IXRANEX.Managed
 
 		[NonSerialized]
 		private string m_strFilePath;
+
+		[NonSerialized]
+		private HistoryManager m_history;
 
 		private static readonly Dictionary<string, Func<string, Document>> g_dicReader = new Dictionary<string, Func<string, Document>>(StringComparer.OrdinalIgnoreCase);
 
@@ -125,6 +129,16 @@ namespace IXRANEX.Managed
 		}
 
 		public virtual bool Modified { get; set; }
+
+		public HistoryManager HistoryManager
+		{
+			get
+			{
+				if (null == m_history)
+					m_history = new HistoryManager(this);
+				return m_history;
+			}
+		}
 
 		internal override void SetModifiedInternal()
 		{

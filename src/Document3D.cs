@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using IXRANEX.Managed.History;
 
 namespace IXRANEX.Managed
 {
@@ -9,7 +8,7 @@ namespace IXRANEX.Managed
 	/// simulation configuration (its enable manager) and its undo history.
 	/// </summary>
 	[Serializable]
-	public class Document3D : Document, IInterfaceSupport, IHistorySupport, IRelatedDocument, IUnitChange
+	public class Document3D : Document, IInterfaceSupport, IRelatedDocument, IUnitChange
 	{
 		/// <summary>
 		/// How a model file is laid out.
@@ -28,9 +27,6 @@ namespace IXRANEX.Managed
 
 		[NonSerialized]
 		private List<Document> m_lstDependent = new List<Document>();
-
-		[NonSerialized]
-		private HistoryManager m_history;
 
 		public Document3D()
 		{
@@ -111,16 +107,6 @@ namespace IXRANEX.Managed
 		/// </summary>
 		public void ReInitInterfaceForAssembly()
 		{
-		}
-
-		public HistoryManager HistoryManager
-		{
-			get
-			{
-				if (null == m_history)
-					m_history = new HistoryManager(this);
-				return m_history;
-			}
 		}
 
 		/// <summary>

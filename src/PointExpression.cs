@@ -50,7 +50,7 @@ namespace IXRANEX.Managed
 
 		/// <summary>
 		/// Reads the text VectorBase.ToString() writes: three expressions separated by ", ".
-		/// A text that does not read leaves the point as it was.
+		/// A text that does not read leaves the point as it was. One undo step.
 		/// </summary>
 		public void Set(string strValue)
 		{
@@ -60,12 +60,15 @@ namespace IXRANEX.Managed
 			Variable[] vars = new Variable[3];
 			for (int i = 0; i < 3; i++)
 				vars[i] = new Variable(parts[i].Trim());
-			for (int i = 0; i < 3; i++)
+			History.HistoryManager.RunStep(null, null, delegate
 			{
-				Variable old = m_xyz[i].Object;
-				m_xyz[i].Object = vars[i];
-				old.DestroyObject();
-			}
+				for (int i = 0; i < 3; i++)
+				{
+					Variable old = m_xyz[i].Object;
+					m_xyz[i].Object = vars[i];
+					old.DestroyObject();
+				}
+			});
 		}
 
 		/// <summary>
@@ -77,7 +80,10 @@ namespace IXRANEX.Managed
 			foreach (Child<Variable, Update> child in m_xyz)
 			{
 				Variable var = child.Object;
-				var.String = string.IsNullOrEmpty(strOldName) ? var.String : var.RenameInText(strOldName, strNewName);
+				if (string.IsNullOrEmpty(strOldName))
+					var.String = var.String;
+				else
+					var.Rename(strOldName, strNewName);
 			}
 		}
 

@@ -152,11 +152,14 @@ namespace IXRANEX.Managed
 		}
 
 		/// <summary>
-		/// The text with every name strOldName replaced by strNewName.
+		/// Replaces every name strOldName of the text by strNewName and reads it again. It follows
+		/// a rename, which undo tells again, so nothing is recorded.
 		/// </summary>
-		internal string RenameInText(string strOldName, string strNewName)
+		internal void Rename(string strOldName, string strNewName)
 		{
-			return Parser.Rename(m_strValue, strOldName, strNewName);
+			m_strValue = Parser.Rename(m_strValue, strOldName, strNewName);
+			ReleaseLinks();
+			Refresh();
 		}
 
 		/// <summary>

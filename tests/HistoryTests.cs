@@ -129,10 +129,11 @@ namespace IXRANEX.Managed.Tests
 			DesignPoint b = new DesignPoint("B");
 			doc.Add(b);
 			b.Point = new PointLink(a);
-			b.SetModified(ModifiedResult.ModifiedType.CHANGE, doc);
+			PointLink linkOfA = new PointLink(new DesignPoint("C"));
+			a.Point = linkOfA;
 			PointBase plain = new PointExpression(1, 2, 3);
 			b.Point = plain;
-			a.Point = new PointLink(b);
+			linkOfA.LinkPointKey = b.Key.ToUInt64();
 			Assert.Throws<DFException>(() => doc.HistoryManager.Undo());
 			Assert.Same(plain, b.Point);
 			Assert.True(doc.HistoryManager.CanUndo);
@@ -151,9 +152,7 @@ namespace IXRANEX.Managed.Tests
 			DesignPoint p;
 			Document3D doc = NewDocWithPoint("P1", out p);
 			DesignPoint q = new DesignPoint("Q1");
-			doc.Add(q);
 			PointBase old = p.Point;
-			p.SetModified(ModifiedResult.ModifiedType.CHANGE, doc);
 			p.Point = new PointLink(q);
 			q.Point = new PointExpression(4, 0, 0);
 			Assert.Equal(4.0, p.X);
@@ -244,12 +243,13 @@ namespace IXRANEX.Managed.Tests
 		[Fact]
 		public void UndoOfADestroyBringsTheLinkedPairBack()
 		{
-			DesignPoint p1;
-			Document3D doc = NewDocWithPoint("P1", out p1);
+			Document3D doc = new Document3D();
+			DesignPoint p1 = new DesignPoint("P1");
 			p1.Point = new PointExpression(1, 2, 3);
 			DesignPoint p2 = new DesignPoint("P2");
-			doc.Add(p2);
 			p2.Point = new PointLink(p1);
+			doc.Add(p1);
+			doc.Add(p2);
 			p1.DestroyObject();
 			Assert.Null(p2.Document);
 			Assert.Single(doc.HistoryManager.UndoNames);
@@ -290,6 +290,65 @@ namespace IXRANEX.Managed.Tests
 			doc.HistoryManager.Redo();
 			Assert.Equal(40.0, twice.Value);
 			Assert.Equal(20.0, p.X);
+		}
+
+		[Fact]
+		public void MarkerOperationIsOneUndoableStep()
+		{
+			Document3D doc = new Document3D();
+			DesignFrame f = new DesignFrame("F1");
+			doc.Add(f);
+			doc.Modified = false;
+			List<LinkEventArgs> events = new List<LinkEventArgs>();
+			f.OnUpdate += (s, a) => events.Add(a);
+			TMatrix t = new TMatrix(new double[] { 0, 1, 0, -1, 0, 0, 0, 0, 1, 5, 6, 7 });
+			CADOperation.SetMarkerTramsform(f, new TransformMatrix(t));
+			Assert.Equal(NotifyReason.TRANSFORM, Assert.Single(events).Reason);
+			Assert.True(doc.Modified);
+			Assert.Equal(new[] { Resource.GetText("ID_OPERATION_Set_MarkerTransform") }, doc.HistoryManager.UndoNames);
+
+			doc.HistoryManager.Undo();
+			Assert.True(f.TransformationMatrix == new TMatrix());
+			doc.HistoryManager.Redo();
+			Assert.True(f.TransformationMatrix == t);
+		}
+
+		[Fact]
+		public void EnableSwitchIsOneUndoableStep()
+		{
+			Document3D doc = new Document3D();
+			doc.SimulationConfiguration = new SimulationConfiguration();
+			DesignPoint u1 = new DesignPoint("U1");
+			doc.Add(u1);
+			u1.Enabled = false;
+			Assert.Single(doc.HistoryManager.UndoNames);
+			doc.HistoryManager.Undo();
+			Assert.True(u1.Enabled);
+			Assert.Empty(doc.SimulationConfiguration.DisableEntities);
+			doc.HistoryManager.Redo();
+			Assert.False(u1.Enabled);
+		}
+
+		[Fact]
+		public void RenameOfAVariableIsOneStepThatItsPointFollows()
+		{
+			Document3D doc = new Document3D();
+			DesignVariable span = new DesignVariable("Span");
+			span.Variable = new Variable(3.0);
+			DesignPoint p = new DesignPoint("P1");
+			doc.Add(span);
+			doc.Add(p);
+			((PointExpression)p.Point).Set("Span, 0, 0");
+			int nSteps = doc.HistoryManager.UndoNames.Count;
+			span.Name = "Width";
+			Assert.Equal(nSteps + 1, doc.HistoryManager.UndoNames.Count);
+			doc.HistoryManager.Undo();
+			Assert.Equal("Span", span.Name);
+			Assert.True(p.Point.IsUsed(span));
+			doc.HistoryManager.Redo();
+			Assert.Equal("Width", span.Name);
+			span.Variable.Value = 4;
+			Assert.Equal(4.0, p.X);
 		}
 	}
 }

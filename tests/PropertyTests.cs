@@ -166,6 +166,18 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
+		public void PropertyDocumentUndoesAddsAndReferences()
+		{
+			MyDoc d = MyDoc.Make();
+			d.Add(new DesignVariable("DV1"));
+			d.AddReferenceDocument(new Document3D());
+			d.HistoryManager.Undo();
+			Assert.True(d.CanClose);
+			d.HistoryManager.Undo();
+			Assert.Null(d.FindLocal("DV1"));
+		}
+
+		[Fact]
 		public void EntityLinksAFilePropertyThroughXmlAndASavedModel()
 		{
 			Body b = new Body("Body1");

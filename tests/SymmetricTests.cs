@@ -228,5 +228,20 @@ namespace IXRANEX.Managed.Tests
 			Assert.Equal(new object[] { left }, query.Single);
 			Assert.Empty(query.Sym);
 		}
+
+		[Fact]
+		public void RenamingTheManagerRenamesItsMembersThroughUndoAndRedo()
+		{
+			Document3D doc;
+			DesignPoint left;
+			SymmetricManager m = MakePair(out doc, out left);
+			ObjectBase right = m.Right;
+			m.Name = "B";
+			Assert.Equal(new[] { "B:L", "B:R" }, new[] { left.Name, ((INamed)right).Name });
+			doc.HistoryManager.Undo();
+			Assert.Equal(new[] { "P1:L", "P1:R" }, new[] { left.Name, ((INamed)right).Name });
+			doc.HistoryManager.Redo();
+			Assert.Equal(new[] { "B:L", "B:R" }, new[] { left.Name, ((INamed)right).Name });
+		}
 	}
 }

@@ -128,18 +128,7 @@ namespace IXRANEX.Managed.History
 		private void Run(HistoryStep step, bool bUndo)
 		{
 			m_stepLast = null;
-			m_bBusy = true;
-			try
-			{
-				if (bUndo)
-					step.Undo();
-				else
-					step.Redo();
-			}
-			finally
-			{
-				m_bBusy = false;
-			}
+			RunUnrecorded(bUndo ? (Action)step.Undo : step.Redo);
 			List<IUpdateDocAddOn> lstAddon = new List<IUpdateDocAddOn>();
 			foreach (IHistoryEvent ev in step.Events)
 			{
@@ -154,6 +143,23 @@ namespace IXRANEX.Managed.History
 			foreach (IUpdateDocAddOn addon in lstAddon)
 				addon.AfterUndoRedo(m_doc);
 			m_doc.Modified = true;
+		}
+
+		/// <summary>
+		/// Runs an action whose changes are not recorded, as undo and redo run.
+		/// </summary>
+		internal void RunUnrecorded(Action action)
+		{
+			bool bBusy = m_bBusy;
+			m_bBusy = true;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				m_bBusy = bBusy;
+			}
 		}
 
 		/// <summary>

@@ -1,54 +1,43 @@
+using System;
+
 namespace IXRANEX.Managed.History
 {
 	/// <summary>
-	/// Records a rename: undo gives the object its old name back, redo the new one.
+	/// A rename is recorded as the object's state: undo and redo restore the name, and the
+	/// object's FixUp, seeing the name differ, tells the rename and fixes up what follows it.
 	/// </summary>
-	public class ObjectBaseNameModifiedEvent : IHistoryEvent
+	public static class ObjectBaseNameModifiedEvent
 	{
-		private readonly INamed m_named;
-
-		private readonly string m_strOldName;
-
-		private readonly string m_strNewName;
-
-		private ObjectBaseNameModifiedEvent(INamed named, string strOldName, string strNewName)
-		{
-			m_named = named;
-			m_strOldName = strOldName;
-			m_strNewName = strNewName;
-		}
-
-		string IHistoryEvent.Name
-		{
-			get { return GetType().Name; }
-		}
-
-		IUpdateDocAddOn[] IHistoryEvent.Addons
-		{
-			get { return null; }
-		}
-
-		void IHistoryEvent.Undo()
-		{
-			m_named.Name = m_strOldName;
-		}
-
-		void IHistoryEvent.Redo()
-		{
-			m_named.Name = m_strNewName;
-		}
-
 		/// <summary>
 		/// Called before the name changes; recorded when ob is named and in a document with a
-		/// history.
+		/// history. Once ob has told its new name, its FixUp runs with the state before, as after
+		/// an undo: unrecorded, and without telling the rename a second time.
 		/// </summary>
 		public static void ObjectBaseNameModified(ObjectBase ob, string strOldName, string strNewName)
 		{
-			INamed named = ob as INamed;
 			HistoryManager manager = HistoryManager.GetRecorder(ob.Document);
-			if (null == named || null == manager)
+			if (!(ob is INamed) || null == manager)
 				return;
-			manager.AddEvent(new ObjectBaseNameModifiedEvent(named, strOldName, strNewName));
+			manager.RecordState(ob);
+			ObjectBase obBefore = ObjectModifiedEvent.Copy(ob);
+			EventHandler<LinkEventArgs> h = null;
+			h = delegate(object sender, LinkEventArgs arg)
+			{
+				if (sender != ob || !(arg is NameChangedEventArgs))
+					return;
+				ob.OnUpdate -= h;
+				EventHandler<LinkEventArgs> hUpdate = ob.m_core.Update;
+				ob.m_core.Update = null;
+				try
+				{
+					manager.RunUnrecorded(delegate { ob.FixUp(obBefore); });
+				}
+				finally
+				{
+					ob.m_core.Update = hUpdate;
+				}
+			};
+			ob.OnUpdate += h;
 		}
 	}
 }

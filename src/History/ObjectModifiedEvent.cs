@@ -23,15 +23,16 @@ namespace IXRANEX.Managed.History
 		private bool m_bInDocument;
 
 		/// <summary>
-		/// The objects the stored state names by key.
+		/// What the stored state names by key or holds by place.
 		/// </summary>
-		private List<ObjectBase> m_lstKept;
+		private UndoRedoSerializeContext m_context;
 
 		private ObjectModifiedEvent(LinkContainer target, Document doc)
 		{
 			m_target = target;
 			m_doc = doc;
-			Capture(out m_arState, out m_lstKept, out m_bInDocument);
+			m_context = Capture(target, out m_arState);
+			m_bInDocument = target.Owner == doc;
 		}
 
 		public LinkContainer Target
@@ -90,25 +91,34 @@ namespace IXRANEX.Managed.History
 			return new BinaryFormatter(null, new StreamingContext(StreamingContextStates.Clone, context));
 		}
 
-		private void Capture(out byte[] arState, out List<ObjectBase> lstKept, out bool bInDocument)
+		private static UndoRedoSerializeContext Capture(LinkContainer lc, out byte[] arState)
 		{
 			UndoRedoSerializeContext context = new UndoRedoSerializeContext();
 			using (MemoryStream stm = new MemoryStream())
 			{
-				Formatter(context).Serialize(stm, m_target);
+				Formatter(context).Serialize(stm, lc);
 				arState = stm.ToArray();
 			}
-			lstKept = context.Kept;
-			bInDocument = m_target.Owner == m_doc;
+			return context;
 		}
 
 		/// <summary>
 		/// A detached copy of a stored state; its links name the live objects but are not hooked up.
 		/// </summary>
-		private static LinkContainer Read(byte[] arState)
+		private static LinkContainer Read(byte[] arState, UndoRedoSerializeContext context)
 		{
 			using (MemoryStream stm = new MemoryStream(arState))
-				return (LinkContainer)Formatter(new UndoRedoSerializeContext()).Deserialize(stm);
+				return (LinkContainer)Formatter(context).Deserialize(stm);
+		}
+
+		/// <summary>
+		/// A detached copy of the state ob has now.
+		/// </summary>
+		internal static ObjectBase Copy(ObjectBase ob)
+		{
+			byte[] arState;
+			UndoRedoSerializeContext context = Capture(ob, out arState);
+			return (ObjectBase)Read(arState, context);
 		}
 
 		/// <summary>
@@ -118,13 +128,12 @@ namespace IXRANEX.Managed.History
 		/// </summary>
 		private void Swap()
 		{
-			LinkContainer image = Read(m_arState);
+			LinkContainer image = Read(m_arState, m_context);
 			if (ClosesLoop(image))
 				throw new DFException(Resource.GetText("ID_INFORM_CircularReferenceSimpleMSG"));
 			byte[] arState;
-			List<ObjectBase> lstKept;
-			bool bInDocument;
-			Capture(out arState, out lstKept, out bInDocument);
+			UndoRedoSerializeContext context = Capture(m_target, out arState);
+			bool bInDocument = m_target.Owner == m_doc;
 			NotifyReason reason;
 			object value = Value(m_target, out reason);
 
@@ -151,10 +160,10 @@ namespace IXRANEX.Managed.History
 				m_doc.LinkRequestDestroy(ob, null);
 
 			m_arState = arState;
-			m_lstKept = lstKept;
+			m_context = context;
 			m_bInDocument = bInDocument;
 			if (null != ob)
-				ob.FixUp((ObjectBase)Read(arState));
+				ob.FixUp((ObjectBase)Read(arState, context));
 			NotifyReason reasonNow;
 			if (!Equals(value, Value(m_target, out reasonNow)))
 				m_target.raise_OnUpdate(m_target, new LinkEventArgs(reason));
