@@ -47,13 +47,16 @@ namespace IXRANEX.Managed
 		/// </summary>
 		public ObjectBase FindLocal(string strName)
 		{
-			foreach (Child<Reference, Update> child in m_lstReference)
-			{
-				INamed named = child.Object.Object as INamed;
-				if (null != named && named.Name == strName)
-					return child.Object;
-			}
-			return null;
+			return Find(r => r.Object is INamed && ((INamed)r.Object).Name == strName);
+		}
+
+		/// <summary>
+		/// The first reference that matches, or null.
+		/// </summary>
+		internal Reference Find(Predicate<Reference> match)
+		{
+			Child<Reference, Update> child = m_lstReference.Find(c => match(c.Object));
+			return null == child ? null : child.Object;
 		}
 
 		/// <summary>

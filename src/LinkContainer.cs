@@ -185,6 +185,22 @@ namespace IXRANEX.Managed
 		{
 		}
 
+		/// <summary>
+		/// The objects this one owns, and theirs, hear that their document is a new one.
+		/// </summary>
+		internal void OwnedChanged()
+		{
+			foreach (ILinkBase link in m_links.ToArray())
+			{
+				LinkContainer child = link.Target;
+				if (null != child && child.Owner == this)
+				{
+					child.OwnerChanged();
+					child.OwnedChanged();
+				}
+			}
+		}
+
 		void ILinkContainer.SetModifiedAllLink()
 		{
 			SetModified();

@@ -241,6 +241,7 @@ namespace IXRANEX.Managed
 		internal void AddedToDocument(Document doc)
 		{
 			m_state = ObjectStateType.NORMAL;
+			OwnedChanged();
 			AddToDocEventArgs arg = new AddToDocEventArgs(doc);
 			LinkAddedToDocument(doc, arg);
 			EventHandler<AddToDocEventArgs> h = OnAdded;

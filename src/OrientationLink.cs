@@ -12,6 +12,9 @@ namespace IXRANEX.Managed
 	{
 		private readonly Link<IOrientation, Update, Destroy, None> m_link;
 
+		[NonSerialized]
+		private bool m_bReading;
+
 		/// <summary>
 		/// Follows nothing until LinkOrientationKey is set (for the XmlSerializer).
 		/// </summary>
@@ -49,7 +52,7 @@ namespace IXRANEX.Managed
 
 		public override OMatrix Value
 		{
-			get { return LinkOrientation.Orientation; }
+			get { return DFException.ReadOnce(ref m_bReading, () => LinkOrientation.Orientation); }
 		}
 
 		public override bool IsParameterized

@@ -12,6 +12,9 @@ namespace IXRANEX.Managed
 	{
 		private readonly Link<IPoint, Update, Destroy, None> m_link;
 
+		[NonSerialized]
+		private bool m_bReading;
+
 		/// <summary>
 		/// Follows nothing until LinkPointKey is set (for the XmlSerializer).
 		/// </summary>
@@ -49,7 +52,7 @@ namespace IXRANEX.Managed
 
 		public override VectorBase Value
 		{
-			get { return new Vector(LinkPoint.Position); }
+			get { return DFException.ReadOnce(ref m_bReading, () => new Vector(LinkPoint.Position)); }
 		}
 
 		public override bool IsParameterized

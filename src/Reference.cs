@@ -10,7 +10,7 @@ namespace IXRANEX.Managed
 	/// Prototype the root original; the target's notices reach the reference's owner.
 	/// </summary>
 	[Serializable]
-	public class Reference : ObjectBase, IReferencable, IVisible
+	public class Reference : ObjectBase, IReferencable, IVisible, IContainer
 	{
 		private readonly Link<ObjectBase, Update, Update, None> m_obj;
 
@@ -52,6 +52,17 @@ namespace IXRANEX.Managed
 				INamed named = Prototype as INamed;
 				return null == named ? null : named.FullName;
 			}
+		}
+
+		/// <summary>
+		/// What the referenced container holds under that name, seen through the reference beside
+		/// this one in its instance: a full name passes through the containers of nested instances.
+		/// </summary>
+		public ObjectBase FindLocal(string strName)
+		{
+			IContainer container = Object as IContainer;
+			ObjectBase ob = null == container ? null : container.FindLocal(strName);
+			return null == ob || null == OwnerInstance ? null : OwnerInstance.Find(r => r.Object == ob);
 		}
 
 		/// <summary>

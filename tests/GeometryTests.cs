@@ -108,6 +108,22 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
+		public void ALoopMadeByAssignmentIsRefusedAndRolledBack()
+		{
+			Document3D doc = new Document3D();
+			DesignPoint na = Point("Na", 1, 0, 0);
+			DesignPoint nb = Point("Nb", 0, 1, 0);
+			doc.Add(na);
+			doc.Add(nb);
+			na.Point = new PointLink(nb);
+			DFException e = Assert.Throws<DFException>(() => nb.Point = new PointLink(na));
+			Assert.Equal(Utility.Resource.GetText("ID_INFORM_CircularReferenceSimpleMSG"), e.Message);
+			Assert.True(nb.Position == new Vector(0, 1, 0));
+			nb.Point = new PointExpression(0, 2, 0);
+			Assert.True(na.Position == new Vector(0, 2, 0));
+		}
+
+		[Fact]
 		public void LinkTermsFollowTheirTargetAndLetGoWhenItIsDestroyed()
 		{
 			DesignPoint target = Point("P1", 1, 0, 0);

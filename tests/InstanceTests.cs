@@ -166,6 +166,18 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
+		public void NestedReferencesAreFoundByThePathOfTheirContainers()
+		{
+			Document3D model;
+			DocumentAt sub;
+			PlaceModel(new TMatrix(), out model, out sub);
+			DocumentAt top = new DocumentAt(Millimetre(), Path.Combine(Path.GetDirectoryName(sub.FilePath), "top.dfm"));
+			Place(top, "C2", sub.FilePath, new TMatrix());
+			Reference found = Assert.IsAssignableFrom<Reference>(top.Find(".C2.C1.P1"));
+			Assert.Same(model.FindLocal("P1"), found.Prototype);
+		}
+
+		[Fact]
 		public void Job10_BindTakesThePartnerInThisDocumentsUnitOnce()
 		{
 			Document3D mm = new Document3D(Millimetre());

@@ -108,6 +108,25 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
+		public void VariablesOfAMaterialLinkUpWhenItJoinsTheDocument()
+		{
+			Document3D doc = new Document3D();
+			DesignVariable e2 = new DesignVariable("E2");
+			e2.Variable = new Variable(150000.0);
+			doc.Add(e2);
+			ISO iso = new ISO("S1");
+			iso.YoungsModulus = new Variable("E2");
+			doc.Add(iso);
+			List<NotifyReason> heard = new List<NotifyReason>();
+			iso.OnUpdate += (s, a) => heard.Add(a.Reason);
+			e2.Variable.Value = 160000;
+			Assert.Equal(new[] { NotifyReason.UpdateSubObject }, heard.ToArray());
+			e2.DestroyObject();
+			Assert.True(iso.YoungsModulus.IsSimpleValue);
+			Assert.Equal(160000.0, iso.YoungsModulus.Value);
+		}
+
+		[Fact]
 		public void MaterialTemplatesCarryOnlyTheirTemplateValues()
 		{
 			ISO a = new ISO("A");
