@@ -46,7 +46,9 @@ namespace IXRANEX.Managed
 		}
 
 		/// <summary>
-		/// An undo snapshot names a target that is an object by its key.
+		/// An undo snapshot names a target that is an object by its key; a saved file names a
+		/// target in another document by that document's path and the target's full name there,
+		/// and a missing file fails the load.
 		/// </summary>
 		protected Link(SerializationInfo info, StreamingContext context)
 		{
@@ -56,6 +58,15 @@ namespace IXRANEX.Managed
 				ulong nKey = info.GetUInt64("key");
 				if (0 != nKey)
 					m_obj = ObjectBase.GetObjectByKey((nuint)nKey).UntypedEventCore;
+			}
+			LoadSerializeContext load = context.Context as LoadSerializeContext;
+			string strPath = null == load ? null : info.GetString("Path");
+			if (null != strPath)
+			{
+				Document doc = Document.TryOpen(strPath, load.DirectoryName, false);
+				if (null == doc)
+					throw new System.IO.FileNotFoundException(strPath);
+				m_obj = doc.Find(info.GetString("Name")).UntypedEventCore;
 			}
 			m_objLinkOwner = (ILinkContainer)info.GetValue("Owner", typeof(ILinkContainer));
 		}
@@ -149,11 +160,26 @@ namespace IXRANEX.Managed
 		protected virtual void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			UndoRedoSerializeContext undo = context.Context as UndoRedoSerializeContext;
-			ObjectBase ob = null == undo || null == m_obj ? null : m_obj.Object;
-			info.AddValue("Object", null == ob ? m_obj : null);
+			SaveSerializeContext save = context.Context as SaveSerializeContext;
+			ObjectBase ob = null == m_obj ? null : m_obj.Object;
+			Document doc = DocumentOf(ob);
+			bool bOther = null != save && null != doc && null != doc.FilePath && doc != DocumentOf(Owner);
+			info.AddValue("Object", (null != undo && null != ob) || bOther ? null : m_obj);
 			if (null != undo)
 				info.AddValue("key", undo.Keep(ob));
+			if (null != save)
+			{
+				info.AddValue("Path", bOther ? Utility.Path.GetRelativePath(doc.FilePath, save.DirectoryName) : null);
+				info.AddValue("Name", bOther ? (ob is Reference ? ((Reference)ob).PathName : INamedImpl.GetFullName((INamed)ob)) : null);
+			}
 			info.AddValue("Owner", m_objLinkOwner);
+		}
+
+		private static Document DocumentOf(LinkContainer lc)
+		{
+			while (null != lc && !(lc is Document))
+				lc = lc.Owner;
+			return (Document)lc;
 		}
 
 		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)

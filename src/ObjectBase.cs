@@ -57,6 +57,11 @@ namespace IXRANEX.Managed
 
 		private readonly Dictionary<string, AttributeBase> m_attributes = new Dictionary<string, AttributeBase>();
 
+		/// <summary>
+		/// The layer of an IVisible object (see IVisibleImpl).
+		/// </summary>
+		internal Layer m_layer;
+
 		[field: NonSerialized]
 		public event EventHandler<AddToDocEventArgs> OnAdded;
 

@@ -55,6 +55,20 @@ namespace IXRANEX.Managed
 		}
 
 		/// <summary>
+		/// The full name its document finds it by: the container of its instance, then the name
+		/// the target is found by in that container.
+		/// </summary>
+		internal string PathName
+		{
+			get
+			{
+				Reference refer = Object as Reference;
+				string strTarget = null == refer ? INamedImpl.NameSeperator + ((INamed)Object).Name : refer.PathName;
+				return INamedImpl.GetFullName((INamed)OwnerInstance.Owner) + strTarget;
+			}
+		}
+
+		/// <summary>
 		/// What the referenced container holds under that name, seen through the reference beside
 		/// this one in its instance: a full name passes through the containers of nested instances.
 		/// </summary>

@@ -9,18 +9,18 @@ namespace IXRANEX.Managed
     [Serializable]
     public class Unit : IDisposable
     {
-        private readonly string m_strForce;
-        private readonly string m_strLength;
-        private readonly string m_strMass;
-        private readonly string m_strTime;
-        private readonly string m_strTemperature;
+        private string m_strForce;
+        private string m_strLength;
+        private string m_strMass;
+        private string m_strTime;
+        private string m_strTemperature;
 
         // SI value of one unit of each quantity.
-        private readonly double m_dForce;
-        private readonly double m_dLength;
-        private readonly double m_dMass;
-        private readonly double m_dTime;
-        private readonly double m_dTemperature;
+        private double m_dForce;
+        private double m_dLength;
+        private double m_dMass;
+        private double m_dTime;
+        private double m_dTemperature;
 
         /// <summary>SI: N, m, kg, s, K (so power W and work J).</summary>
         public Unit()
@@ -34,17 +34,43 @@ namespace IXRANEX.Managed
         /// </summary>
         public Unit(string strForce, string strLength, string strMass, string strTime, string strTemperature)
         {
-            m_strForce = strForce;
-            m_strLength = strLength;
-            m_strMass = strMass;
-            m_strTime = strTime;
-            m_strTemperature = strTemperature;
+            Force = strForce;
+            Length = strLength;
+            Mass = strMass;
+            Time = strTime;
+            Temperature = strTemperature;
+        }
 
-            m_dForce = Lookup(strForce, new[] { "N", "kN", "mN", "kgf" }, new[] { 1.0, 1e3, 1e-3, 9.80665 });
-            m_dLength = Lookup(strLength, new[] { "m", "cm", "mm", "km" }, new[] { 1.0, 1e-2, 1e-3, 1e3 });
-            m_dMass = Lookup(strMass, new[] { "kg", "g", "t" }, new[] { 1.0, 1e-3, 1e3 });
-            m_dTime = Lookup(strTime, new[] { "s", "ms", "min", "h" }, new[] { 1.0, 1e-3, 60.0, 3600.0 });
-            m_dTemperature = Lookup(strTemperature, new[] { "K", "C" }, new[] { 1.0, 1.0 });
+        // The unit names, as the constructor takes them; the XML form of a unit.
+
+        public string Force
+        {
+            get { return m_strForce; }
+            set { m_dForce = Lookup(m_strForce = value, new[] { "N", "kN", "mN", "kgf" }, new[] { 1.0, 1e3, 1e-3, 9.80665 }); }
+        }
+
+        public string Length
+        {
+            get { return m_strLength; }
+            set { m_dLength = Lookup(m_strLength = value, new[] { "m", "cm", "mm", "km" }, new[] { 1.0, 1e-2, 1e-3, 1e3 }); }
+        }
+
+        public string Mass
+        {
+            get { return m_strMass; }
+            set { m_dMass = Lookup(m_strMass = value, new[] { "kg", "g", "t" }, new[] { 1.0, 1e-3, 1e3 }); }
+        }
+
+        public string Time
+        {
+            get { return m_strTime; }
+            set { m_dTime = Lookup(m_strTime = value, new[] { "s", "ms", "min", "h" }, new[] { 1.0, 1e-3, 60.0, 3600.0 }); }
+        }
+
+        public string Temperature
+        {
+            get { return m_strTemperature; }
+            set { m_dTemperature = Lookup(m_strTemperature = value, new[] { "K", "C" }, new[] { 1.0, 1.0 }); }
         }
 
         /// <summary>Kelvin value of zero in this temperature unit (273.15 for Celsius).</summary>

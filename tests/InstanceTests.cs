@@ -10,6 +10,7 @@ namespace IXRANEX.Managed.Tests
 		/// <summary>
 		/// A document known by its path, as if opened from it.
 		/// </summary>
+		[Serializable]
 		private class DocumentAt : Document3D
 		{
 			public DocumentAt(Unit unit, string strPath)
@@ -175,6 +176,40 @@ namespace IXRANEX.Managed.Tests
 			Place(top, "C2", sub.FilePath, new TMatrix());
 			Reference found = Assert.IsAssignableFrom<Reference>(top.Find(".C2.C1.P1"));
 			Assert.Same(model.FindLocal("P1"), found.Prototype);
+		}
+
+		private static Document3D SaveAndRead(Document3D doc)
+		{
+			string strFile = Path.Combine(Path.GetDirectoryName(doc.FilePath), "saved.dfm");
+			doc.Save(strFile);
+			return (Document3D)Document.ReadBinary(strFile);
+		}
+
+		[Fact]
+		public void SavedAssemblyKeepsItsModelByPath()
+		{
+			Document3D model;
+			DocumentAt asm;
+			PlaceModel(new TMatrix(), out model, out asm);
+			Document3D read = SaveAndRead(asm);
+			Assert.True(((IPoint)read.Find(".C1.P1")).Position == new Vector(1000, 0, 0));
+			((DesignPoint)model.FindLocal("P1")).Point = new PointExpression(2, 0, 0);
+			Assert.True(((IPoint)read.Find(".C1.P1")).Position == new Vector(2000, 0, 0));
+			Assert.Same(model, ((Part)read.FindLocal("C1")).Instance.Assembly.OriginalDocument);
+		}
+
+		[Fact]
+		public void SavedModelKeepsTheLayersOfItsObjects()
+		{
+			Document3D model;
+			DocumentAt asm;
+			Part part = PlaceModel(new TMatrix(), out model, out asm);
+			Point(asm, "Q1", 0).Layer = asm.LayerManager.HiddenLayer;
+			part.Layer = asm.LayerManager.HiddenLayer;
+			Assert.Same(asm.LayerManager.HiddenLayer, part.Layer);
+			Document3D read = SaveAndRead(asm);
+			Assert.Same(read.LayerManager.HiddenLayer, ((IVisible)read.FindLocal("Q1")).Layer);
+			Assert.Same(read.LayerManager.HiddenLayer, ((IVisible)read.FindLocal("C1")).Layer);
 		}
 
 		[Fact]

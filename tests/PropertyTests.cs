@@ -166,6 +166,21 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
+		public void PropertyFileKeepsItsUnit()
+		{
+			string strDir = NewDir("u");
+			MyDoc mm = MyDoc.Make();
+			((IUnitChange)mm).ChangeUnit(new Unit("N", "mm", "t", "s", "K"));
+			mm.Save(System.IO.Path.Combine(strDir, "mm.myprop"));
+			MyDoc fresh = MyDoc.Make();
+			fresh.Load(System.IO.Path.Combine(strDir, "mm.myprop"));
+			Assert.Equal(1000.0, fresh.InitialConvertFactor["L"]);
+			MyDoc.Make().Save(System.IO.Path.Combine(strDir, "si.myprop"));
+			mm.Load(System.IO.Path.Combine(strDir, "si.myprop"));
+			Assert.Equal(1.0, mm.InitialConvertFactor["L"]);
+		}
+
+		[Fact]
 		public void PropertyDocumentUndoesAddsAndReferences()
 		{
 			MyDoc d = MyDoc.Make();
