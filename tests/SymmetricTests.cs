@@ -176,12 +176,9 @@ namespace IXRANEX.Managed.Tests
 			Assert.Same(left, m.Left);
 			Assert.Equal(new Vector(-5, 6, 7), left.Position);
 
-			List<ObjectBase> named = new List<ObjectBase>();
-			m.dgOnlyUpdateName = (tool, target, type, plane, d) => { named.Add(tool); named.Add(target); return true; };
 			m.NonSymmetric = true;
 			right.Point = new PointExpression(1, 1, 1);
 			m.UpdateSymmetric();
-			Assert.Equal(new ObjectBase[] { right, left }, named);
 			Assert.Equal(new Vector(-5, 6, 7), left.Position);
 
 			m.NonSymmetric = false;
@@ -199,7 +196,7 @@ namespace IXRANEX.Managed.Tests
 			DesignFrame fr = (DesignFrame)new SymmetricManager(fl, doc).Right;
 			Assert.Same(fr, doc.Find(".F1:R"));
 			Assert.Equal(new Vector(1, 2, -3), fr.Position);
-			Assert.Equal(new OMatrix(new double[] { 0, 1, 0, -1, 0, 0, 0, 0, -1 }), fr.Orientation);
+			Assert.Equal(new OMatrix(new double[] { 0, 1, 0, 1, 0, 0, 0, 0, -1 }), fr.Orientation);
 
 			DesignVariable dl = new DesignVariable("D1:L");
 			dl.Variable = new Variable("2*3");
@@ -227,6 +224,26 @@ namespace IXRANEX.Managed.Tests
 			((ITransformable)left).CanBeTransformed(query);
 			Assert.Equal(new object[] { left }, query.Single);
 			Assert.Empty(query.Sym);
+		}
+
+		[Fact]
+		public void ShippedUpdaterRenamesAddsAndKeepsAFrameRightHanded()
+		{
+			Document3D doc = MakeDoc();
+			DesignFrame original = new DesignFrame("F2:L");
+			original.Transformation = new TransformMatrix(new TMatrix(new double[] { 1, 0, 0, 0, 0, 1, 0, -1, 0, 1, 2, 3 }));
+			doc.Add(original);
+			SymmetricManager m = new SymmetricManager(original, doc);
+			doc.Add(m);
+			DesignFrame twin = (DesignFrame)m.Right;
+			Assert.Same(twin, doc.Find(".F2:R"));
+			Assert.Equal(new Vector(-1, 2, 3), twin.Position);
+			Assert.Equal(new OMatrix(new double[] { -1, 0, 0, 0, 0, -1, 0, -1, 0 }), twin.Orientation);
+
+			m.NonSymmetric = true;
+			original.Name = "F3:L";
+			m.UpdateSymmetric();
+			Assert.Equal("F3:R", twin.Name);
 		}
 
 		[Fact]

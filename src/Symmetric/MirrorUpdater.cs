@@ -2,17 +2,25 @@ namespace IXRANEX.Managed.Symmetric
 {
 	/// <summary>
 	/// Updater of the design entities (points, frames, variables): the twin takes the other side's
-	/// name, joins the document when it is new, then binds to the original through the mirror
-	/// across the symmetry plane (a point is mirrored, a frame's placement is mirrored, a variable
-	/// copies the expression).
+	/// name, joins the document through the manager when it is new, then binds to the original
+	/// through the mirror across the symmetry plane (a point is mirrored, a frame's placement is
+	/// mirrored, a variable copies the expression).
 	/// </summary>
 	public class MirrorUpdater : ISymmetricUpdater
 	{
 		/// <summary>
-		/// Keeps nothing: one instance serves every manager.
+		/// The manager whose update runs now: the one Initialize was last given.
+		/// </summary>
+		private SymmetricManager m_manager;
+
+		/// <summary>
+		/// One instance serves every manager; each update starts here. A NonSymmetric manager only
+		/// renames the twin.
 		/// </summary>
 		public void Initialize(SymmetricManager manager)
 		{
+			m_manager = manager;
+			manager.dgOnlyUpdateName = UpdateName;
 		}
 
 		/// <summary>
@@ -20,19 +28,33 @@ namespace IXRANEX.Managed.Symmetric
 		/// </summary>
 		public bool Update(ObjectBase tool, ObjectBase target, SymmetricType symType, Plane symPlane, Document doc)
 		{
-			INamed namedTool = tool as INamed;
-			INamed namedTarget = target as INamed;
-			IInterface itfTool = tool as IInterface;
-			IInterface itfTarget = target as IInterface;
-			if (null == namedTool || null == namedTarget || null == itfTool || null == itfTarget)
+			if (!(tool is INamed) || !(target is INamed) || !(tool is IInterface) || !(target is IInterface))
 				return false;
 
 			// A clone still carries the original's name.
-			namedTarget.Name = INamedImpl.MakeOppositeSymmetricName(namedTool.Name);
+			UpdateName(tool, target, symType, symPlane, doc);
 			if (null == target.Document)
-				doc.Add(target);
+				m_manager.UpdateAssembly(doc, target);
 
-			itfTarget.BindInterface(GetMirror(symPlane), null, itfTool);
+			((IInterface)target).BindInterface(GetMirror(symPlane), null, (IInterface)tool);
+			// The mirrored axes are left-handed: the twin keeps the mirrored Z and X, and Y = Z x X,
+			// the order of OrientationTwoDirections.
+			DesignFrame frame = target as DesignFrame;
+			if (null != frame)
+			{
+				TMatrix mat = frame.TransformationMatrix;
+				mat.SetOrientation(Plane.ZX, mat[Coordinate.Z], mat[Coordinate.X]);
+				frame.TransformationMatrix = mat;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The twin takes the other side's name of the original; nothing else changes.
+		/// </summary>
+		private static bool UpdateName(ObjectBase tool, ObjectBase target, SymmetricType symType, Plane symPlane, Document doc)
+		{
+			((INamed)target).Name = INamedImpl.MakeOppositeSymmetricName(((INamed)tool).Name);
 			return true;
 		}
 
