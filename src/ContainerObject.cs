@@ -18,13 +18,8 @@ namespace IXRANEX.Managed
 		/// </summary>
 		public virtual ObjectBase FindLocal(string strName)
 		{
-			foreach (ILinkBase link in m_links)
-			{
-				INamed named = link.Target as INamed;
-				if (null != named && named.Name == strName)
-					return (ObjectBase)named;
-			}
-			return null;
+			ILinkBase found = m_links.Find(link => INamedImpl.HasName(link.Target, strName));
+			return null == found ? null : (ObjectBase)found.Target;
 		}
 
 		public virtual string GetUnnamedObjectName(object obUnnamed)

@@ -56,8 +56,7 @@ namespace IXRANEX.Managed
 				return doc;
 
 			Func<string, Document> reader;
-			lock (g_dicReader)
-				g_dicReader.TryGetValue(System.IO.Path.GetExtension(strAbsPath), out reader);
+			g_dicReader.TryGetValue(System.IO.Path.GetExtension(strAbsPath), out reader);
 			if (null == reader)
 				throw new NotSupportedException("No document reads " + strAbsPath + ".");
 			doc = reader(strAbsPath);
@@ -71,8 +70,7 @@ namespace IXRANEX.Managed
 		/// </summary>
 		public static void RegisterFileType(string strExtension, Func<string, Document> reader)
 		{
-			lock (g_dicReader)
-				g_dicReader[strExtension] = reader;
+			g_dicReader[strExtension] = reader;
 		}
 
 		/// <summary>
@@ -106,14 +104,11 @@ namespace IXRANEX.Managed
 			}
 			protected set
 			{
-				lock (g_dicOpen)
-				{
-					if (null != m_strFilePath)
-						g_dicOpen.Remove(m_strFilePath);
-					m_strFilePath = null == value ? null : System.IO.Path.GetFullPath(value);
-					if (null != m_strFilePath)
-						g_dicOpen[m_strFilePath] = this;
-				}
+				if (null != m_strFilePath)
+					g_dicOpen.Remove(m_strFilePath);
+				m_strFilePath = null == value ? null : System.IO.Path.GetFullPath(value);
+				if (null != m_strFilePath)
+					g_dicOpen[m_strFilePath] = this;
 			}
 		}
 
@@ -123,8 +118,7 @@ namespace IXRANEX.Managed
 		protected static Document GetOpenDocument(string strAbsolutePath)
 		{
 			Document doc;
-			lock (g_dicOpen)
-				g_dicOpen.TryGetValue(System.IO.Path.GetFullPath(strAbsolutePath), out doc);
+			g_dicOpen.TryGetValue(System.IO.Path.GetFullPath(strAbsolutePath), out doc);
 			return doc;
 		}
 
@@ -201,13 +195,7 @@ namespace IXRANEX.Managed
 
 		public virtual ObjectBase FindLocal(string strName)
 		{
-			foreach (Child<ObjectBase, Update, Destroy> child in m_lstChild)
-			{
-				INamed named = child.Object as INamed;
-				if (null != named && named.Name == strName)
-					return child.Object;
-			}
-			return null;
+			return System.Linq.Enumerable.FirstOrDefault(Children, ob => INamedImpl.HasName(ob, strName));
 		}
 
 		/// <summary>

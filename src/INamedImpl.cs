@@ -30,6 +30,15 @@ namespace IXRANEX.Managed
 			return strFullName;
 		}
 
+		/// <summary>
+		/// True when ob is named strName.
+		/// </summary>
+		internal static bool HasName(object ob, string strName)
+		{
+			INamed named = ob as INamed;
+			return null != named && named.Name == strName;
+		}
+
 		public static string GetNonSymmetricName(string strName)
 		{
 			if (null == strName)

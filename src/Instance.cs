@@ -47,7 +47,7 @@ namespace IXRANEX.Managed
 		/// </summary>
 		public ObjectBase FindLocal(string strName)
 		{
-			return Find(r => r.Object is INamed && ((INamed)r.Object).Name == strName);
+			return Find(r => INamedImpl.HasName(r.Object, strName));
 		}
 
 		/// <summary>

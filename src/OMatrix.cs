@@ -20,8 +20,6 @@ namespace IXRANEX.Managed
         /// <summary>From 9 values, row-major (same layout as Array).</summary>
         public OMatrix(double[] arr)
         {
-            if (arr == null || arr.Length < 9)
-                throw new ArgumentException("9 values expected.", "arr");
             m_arr = new double[9];
             System.Array.Copy(arr, m_arr, 9);
         }

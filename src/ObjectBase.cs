@@ -70,18 +70,14 @@ namespace IXRANEX.Managed
 
 		protected ObjectBase()
 		{
-			lock (g_registry)
-				Key = new ConvertKey(++g_nLastKey);
+			Key = new ConvertKey(++g_nLastKey);
 		}
 
 		public static ObjectBase GetObjectByKey(nuint key)
 		{
-			lock (g_registry)
-			{
-				WeakReference wr;
-				if (g_registry.TryGetValue((ulong)key, out wr))
-					return wr.Target as ObjectBase;
-			}
+			WeakReference wr;
+			if (g_registry.TryGetValue((ulong)key, out wr))
+				return wr.Target as ObjectBase;
 			return null;
 		}
 
@@ -94,16 +90,13 @@ namespace IXRANEX.Managed
 			}
 			protected set
 			{
-				lock (g_registry)
-				{
-					WeakReference wr;
-					if (g_registry.TryGetValue(m_key.ToUInt64(), out wr) && wr.Target == this)
-						g_registry.Remove(m_key.ToUInt64());
-					m_key = value;
-					g_registry[m_key.ToUInt64()] = new WeakReference(this);
-					if (g_nLastKey < m_key.ToUInt64())
-						g_nLastKey = m_key.ToUInt64();
-				}
+				WeakReference wr;
+				if (g_registry.TryGetValue(m_key.ToUInt64(), out wr) && wr.Target == this)
+					g_registry.Remove(m_key.ToUInt64());
+				m_key = value;
+				g_registry[m_key.ToUInt64()] = new WeakReference(this);
+				if (g_nLastKey < m_key.ToUInt64())
+					g_nLastKey = m_key.ToUInt64();
 			}
 		}
 
@@ -119,8 +112,7 @@ namespace IXRANEX.Managed
 			ObjectBase ob = GetObjectByKey((nuint)m_key.ToUInt64());
 			if (null != ob && ob != this)
 			{
-				lock (g_registry)
-					Key = new ConvertKey(++g_nLastKey);
+				Key = new ConvertKey(++g_nLastKey);
 			}
 			else
 			{

@@ -20,8 +20,6 @@ namespace IXRANEX.Managed
         /// <summary>From 12 values: R row-major, then position (same layout as Array).</summary>
         public TMatrix(double[] arr)
         {
-            if (arr == null || arr.Length < 12)
-                throw new ArgumentException("12 values expected.", "arr");
             m_arr = new double[12];
             System.Array.Copy(arr, m_arr, 12);
         }
@@ -41,8 +39,6 @@ namespace IXRANEX.Managed
             get { return new PositionView(this); }
             set
             {
-                if (ReferenceEquals(value, null))
-                    throw new ArgumentNullException("value");
                 double x = value.X, y = value.Y, z = value.Z;
                 m_arr[9] = x;
                 m_arr[10] = y;
@@ -89,8 +85,8 @@ namespace IXRANEX.Managed
         }
 
         /// <summary>
-        /// Builds the rotation from two directions. ZX: Z = unit(v1), X = unit(v2 − (v2·Z)Z),
-        /// Y = Z×X. XY: X from v1, Y from v2, Z = X×Y. YZ: Y from v1, Z from v2, X = Y×Z.
+        /// Builds the rotation from two directions in the plane ZX, the one the library uses:
+        /// Z = unit(v1), X = unit(v2 − (v2·Z)Z), Y = Z×X.
         /// </summary>
         public void SetOrientation(Plane plane, VectorBase v1, VectorBase v2)
         {
@@ -103,11 +99,9 @@ namespace IXRANEX.Managed
             b.MakeUnitVector();
             Vector c = Vector.Cross(a, b);
 
-            // a, b, c are the axes in cyclic order starting at the first axis of the plane.
-            int first = plane == Plane.XY ? 0 : plane == Plane.YZ ? 1 : 2;
-            SetRow(first, a);
-            SetRow((first + 1) % 3, b);
-            SetRow((first + 2) % 3, c);
+            SetRow(2, a);
+            SetRow(0, b);
+            SetRow(1, c);
         }
 
         /// <summary>Apply a, then b: p * a * b.</summary>

@@ -126,10 +126,6 @@ namespace IXRANEX.Managed
 
             public ConvertFactor(Unit unitFrom, Unit unitTo)
             {
-                if (unitFrom == null)
-                    throw new ArgumentNullException("unitFrom");
-                if (unitTo == null)
-                    throw new ArgumentNullException("unitTo");
                 m_unitFrom = unitFrom.Clone();
                 m_unitTo = unitTo.Clone();
             }
@@ -144,9 +140,6 @@ namespace IXRANEX.Managed
             {
                 get
                 {
-                    if (strDimension == null)
-                        throw new ArgumentNullException("strDimension");
-
                     // Numerator and denominator are multiplied up separately and divided once,
                     // which keeps round factors exact (1e-6, 1e-12).
                     double num = 1.0, den = 1.0;

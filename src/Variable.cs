@@ -11,7 +11,7 @@ namespace IXRANEX.Managed
 	/// as double.ToString() writes them in the current culture ('.' is taken as well).
 	/// </summary>
 	[Serializable]
-	public class Variable : Expression, IVariable
+	public class Variable : Expression
 	{
 		private string m_strValue;
 
@@ -65,8 +65,6 @@ namespace IXRANEX.Managed
 			}
 			set
 			{
-				if (null == value)
-					throw new ArgumentNullException("value");
 				Parser.Evaluate(value, delegate(string strName) { return 0.0; });
 				if (m_strValue != value)
 					SetModified();
@@ -121,11 +119,6 @@ namespace IXRANEX.Managed
 		/// While true, changes of the named design variables are ignored.
 		/// </summary>
 		public bool DontUpdateByReferenceObject { get; set; }
-
-		string IVariable.GetFullName()
-		{
-			return m_strValue;
-		}
 
 		/// <summary>
 		/// A new owner may bring the document the names are found in.

@@ -6,7 +6,7 @@ namespace IXRANEX.Managed.Collections
 {
 	/// <summary>
 	/// A list of owned children (TChild links of the owner, kept in TList) whose count stays
-	/// between a lower and an upper bound.
+	/// within an upper bound; the lower bound is given but not kept.
 	/// </summary>
 	[Serializable]
 	public class LinkListCollectionWithFixedAddition<T, TChild, TList> : IEnumerable<T>
@@ -14,8 +14,6 @@ namespace IXRANEX.Managed.Collections
 		private readonly ILinkContainer m_owner;
 
 		private readonly IList<TChild> m_list;
-
-		private readonly int m_nMin;
 
 		private readonly int m_nMax;
 
@@ -28,7 +26,6 @@ namespace IXRANEX.Managed.Collections
 		{
 			m_owner = owner;
 			m_list = (IList<TChild>)list;
-			m_nMin = nMin;
 			m_nMax = nMax;
 		}
 

@@ -23,13 +23,7 @@ namespace IXRANEX.Managed.Collections
 
 		public ObjectBase FindLocal(string strName)
 		{
-			foreach (Child<T, Update> child in m_lstChild)
-			{
-				INamed named = child.Object as INamed;
-				if (null != named && named.Name == strName)
-					return (ObjectBase)named;
-			}
-			return null;
+			return (ObjectBase)(object)System.Linq.Enumerable.FirstOrDefault(this, ob => INamedImpl.HasName(ob, strName));
 		}
 
 		/// <summary>

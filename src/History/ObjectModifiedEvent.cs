@@ -223,6 +223,8 @@ namespace IXRANEX.Managed.History
 		private static object Value(LinkContainer lc, out NotifyReason reason)
 		{
 			reason = NotifyReason.DimensionChanged;
+			if (lc is Variable)
+				return ((Variable)lc).Value;
 			if (lc is IVariable)
 				return ((IVariable)lc).Value;
 			if (lc is ITransform)

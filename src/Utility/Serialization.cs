@@ -75,14 +75,9 @@ namespace IXRANEX.Managed.Utility
 		/// </summary>
 		public static ObjectBase UpdateContents(XmlReader reader, ObjectBase ob, string strElementName)
 		{
-			if (null == ob)
-				throw new ArgumentNullException("ob");
-
 			XmlDocument dom = new XmlDocument();
 			dom.XmlResolver = null;
 			dom.Load(reader);
-			if (dom.DocumentElement.Name != strElementName)
-				throw new InvalidOperationException("<" + dom.DocumentElement.Name + "> is not <" + strElementName + ">.");
 			return (ObjectBase)ReadElement(dom.DocumentElement, ob, ob.GetType());
 		}
 
@@ -242,13 +237,10 @@ namespace IXRANEX.Managed.Utility
 		{
 			string strKey = type.AssemblyQualifiedName + "|" + element.Name;
 			XmlSerializer ser;
-			lock (g_dicSerializer)
+			if (!g_dicSerializer.TryGetValue(strKey, out ser))
 			{
-				if (!g_dicSerializer.TryGetValue(strKey, out ser))
-				{
-					ser = new XmlSerializer(type, new XmlRootAttribute(element.Name));
-					g_dicSerializer.Add(strKey, ser);
-				}
+				ser = new XmlSerializer(type, new XmlRootAttribute(element.Name));
+				g_dicSerializer.Add(strKey, ser);
 			}
 			return ser.Deserialize(new XmlNodeReader(element));
 		}

@@ -10,7 +10,7 @@ namespace IXRANEX.Managed.License
     /// stand-in server always refuses, so Use reads false afterwards.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = true)]
-    public class CompanyLicenseAttribute : Attribute, ILicense
+    public sealed class CompanyLicenseAttribute : Attribute, ILicense
     {
         /// <summary>
         /// One entry per "Use = true" request: the value of Application.ShowOEMError at that moment.

@@ -8,7 +8,7 @@ namespace IXRANEX.Managed.License
     /// Licence of a general kind (development or runtime). Never held in this stand-in.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = true)]
-    public class OpenLicenseAttribute : Attribute, ILicense
+    public sealed class OpenLicenseAttribute : Attribute, ILicense
     {
         private readonly LicenseType m_type;
 

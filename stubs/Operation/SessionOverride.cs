@@ -1,3 +1,6 @@
+// Stand-in for the native kernel's session settings behind the proxy names: nothing here runs a
+// kernel, so the names are taken and not kept.
+
 namespace IXRANEX.Managed.Operation
 {
 	/// <summary>
@@ -6,14 +9,8 @@ namespace IXRANEX.Managed.Operation
 	/// </summary>
 	public class SessionOverride
 	{
-		private string m_strProxy1;
-
-		private string m_strProxy2;
-
 		public void set_Proxy(string strProxy1, string strProxy2)
 		{
-			m_strProxy1 = strProxy1;
-			m_strProxy2 = strProxy2;
 		}
 
 		public bool UseKernelSession { get; set; }
