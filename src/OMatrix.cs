@@ -18,10 +18,10 @@ namespace IXRANEX.Managed
         }
 
         /// <summary>From 9 values, row-major (same layout as Array).</summary>
-        public OMatrix(double[] arr)
+        public OMatrix(double[] arValues)
         {
             m_arr = new double[9];
-            System.Array.Copy(arr, m_arr, 9);
+            System.Array.Copy(arValues, m_arr, 9);
         }
 
         /// <summary>Copy of the 9 values, row-major.</summary>
@@ -31,42 +31,42 @@ namespace IXRANEX.Managed
         }
 
         /// <summary>Copy of the row of an axis (X, Y or Z).</summary>
-        public VectorBase this[Coordinate c]
+        public VectorBase this[Coordinate coord]
         {
             get
             {
-                if (c == Coordinate.Origin)
-                    throw new ArgumentOutOfRangeException("c");
-                int i = 3 * (int)c;
-                return new Vector(m_arr[i], m_arr[i + 1], m_arr[i + 2]);
+                if (coord == Coordinate.Origin)
+                    throw new ArgumentOutOfRangeException("coord");
+                int nIndex = 3 * (int)coord;
+                return new Vector(m_arr[nIndex], m_arr[nIndex + 1], m_arr[nIndex + 2]);
             }
         }
 
-        /// <summary>Apply a, then b: the matrix product a·b.</summary>
-        public static OMatrix operator *(OMatrix a, OMatrix b)
+        /// <summary>Apply matA, then matB: the matrix product matA·matB.</summary>
+        public static OMatrix operator *(OMatrix matA, OMatrix matB)
         {
-            return new OMatrix(Multiply(a.m_arr, b.m_arr));
+            return new OMatrix(Multiply(matA.m_arr, matB.m_arr));
         }
 
         /// <summary>Value comparison with a small tolerance; null-safe.</summary>
-        public static bool operator ==(OMatrix a, OMatrix b)
+        public static bool operator ==(OMatrix matA, OMatrix matB)
         {
-            if (ReferenceEquals(a, b))
+            if (ReferenceEquals(matA, matB))
                 return true;
-            if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
+            if (ReferenceEquals(matA, null) || ReferenceEquals(matB, null))
                 return false;
-            return NearlyEqual(a.m_arr, b.m_arr);
+            return NearlyEqual(matA.m_arr, matB.m_arr);
         }
 
-        public static bool operator !=(OMatrix a, OMatrix b)
+        public static bool operator !=(OMatrix matA, OMatrix matB)
         {
-            return !(a == b);
+            return !(matA == matB);
         }
 
         public override bool Equals(object obj)
         {
-            OMatrix m = obj as OMatrix;
-            return !ReferenceEquals(m, null) && this == m;
+            OMatrix mat = obj as OMatrix;
+            return !ReferenceEquals(mat, null) && this == mat;
         }
 
         /// <summary>Constant, since equality uses a tolerance.</summary>
@@ -76,19 +76,19 @@ namespace IXRANEX.Managed
         }
 
         /// <summary>Product of two row-major 3x3 matrices (first 9 values of each).</summary>
-        internal static double[] Multiply(double[] a, double[] b)
+        internal static double[] Multiply(double[] arA, double[] arB)
         {
-            double[] c = new double[9];
+            double[] arResult = new double[9];
             for (int i = 0; i < 3; i++)
                 for (int j = 0; j < 3; j++)
-                    c[3 * i + j] = a[3 * i] * b[j] + a[3 * i + 1] * b[3 + j] + a[3 * i + 2] * b[6 + j];
-            return c;
+                    arResult[3 * i + j] = arA[3 * i] * arB[j] + arA[3 * i + 1] * arB[3 + j] + arA[3 * i + 2] * arB[6 + j];
+            return arResult;
         }
 
-        internal static bool NearlyEqual(double[] a, double[] b)
+        internal static bool NearlyEqual(double[] arA, double[] arB)
         {
-            for (int i = 0; i < a.Length; i++)
-                if (!VectorBase.NearlyEqual(a[i], b[i]))
+            for (int i = 0; i < arA.Length; i++)
+                if (!VectorBase.NearlyEqual(arA[i], arB[i]))
                     return false;
             return true;
         }

@@ -135,12 +135,12 @@ namespace IXRANEX.Managed
 					if (null != doc)
 						return doc;
 				}
-				return ObjectStateType.CREATE == m_state && null == Owner ? t_docCurrent : null;
+				return ObjectStateType.CREATE == m_state && null == Owner ? g_docCurrent : null;
 			}
 		}
 
 		[ThreadStatic]
-		private static Document t_docCurrent;
+		private static Document g_docCurrent;
 
 		/// <summary>
 		/// The session's current document on this thread: the one new objects are created for
@@ -148,8 +148,8 @@ namespace IXRANEX.Managed
 		/// </summary>
 		public static Document CurrentDocument
 		{
-			get { return t_docCurrent; }
-			set { t_docCurrent = value; }
+			get { return g_docCurrent; }
+			set { g_docCurrent = value; }
 		}
 
 		object IOwned.Owner

@@ -18,10 +18,10 @@ namespace IXRANEX.Managed
         }
 
         /// <summary>From 12 values: R row-major, then position (same layout as Array).</summary>
-        public TMatrix(double[] arr)
+        public TMatrix(double[] arValues)
         {
             m_arr = new double[12];
-            System.Array.Copy(arr, m_arr, 12);
+            System.Array.Copy(arValues, m_arr, 12);
         }
 
         /// <summary>Copy of the 12 values: R row-major, then position.</summary>
@@ -39,10 +39,10 @@ namespace IXRANEX.Managed
             get { return new PositionView(this); }
             set
             {
-                double x = value.X, y = value.Y, z = value.Z;
-                m_arr[9] = x;
-                m_arr[10] = y;
-                m_arr[11] = z;
+                double dX = value.X, dY = value.Y, dZ = value.Z;
+                m_arr[9] = dX;
+                m_arr[10] = dY;
+                m_arr[11] = dZ;
             }
         }
 
@@ -53,12 +53,12 @@ namespace IXRANEX.Managed
         }
 
         /// <summary>Copy of the row of an axis; Origin gives a copy of the position.</summary>
-        public VectorBase this[Coordinate c]
+        public VectorBase this[Coordinate coord]
         {
             get
             {
-                int i = 3 * (int)c;
-                return new Vector(m_arr[i], m_arr[i + 1], m_arr[i + 2]);
+                int nIndex = 3 * (int)coord;
+                return new Vector(m_arr[nIndex], m_arr[nIndex + 1], m_arr[nIndex + 2]);
             }
         }
 
@@ -67,73 +67,73 @@ namespace IXRANEX.Managed
         {
             get
             {
-                double[] r = m_arr;
-                double[] a = new double[12];
+                double[] arValues = m_arr;
+                double[] arInverse = new double[12];
                 for (int i = 0; i < 3; i++)
                     for (int j = 0; j < 3; j++)
-                        a[3 * i + j] = r[3 * j + i];
+                        arInverse[3 * i + j] = arValues[3 * j + i];
                 for (int j = 0; j < 3; j++)
-                    a[9 + j] = -(r[9] * a[j] + r[10] * a[3 + j] + r[11] * a[6 + j]);
-                return new TMatrix(a);
+                    arInverse[9 + j] = -(arValues[9] * arInverse[j] + arValues[10] * arInverse[3 + j] + arValues[11] * arInverse[6 + j]);
+                return new TMatrix(arInverse);
             }
         }
 
         /// <summary>Replaces the rotation; the position is kept.</summary>
-        public void SetOrientation(OMatrix o)
+        public void SetOrientation(OMatrix mat)
         {
-            System.Array.Copy(o.m_arr, m_arr, 9);
+            System.Array.Copy(mat.m_arr, m_arr, 9);
         }
 
         /// <summary>
         /// Builds the rotation from two directions in the plane ZX, the one the library uses:
-        /// Z = unit(v1), X = unit(v2 − (v2·Z)Z), Y = Z×X.
+        /// Z = unit(vecDirection1), X = unit(vecDirection2 − (vecDirection2·Z)Z), Y = Z×X.
         /// </summary>
-        public void SetOrientation(Plane plane, VectorBase v1, VectorBase v2)
+        public void SetOrientation(Plane plane, VectorBase vecDirection1, VectorBase vecDirection2)
         {
-            Vector a = new Vector(v1);
-            a.MakeUnitVector();
-            Vector b = new Vector(v2 + a * -Vector.Dot(v2, a));
-            double lenB = Math.Sqrt(Vector.Dot(b, b));
-            if (Vector.Dot(a, a) == 0 || lenB <= 1e-12 * Math.Sqrt(Vector.Dot(v2, v2)) || lenB == 0)
+            Vector vecDirectionZ = new Vector(vecDirection1);
+            vecDirectionZ.MakeUnitVector();
+            Vector vecDirectionX = new Vector(vecDirection2 + vecDirectionZ * -Vector.Dot(vecDirection2, vecDirectionZ));
+            double dLengthX = Math.Sqrt(Vector.Dot(vecDirectionX, vecDirectionX));
+            if (Vector.Dot(vecDirectionZ, vecDirectionZ) == 0 || dLengthX <= 1e-12 * Math.Sqrt(Vector.Dot(vecDirection2, vecDirection2)) || dLengthX == 0)
                 throw new ArgumentException("The directions are zero or parallel.");
-            b.MakeUnitVector();
-            Vector c = Vector.Cross(a, b);
+            vecDirectionX.MakeUnitVector();
+            Vector vecDirectionY = Vector.Cross(vecDirectionZ, vecDirectionX);
 
-            SetRow(2, a);
-            SetRow(0, b);
-            SetRow(1, c);
+            SetRow(2, vecDirectionZ);
+            SetRow(0, vecDirectionX);
+            SetRow(1, vecDirectionY);
         }
 
-        /// <summary>Apply a, then b: p * a * b.</summary>
-        public static TMatrix operator *(TMatrix a, TMatrix b)
+        /// <summary>Apply matA, then matB: p * matA * matB.</summary>
+        public static TMatrix operator *(TMatrix matA, TMatrix matB)
         {
-            double[] r = OMatrix.Multiply(a.m_arr, b.m_arr);
-            double[] arr = new double[12];
-            System.Array.Copy(r, arr, 9);
-            TMatrix m = new TMatrix(arr);
-            m.Position = a.Position * b;
-            return m;
+            double[] arRotation = OMatrix.Multiply(matA.m_arr, matB.m_arr);
+            double[] arValues = new double[12];
+            System.Array.Copy(arRotation, arValues, 9);
+            TMatrix matResult = new TMatrix(arValues);
+            matResult.Position = matA.Position * matB;
+            return matResult;
         }
 
         /// <summary>Value comparison with a small tolerance; null-safe.</summary>
-        public static bool operator ==(TMatrix a, TMatrix b)
+        public static bool operator ==(TMatrix matA, TMatrix matB)
         {
-            if (ReferenceEquals(a, b))
+            if (ReferenceEquals(matA, matB))
                 return true;
-            if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
+            if (ReferenceEquals(matA, null) || ReferenceEquals(matB, null))
                 return false;
-            return OMatrix.NearlyEqual(a.m_arr, b.m_arr);
+            return OMatrix.NearlyEqual(matA.m_arr, matB.m_arr);
         }
 
-        public static bool operator !=(TMatrix a, TMatrix b)
+        public static bool operator !=(TMatrix matA, TMatrix matB)
         {
-            return !(a == b);
+            return !(matA == matB);
         }
 
         public override bool Equals(object obj)
         {
-            TMatrix m = obj as TMatrix;
-            return !ReferenceEquals(m, null) && this == m;
+            TMatrix mat = obj as TMatrix;
+            return !ReferenceEquals(mat, null) && this == mat;
         }
 
         /// <summary>Constant, since equality uses a tolerance.</summary>
@@ -142,11 +142,11 @@ namespace IXRANEX.Managed
             return 0;
         }
 
-        private void SetRow(int row, VectorBase v)
+        private void SetRow(int nRow, VectorBase vec)
         {
-            m_arr[3 * row] = v.X;
-            m_arr[3 * row + 1] = v.Y;
-            m_arr[3 * row + 2] = v.Z;
+            m_arr[3 * nRow] = vec.X;
+            m_arr[3 * nRow + 1] = vec.Y;
+            m_arr[3 * nRow + 2] = vec.Z;
         }
 
         /// <summary>Live view of the position of a TMatrix.</summary>
@@ -155,9 +155,9 @@ namespace IXRANEX.Managed
         {
             private readonly TMatrix m_owner;
 
-            public PositionView(TMatrix owner)
+            public PositionView(TMatrix matOwner)
             {
-                m_owner = owner;
+                m_owner = matOwner;
             }
 
             public override double X

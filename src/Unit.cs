@@ -91,9 +91,9 @@ namespace IXRANEX.Managed
         }
 
         /// <summary>SI value of one unit of the quantity symbol F, L, M, T, K, P, W or A.</summary>
-        internal double Scale(char symbol)
+        internal double Scale(char chSymbol)
         {
-            switch (symbol)
+            switch (chSymbol)
             {
                 case 'F': return m_dForce;
                 case 'L': return m_dLength;
@@ -103,16 +103,16 @@ namespace IXRANEX.Managed
                 case 'P': return m_dForce * m_dLength / m_dTime;
                 case 'W': return m_dForce * m_dLength;
                 case 'A': return 1.0;
-                default: throw new ArgumentException("Unknown dimension symbol '" + symbol + "'.");
+                default: throw new ArgumentException("Unknown dimension symbol '" + chSymbol + "'.");
             }
         }
 
-        private static double Lookup(string name, string[] names, double[] scales)
+        private static double Lookup(string strName, string[] arNames, double[] arScales)
         {
-            int i = System.Array.IndexOf(names, name);
+            int i = System.Array.IndexOf(arNames, strName);
             if (i < 0)
-                throw new ArgumentException("Unknown unit '" + name + "'.");
-            return scales[i];
+                throw new ArgumentException("Unknown unit '" + strName + "'.");
+            return arScales[i];
         }
 
         /// <summary>
@@ -142,42 +142,42 @@ namespace IXRANEX.Managed
                 {
                     // Numerator and denominator are multiplied up separately and divided once,
                     // which keeps round factors exact (1e-6, 1e-12).
-                    double num = 1.0, den = 1.0;
-                    bool denominator = false;
+                    double dNumerator = 1.0, dDenominator = 1.0;
+                    bool bDenominator = false;
                     int i = 0;
                     while (i < strDimension.Length)
                     {
-                        char c = strDimension[i++];
-                        if (c == ' ' || c == '1')
+                        char ch = strDimension[i++];
+                        if (ch == ' ' || ch == '1')
                             continue;
-                        if (c == '/')
+                        if (ch == '/')
                         {
-                            denominator = true;
+                            bDenominator = true;
                             continue;
                         }
 
-                        double f = m_unitFrom.Scale(c) / m_unitTo.Scale(c);
-                        int exponent = 1;
+                        double dFactor = m_unitFrom.Scale(ch) / m_unitTo.Scale(ch);
+                        int nExponent = 1;
                         if (i < strDimension.Length && strDimension[i] == '^')
                         {
-                            int start = ++i;
+                            int nStart = ++i;
                             if (i < strDimension.Length && strDimension[i] == '-')
                                 i++;
                             while (i < strDimension.Length && char.IsDigit(strDimension[i]))
                                 i++;
-                            exponent = int.Parse(strDimension.Substring(start, i - start));
+                            nExponent = int.Parse(strDimension.Substring(nStart, i - nStart));
                         }
-                        if (denominator)
-                            exponent = -exponent;
-                        for (int n = 0; n < Math.Abs(exponent); n++)
+                        if (bDenominator)
+                            nExponent = -nExponent;
+                        for (int n = 0; n < Math.Abs(nExponent); n++)
                         {
-                            if (exponent > 0)
-                                num *= f;
+                            if (nExponent > 0)
+                                dNumerator *= dFactor;
                             else
-                                den *= f;
+                                dDenominator *= dFactor;
                         }
                     }
-                    return num / den;
+                    return dNumerator / dDenominator;
                 }
             }
 
@@ -189,8 +189,8 @@ namespace IXRANEX.Managed
             {
                 if (strDimension != "K")
                     return dValue * this[strDimension];
-                double kelvin = dValue * m_unitFrom.Scale('K') + m_unitFrom.TemperatureOffset;
-                return (kelvin - m_unitTo.TemperatureOffset) / m_unitTo.Scale('K');
+                double dKelvin = dValue * m_unitFrom.Scale('K') + m_unitFrom.TemperatureOffset;
+                return (dKelvin - m_unitTo.TemperatureOffset) / m_unitTo.Scale('K');
             }
 
             /// <summary>Nothing to release.</summary>

@@ -13,26 +13,26 @@ namespace IXRANEX.Managed
         {
         }
 
-        public Vector(double x, double y, double z)
-            : base(x, y, z)
+        public Vector(double dX, double dY, double dZ)
+            : base(dX, dY, dZ)
         {
         }
 
-        /// <summary>Copy of the components of v.</summary>
-        public Vector(VectorBase v)
-            : base(v.X, v.Y, v.Z)
+        /// <summary>Copy of the components of vec.</summary>
+        public Vector(VectorBase vec)
+            : base(vec.X, vec.Y, vec.Z)
         {
         }
 
         /// <summary>Scales to length 1; a zero vector is left unchanged.</summary>
         public void MakeUnitVector()
         {
-            double len = Math.Sqrt(X * X + Y * Y + Z * Z);
-            if (len == 0)
+            double dLength = Math.Sqrt(X * X + Y * Y + Z * Z);
+            if (dLength == 0)
                 return;
-            X /= len;
-            Y /= len;
-            Z /= len;
+            X /= dLength;
+            Y /= dLength;
+            Z /= dLength;
         }
 
         /// <summary>
@@ -41,31 +41,31 @@ namespace IXRANEX.Managed
         /// </summary>
         public VectorBase GetOrthoVector()
         {
-            double ax = Math.Abs(X), ay = Math.Abs(Y), az = Math.Abs(Z);
-            Vector axis;
-            if (ax <= ay && ax <= az)
-                axis = new Vector(1, 0, 0);
-            else if (ay <= az)
-                axis = new Vector(0, 1, 0);
+            double dAbsX = Math.Abs(X), dAbsY = Math.Abs(Y), dAbsZ = Math.Abs(Z);
+            Vector vecAxis;
+            if (dAbsX <= dAbsY && dAbsX <= dAbsZ)
+                vecAxis = new Vector(1, 0, 0);
+            else if (dAbsY <= dAbsZ)
+                vecAxis = new Vector(0, 1, 0);
             else
-                axis = new Vector(0, 0, 1);
+                vecAxis = new Vector(0, 0, 1);
 
-            Vector result = Cross(this, axis);
-            result.MakeUnitVector();
-            return result;
+            Vector vecResult = Cross(this, vecAxis);
+            vecResult.MakeUnitVector();
+            return vecResult;
         }
 
-        internal static double Dot(VectorBase a, VectorBase b)
+        internal static double Dot(VectorBase vecA, VectorBase vecB)
         {
-            return a.X * b.X + a.Y * b.Y + a.Z * b.Z;
+            return vecA.X * vecB.X + vecA.Y * vecB.Y + vecA.Z * vecB.Z;
         }
 
-        internal static Vector Cross(VectorBase a, VectorBase b)
+        internal static Vector Cross(VectorBase vecA, VectorBase vecB)
         {
             return new Vector(
-                a.Y * b.Z - a.Z * b.Y,
-                a.Z * b.X - a.X * b.Z,
-                a.X * b.Y - a.Y * b.X);
+                vecA.Y * vecB.Z - vecA.Z * vecB.Y,
+                vecA.Z * vecB.X - vecA.X * vecB.Z,
+                vecA.X * vecB.Y - vecA.Y * vecB.X);
         }
     }
 }

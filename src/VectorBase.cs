@@ -19,11 +19,11 @@ namespace IXRANEX.Managed
         {
         }
 
-        protected VectorBase(double x, double y, double z)
+        protected VectorBase(double dX, double dY, double dZ)
         {
-            m_dX = x;
-            m_dY = y;
-            m_dZ = z;
+            m_dX = dX;
+            m_dY = dY;
+            m_dZ = dZ;
         }
 
         public virtual double X
@@ -45,69 +45,69 @@ namespace IXRANEX.Managed
         }
 
         /// <summary>Component by axis; Origin is not a component.</summary>
-        public double this[Coordinate c]
+        public double this[Coordinate coord]
         {
             get
             {
-                switch (c)
+                switch (coord)
                 {
                     case Coordinate.X: return X;
                     case Coordinate.Y: return Y;
                     case Coordinate.Z: return Z;
-                    default: throw new ArgumentOutOfRangeException("c");
+                    default: throw new ArgumentOutOfRangeException("coord");
                 }
             }
         }
 
-        public static VectorBase operator *(VectorBase v, double d)
+        public static VectorBase operator *(VectorBase vec, double dFactor)
         {
-            return new Vector(v.X * d, v.Y * d, v.Z * d);
+            return new Vector(vec.X * dFactor, vec.Y * dFactor, vec.Z * dFactor);
         }
 
         /// <summary>Rotation, row vector: v * R.</summary>
-        public static VectorBase operator *(VectorBase v, OMatrix m)
+        public static VectorBase operator *(VectorBase vec, OMatrix mat)
         {
-            double[] r = m.m_arr;
+            double[] arValues = mat.m_arr;
             return new Vector(
-                v.X * r[0] + v.Y * r[3] + v.Z * r[6],
-                v.X * r[1] + v.Y * r[4] + v.Z * r[7],
-                v.X * r[2] + v.Y * r[5] + v.Z * r[8]);
+                vec.X * arValues[0] + vec.Y * arValues[3] + vec.Z * arValues[6],
+                vec.X * arValues[1] + vec.Y * arValues[4] + vec.Z * arValues[7],
+                vec.X * arValues[2] + vec.Y * arValues[5] + vec.Z * arValues[8]);
         }
 
         /// <summary>Point transform: v * R + t.</summary>
-        public static VectorBase operator *(VectorBase v, TMatrix m)
+        public static VectorBase operator *(VectorBase vec, TMatrix mat)
         {
-            double[] r = m.m_arr;
+            double[] arValues = mat.m_arr;
             return new Vector(
-                v.X * r[0] + v.Y * r[3] + v.Z * r[6] + r[9],
-                v.X * r[1] + v.Y * r[4] + v.Z * r[7] + r[10],
-                v.X * r[2] + v.Y * r[5] + v.Z * r[8] + r[11]);
+                vec.X * arValues[0] + vec.Y * arValues[3] + vec.Z * arValues[6] + arValues[9],
+                vec.X * arValues[1] + vec.Y * arValues[4] + vec.Z * arValues[7] + arValues[10],
+                vec.X * arValues[2] + vec.Y * arValues[5] + vec.Z * arValues[8] + arValues[11]);
         }
 
-        public static VectorBase operator +(VectorBase a, VectorBase b)
+        public static VectorBase operator +(VectorBase vecA, VectorBase vecB)
         {
-            return new Vector(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+            return new Vector(vecA.X + vecB.X, vecA.Y + vecB.Y, vecA.Z + vecB.Z);
         }
 
         /// <summary>Value comparison with a small tolerance; null-safe.</summary>
-        public static bool operator ==(VectorBase a, VectorBase b)
+        public static bool operator ==(VectorBase vecA, VectorBase vecB)
         {
-            if (ReferenceEquals(a, b))
+            if (ReferenceEquals(vecA, vecB))
                 return true;
-            if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
+            if (ReferenceEquals(vecA, null) || ReferenceEquals(vecB, null))
                 return false;
-            return NearlyEqual(a.X, b.X) && NearlyEqual(a.Y, b.Y) && NearlyEqual(a.Z, b.Z);
+            return NearlyEqual(vecA.X, vecB.X) && NearlyEqual(vecA.Y, vecB.Y) && NearlyEqual(vecA.Z, vecB.Z);
         }
 
-        public static bool operator !=(VectorBase a, VectorBase b)
+        public static bool operator !=(VectorBase vecA, VectorBase vecB)
         {
-            return !(a == b);
+            return !(vecA == vecB);
         }
 
         public override bool Equals(object obj)
         {
-            VectorBase v = obj as VectorBase;
-            return !ReferenceEquals(v, null) && this == v;
+            VectorBase vec = obj as VectorBase;
+            return !ReferenceEquals(vec, null) && this == vec;
         }
 
         /// <summary>Constant, since equality uses a tolerance.</summary>
@@ -122,10 +122,10 @@ namespace IXRANEX.Managed
             return X.ToString() + ", " + Y.ToString() + ", " + Z.ToString();
         }
 
-        internal static bool NearlyEqual(double a, double b)
+        internal static bool NearlyEqual(double dA, double dB)
         {
-            double scale = Math.Max(1.0, Math.Max(Math.Abs(a), Math.Abs(b)));
-            return Math.Abs(a - b) <= Tolerance * scale;
+            double dScale = Math.Max(1.0, Math.Max(Math.Abs(dA), Math.Abs(dB)));
+            return Math.Abs(dA - dB) <= Tolerance * dScale;
         }
     }
 }

@@ -135,17 +135,17 @@ namespace IXRANEX.Managed.History
 			UndoRedoSerializeContext context = Capture(m_target, out arState);
 			bool bInDocument = m_target.Owner == m_doc;
 			NotifyReason reason;
-			object value = Value(m_target, out reason);
+			object obValue = Value(m_target, out reason);
 
 			foreach (ILinkBase link in m_target.m_links.ToArray())
 			{
 				link.ClearBeforeDeserialize();
 				link.Target = null;
 			}
-			MemberInfo[] members = FormatterServices.GetSerializableMembers(m_target.GetType());
+			MemberInfo[] arMembers = FormatterServices.GetSerializableMembers(m_target.GetType());
 			ObjectEventCore core = m_target.m_core;
 			LinkContainer owner = m_target.Owner;
-			FormatterServices.PopulateObjectMembers(m_target, members, FormatterServices.GetObjectData(image, members));
+			FormatterServices.PopulateObjectMembers(m_target, arMembers, FormatterServices.GetObjectData(image, arMembers));
 			m_target.m_core = core;
 			m_target.SetOwner(owner);
 			foreach (ILinkBase link in m_target.m_links)
@@ -164,8 +164,7 @@ namespace IXRANEX.Managed.History
 			m_bInDocument = bInDocument;
 			if (null != ob)
 				ob.FixUp((ObjectBase)Read(arState, context));
-			NotifyReason reasonNow;
-			if (!Equals(value, Value(m_target, out reasonNow)))
+			if (!Equals(obValue, Value(m_target, out reason)))
 				m_target.raise_OnUpdate(m_target, new LinkEventArgs(reason));
 		}
 

@@ -7,12 +7,12 @@ namespace IXRANEX.Managed.Properties
     /// </summary>
     public static class Resources
     {
-        private static readonly ResourceManager s_resourceManager =
+        private static readonly ResourceManager g_resourceManager =
             new ResourceManager("IXRANEX.Managed.Properties.Resources", typeof(Resources).Assembly);
 
         internal static ResourceManager ResourceManager
         {
-            get { return s_resourceManager; }
+            get { return g_resourceManager; }
         }
 
         /// <summary>
@@ -20,7 +20,7 @@ namespace IXRANEX.Managed.Properties
         /// </summary>
         public static string SIG_DV
         {
-            get { return s_resourceManager.GetString("SIG_DV"); }
+            get { return g_resourceManager.GetString("SIG_DV"); }
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace IXRANEX.Managed.Properties
         /// </summary>
         public static string SIG_MATERIAL
         {
-            get { return s_resourceManager.GetString("SIG_MATERIAL"); }
+            get { return g_resourceManager.GetString("SIG_MATERIAL"); }
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace IXRANEX.Managed.Properties
         /// </summary>
         public static string SIG_PLASIC
         {
-            get { return s_resourceManager.GetString("SIG_PLASIC"); }
+            get { return g_resourceManager.GetString("SIG_PLASIC"); }
         }
     }
 }

@@ -7,7 +7,7 @@ namespace IXRANEX.Managed.License
     /// </summary>
     public static class CheckLicenseManager
     {
-        private static string s_strToolkitInfoPath;
+        private static string g_strToolkitInfoPath;
 
         /// <summary>
         /// Path of the toolkit-info file. Defaults to "ToolkitInfo.xml" next to this library;
@@ -17,14 +17,14 @@ namespace IXRANEX.Managed.License
         {
             get
             {
-                if (s_strToolkitInfoPath != null)
+                if (g_strToolkitInfoPath != null)
                 {
-                    return s_strToolkitInfoPath;
+                    return g_strToolkitInfoPath;
                 }
                 string strDir = System.IO.Path.GetDirectoryName(typeof(CheckLicenseManager).Assembly.Location);
                 return System.IO.Path.Combine(strDir ?? string.Empty, "ToolkitInfo.xml");
             }
-            set { s_strToolkitInfoPath = value; }
+            set { g_strToolkitInfoPath = value; }
         }
 
         public static string GetToolkitInfoPath()

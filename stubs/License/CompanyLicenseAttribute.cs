@@ -19,9 +19,9 @@ namespace IXRANEX.Managed.License
 
         private readonly string m_strName;
 
-        public CompanyLicenseAttribute(string name)
+        public CompanyLicenseAttribute(string strName)
         {
-            m_strName = name;
+            m_strName = strName;
         }
 
         /// <summary>

@@ -20,15 +20,15 @@ namespace IXRANEX.Managed.License
         /// </summary>
         public static ILicense GetLicenseFromType(Type type)
         {
-            object[] attrs = type.GetCustomAttributes(typeof(CompanyLicenseAttribute), true);
-            if (attrs.Length > 0)
+            object[] arAttrs = type.GetCustomAttributes(typeof(CompanyLicenseAttribute), true);
+            if (arAttrs.Length > 0)
             {
-                return (ILicense)attrs[0];
+                return (ILicense)arAttrs[0];
             }
-            attrs = type.GetCustomAttributes(typeof(OpenLicenseAttribute), true);
-            if (attrs.Length > 0)
+            arAttrs = type.GetCustomAttributes(typeof(OpenLicenseAttribute), true);
+            if (arAttrs.Length > 0)
             {
-                return (ILicense)attrs[0];
+                return (ILicense)arAttrs[0];
             }
             return new OpenLicenseAttribute(LicenseType.RUNTIME);
         }
