@@ -524,7 +524,7 @@ namespace IXRANEX.Managed
                 {
                     if (typeof(UndoRedoSerializeContext).IsInstanceOfType(context.Context))
                     {
-                        nuint nKey = (nuint)info.GetValue("key", typeof(nuint));
+                        nuint nKey = (nuint)info.GetUInt64("key");
                         // A key of zero means no property was linked when the state was saved, so
                         // the link stays empty.
                         if (UIntPtr.Zero != nKey)
@@ -547,7 +547,7 @@ namespace IXRANEX.Managed
                 {
                     if (typeof(UndoRedoSerializeContext).IsInstanceOfType(context.Context))
                     {
-                        nuint nKey = (nuint)info.GetValue("key", typeof(nuint));
+                        nuint nKey = (nuint)info.GetUInt64("key");
                         if (UIntPtr.Zero != nKey)
                             m_obj = ((ObjectBase)ObjectBase.GetObjectByKey(nKey)).UntypedEventCore;
                     }
@@ -578,7 +578,7 @@ namespace IXRANEX.Managed
                         ObjectBase obj = Object as ObjectBase;
                         if (null != obj)
                             nKey = obj.Key;
-                        info.AddValue("key", (object)nKey);
+                        info.AddValue("key", (ulong)nKey);
                     }
                     else
                     {
@@ -596,7 +596,7 @@ namespace IXRANEX.Managed
                         ObjectBase obj = Object as ObjectBase;
                         if (null != obj)
                             nKey = obj.Key;
-                        info.AddValue("key", (object)nKey);
+                        info.AddValue("key", (ulong)nKey);
                     }
                     else
                     {

@@ -166,6 +166,20 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
+		public void UndoOfAnEntityKeepsItsEmbeddedProperty()
+		{
+			Document3D doc = new Document3D();
+			Part part = new Part("A");
+			InlineProp prop = part.Property;
+			doc.Add(part);
+			part.Name = "B";
+			doc.HistoryManager.Undo();
+			Assert.Equal("A", part.Name);
+			Assert.Same(prop, part.Property);
+			Assert.Same(doc, prop.Document);
+		}
+
+		[Fact]
 		public void PropertyFileKeepsItsUnit()
 		{
 			string strDir = NewDir("u");
