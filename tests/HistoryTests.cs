@@ -350,5 +350,25 @@ namespace IXRANEX.Managed.Tests
 			span.Variable.Value = 4;
 			Assert.Equal(4.0, p.X);
 		}
+
+		[Fact]
+		public void UndoGivesBackAnEmptyComment()
+		{
+			Document3D doc = new Document3D();
+			Entity<InlineProp> b = new Tests.Part("B1");
+			DesignVariable dv = new DesignVariable("Dc");
+			doc.Add(b);
+			doc.Add(dv);
+			b.Comment = "c1";
+			dv.Comment = "n";
+			doc.HistoryManager.Undo();
+			doc.HistoryManager.Undo();
+			Assert.Null(b.Comment);
+			Assert.Null(dv.Comment);
+			doc.HistoryManager.Redo();
+			doc.HistoryManager.Redo();
+			Assert.Equal("c1", b.Comment);
+			Assert.Equal("n", dv.Comment);
+		}
 	}
 }

@@ -166,6 +166,15 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
+		public void TextOfAnotherPropertyTypeIsNotReadIn()
+		{
+			MyDoc d = MyDoc.Make();
+			d.Property.Note = "kept";
+			d.Load(new StringReader("<OtherProp><Property><Note>x</Note></Property></OtherProp>"));
+			Assert.Equal("kept", d.Property.Note);
+		}
+
+		[Fact]
 		public void UndoOfAnEntityKeepsItsEmbeddedProperty()
 		{
 			Document3D doc = new Document3D();

@@ -145,7 +145,9 @@ namespace IXRANEX.Managed.History
 			MemberInfo[] arMembers = FormatterServices.GetSerializableMembers(m_target.GetType());
 			ObjectEventCore core = m_target.m_core;
 			LinkContainer owner = m_target.Owner;
-			FormatterServices.PopulateObjectMembers(m_target, arMembers, FormatterServices.GetObjectData(image, arMembers));
+			object[] arData = FormatterServices.GetObjectData(image, arMembers);
+			for (int i = 0; i < arMembers.Length; i++)
+				((FieldInfo)arMembers[i]).SetValue(m_target, arData[i]);
 			m_target.m_core = core;
 			m_target.SetOwner(owner);
 			foreach (ILinkBase link in m_target.m_links)

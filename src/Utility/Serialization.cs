@@ -78,6 +78,8 @@ namespace IXRANEX.Managed.Utility
 			XmlDocument dom = new XmlDocument();
 			dom.XmlResolver = null;
 			dom.Load(reader);
+			if (dom.DocumentElement.Name != strElementName)
+				throw new InvalidOperationException("<" + dom.DocumentElement.Name + "> is not <" + strElementName + ">.");
 			return (ObjectBase)ReadElement(dom.DocumentElement, ob, ob.GetType());
 		}
 
