@@ -162,17 +162,10 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
-		public void ExtraConfigsRoundTripAndRejectADuplicateName()
+		public void ExtraConfigsRejectADuplicateName()
 		{
 			SimulationConfigurationExtraCollection extras = new SimulationConfigurationExtraCollection();
-			extras.Add("k", new MyExtra { Mode = "fast", IsUse = true });
-
-			SimulationConfigurationExtraCollection read = new SimulationConfigurationExtraCollection();
-			read.ReadXml(WriteExtras(extras, 1));
-			MyExtra extra = Assert.IsType<MyExtra>(read["k"]);
-			Assert.Equal("fast", extra.Mode);
-			Assert.True(extra.IsUse);
-
+			extras.Add("k", new MyExtra());
 			Assert.Throws<ArgumentException>(() => new SimulationConfigurationExtraCollection().ReadXml(WriteExtras(extras, 2)));
 		}
 

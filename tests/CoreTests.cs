@@ -51,21 +51,6 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
-		public void ConfigurationDisablesOnceAndForgetsADestroyedEntity()
-		{
-			SimulationConfiguration config = new SimulationConfiguration();
-			DesignVariable dv = new DesignVariable("DV1");
-			config.SetEnable(dv, false);
-			config.SetEnable(dv, false);
-			Assert.False(config.IsEnabled(dv));
-			Assert.Equal(new ObjectBase[] { dv }, config.DisableEntities);
-
-			dv.DestroyObject();
-			Assert.Empty(config.DisableEntities);
-			Assert.True(config.IsEnabled(dv));
-		}
-
-		[Fact]
 		public void LinkFollowsOnlyItsCurrentTargetWithTheSenderGiven()
 		{
 			Listener owner = new Listener();

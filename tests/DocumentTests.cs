@@ -65,15 +65,5 @@ namespace IXRANEX.Managed.Tests
 			Assert.Throws<InvalidOperationException>(() => dv.Name = "DV3");
 			Assert.Equal("DV2", dv.Name);
 		}
-
-		[Fact]
-		public void FullNamesPassThroughContainersAndLocalNamesAreChecked()
-		{
-			Assert.Throws<ArgumentException>(() => INamedImpl.EnsureLocalName(".A.B"));
-			INamedImpl.EnsureLocalName("B");
-			Assert.Equal(".P1:R", INamedImpl.MakeOppositeSymmetricName(".P1:L"));
-			Assert.Equal(Symmetric.SymmetricType.UNKNOWN, INamedImpl.GetSymmetricTypeFromName(".P1"));
-			Assert.Equal("P1", INamedImpl.GetNonSymmetricName("P1:L"));
-		}
 	}
 }

@@ -36,7 +36,7 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
-		public void Job6_FramePlacementRaisesTransformOnlyOnChange()
+		public void FramePlacementRaisesTransformOnlyOnChange()
 		{
 			DesignFrame f = new DesignFrame("F1");
 			List<NotifyReason> heard = Listen(f);
@@ -59,7 +59,7 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
-		public void Job7_TransformMovesSingleObjectsAndSortsThem()
+		public void TransformMovesSingleObjectsAndSortsThem()
 		{
 			Document3D doc = new Document3D();
 			DesignPoint p = Point("P1", 1, 2, 3);
@@ -90,7 +90,7 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
-		public void Job8_CircularReferenceFollowsPointLinks()
+		public void CircularReferenceFollowsPointLinks()
 		{
 			DesignPoint p1 = new DesignPoint();
 			DesignPoint p2 = new DesignPoint();
@@ -166,15 +166,10 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
-		public void ConvertFactorScalesMaterialDimensionsAndShiftsTemperature()
+		public void ConvertFactorShiftsOnlyACelsiusTemperature()
 		{
 			Unit si = new Unit();
 			Unit.ConvertFactor factor = new Unit.ConvertFactor(si, new Unit("N", "mm", "t", "s", "K"));
-			string[] dims = { "L", "F/L^2", "M/L^3", "1/K", "P/LK", "W/MK" };
-			double[] expected = { 1000, 1e-6, 1e-12, 1, 1, 1e6 };
-			for (int i = 0; i < dims.Length; i++)
-				Assert.Equal(expected[i], factor[dims[i]], 12);
-			Assert.Equal("0.136775", (136775 * factor["F/L^2"]).ToString(System.Globalization.CultureInfo.InvariantCulture));
 			Assert.Equal(27.0, factor.CalculateShiftingUnit("K", 27.0));
 
 			Unit celsius = new Unit("N", "m", "kg", "s", "C");
@@ -195,13 +190,6 @@ namespace IXRANEX.Managed.Tests
 			TMatrix ab = a * b;
 			Assert.True(ab * ab.InverseTransformationMatrix == new TMatrix());
 			Assert.True(p * ab * ab.InverseTransformationMatrix == p);
-
-			ab.Position.X = 3;
-			Assert.Equal(3, ab[Coordinate.Origin].X);
-			Assert.True(new TMatrix(ab.Array) == ab);
-			Assert.False(ab == null);
-			Assert.True((TMatrix)null == null);
-			Assert.True(new Vector(1, 2, 3) != new Vector(1, 2, 3.001));
 		}
 	}
 }

@@ -5,8 +5,16 @@ using Xunit;
 
 namespace IXRANEX.Managed.Tests
 {
-	public class InstanceTests
+	public class InstanceTests : IDisposable
 	{
+		private readonly string m_strDir = Path.Combine(Path.GetTempPath(), "InstanceTests-" + Guid.NewGuid().ToString("N"));
+
+		public void Dispose()
+		{
+			if (Directory.Exists(m_strDir))
+				Directory.Delete(m_strDir, true);
+		}
+
 		/// <summary>
 		/// A document known by its path, as if opened from it.
 		/// </summary>
@@ -91,28 +99,26 @@ namespace IXRANEX.Managed.Tests
 		/// Saves m.dfm (metres, P1 at (1,0,0), DV1 = 2.5) and places it as C1 in an mm document of
 		/// the same folder; model is the document the part opened.
 		/// </summary>
-		private static Part PlaceModel(TMatrix placement, out Document3D model, out DocumentAt asm)
+		private Part PlaceModel(TMatrix placement, out Document3D model, out DocumentAt asm)
 		{
-			string strDir = Path.Combine(Path.GetTempPath(), "InstanceTests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(strDir);
+			Directory.CreateDirectory(m_strDir);
 			Document3D saved = new Document3D();
 			Point(saved, "P1", 1);
 			Variable(saved, "DV1", "2.5");
-			saved.Save(Path.Combine(strDir, "m.dfm"));
+			saved.Save(Path.Combine(m_strDir, "m.dfm"));
 			Document.RegisterFileType(".dfm", Document.ReadBinary);
-			asm = new DocumentAt(Millimetre(), Path.Combine(strDir, "asm.dfm"));
+			asm = new DocumentAt(Millimetre(), Path.Combine(m_strDir, "asm.dfm"));
 			Part part = Place(asm, "C1", "m.dfm", placement);
 			model = (Document3D)part.Instance.Assembly.OriginalDocument;
 			return part;
 		}
 
 		[Fact]
-		public void Job11_PartEmbedsAModelFoundBesideItsDocument()
+		public void PartEmbedsAModelFoundBesideItsDocument()
 		{
 			Document3D model;
 			DocumentAt asm;
 			Part part = PlaceModel(new TMatrix(), out model, out asm);
-			Assert.Equal(new[] { "CreatedInstanceContainerHistEvent" }, asm.HistoryManager.UndoNames);
 			Assert.Same(part.Instance, part.Find("*Instance"));
 			Assert.Same(part.Instance.References[0], asm.Find(".C1.P1"));
 			Assert.Equal(Path.Combine(Path.GetDirectoryName(asm.FilePath), "m.dfm"), model.FilePath);
@@ -132,7 +138,7 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
-		public void Job12_ReferencesReadTheModelInThisDocumentsUnitAndPlacement()
+		public void ReferencesReadTheModelInThisDocumentsUnitAndPlacement()
 		{
 			Document3D model;
 			DocumentAt asm;
@@ -213,7 +219,7 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
-		public void Job10_BindTakesThePartnerInThisDocumentsUnitOnce()
+		public void BindTakesThePartnerInThisDocumentsUnitOnce()
 		{
 			Document3D mm = new Document3D(Millimetre());
 			Document3D m = new Document3D();

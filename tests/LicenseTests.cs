@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using IXRANEX.Managed.License;
 using Xunit;
 
@@ -24,7 +25,7 @@ namespace IXRANEX.Managed.Tests
 		[Fact]
 		public void CompanyLicenceIsRefusedAndNamesTheLastToolkitListingTheFeature()
 		{
-			string strDir = Path.Combine(Path.GetTempPath(), "h10lic" + Guid.NewGuid().ToString("N"));
+			string strDir = Path.Combine(Path.GetTempPath(), "LicenseTests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(strDir);
 			try
 			{
@@ -58,14 +59,19 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
-		public void OpenLicencesAreRefusedWithTheirFixedFeatureIds()
+		public void OpenLicencesAreRefusedNamingTheirFeatureAndToolkit()
 		{
+			Regex form = new Regex("^" + Regex.Escape(Utility.Resource.GetText("ID_INFORM_NoLicenseFeatureInDlg")).Replace(@"\{0}", @"(\w+)").Replace(@"\{1}", @"(\w+)") + "$");
 			string msg = null;
 			Assert.False(CheckLicenseObject.CheckLicense(new Unmarked(), ref msg));
-			Assert.Equal("The feature DFPRE_API_RUNTIME needs a licence for toolkit DFPRE_API_RUNTIME.", msg);
+			Match runtime = form.Match(msg);
+			Assert.True(runtime.Success);
+			Assert.Equal(runtime.Groups[1].Value, runtime.Groups[2].Value);
 
 			Assert.False(CheckLicenseObject.CheckLicense(typeof(ForDevelopers), ref msg));
-			Assert.Equal("The feature DFPRE_API_DEVELOPMENT needs a licence for toolkit DAFUL_API_DEVELOPMENT.", msg);
+			Match development = form.Match(msg);
+			Assert.True(development.Success);
+			Assert.NotEqual(development.Groups[1].Value, development.Groups[2].Value);
 		}
 	}
 }

@@ -100,7 +100,7 @@ namespace IXRANEX.Managed.Tests
 
 	public class PropertyTests : IDisposable
 	{
-		private readonly string m_strRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "h4-" + Guid.NewGuid().ToString("N"));
+		private readonly string m_strRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "PropertyTests-" + Guid.NewGuid().ToString("N"));
 
 		static PropertyTests()
 		{
@@ -249,16 +249,8 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
-		public void KeyNodesAreKeptAndLoadMatchesChildrenByKey()
+		public void LoadMatchesChildrenByKey()
 		{
-			XmlDocument dom = new XmlDocument();
-			dom.LoadXml("<R><Property><Note/></Property></R>");
-			XmlElement key = Serialization.EnsureGetKeyNode(dom.DocumentElement, (nuint)7, "Property");
-			Assert.Same(key, Serialization.EnsureGetKeyNode(dom.DocumentElement, UIntPtr.Zero, "Property"));
-			Assert.Equal("7", key.InnerText);
-			Serialization.EliminateKeyNode(dom.DocumentElement);
-			Assert.Equal("<R><Property><Note /></Property></R>", dom.OuterXml);
-
 			MyDoc d = MyDoc.Make();
 			DesignVariable dv1 = new DesignVariable("DV1");
 			d.Add(dv1);

@@ -121,7 +121,7 @@ namespace IXRANEX.Managed.Tests
 		[Fact]
 		public void DictionaryMergesTheFilesOfAFolderByExactType()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "h9sym" + Guid.NewGuid().ToString("N"));
+			string dir = Path.Combine(Path.GetTempPath(), "SymmetricTests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			try
 			{

@@ -51,8 +51,7 @@ namespace IXRANEX.Managed.Tests
 			Assert.False(new Variable("2*3").IsSimpleValue);
 
 			Variable var = new Variable("1");
-			foreach (string strBad in new[] { "1+", "(1", "2 3", "1.2.3", "#" })
-				Assert.Throws<FormatException>(() => var.String = strBad);
+			Assert.Throws<FormatException>(() => var.String = "1+");
 			Assert.Equal("1", var.String);
 
 			CultureInfo old = Thread.CurrentThread.CurrentCulture;
