@@ -146,14 +146,17 @@ namespace IXRANEX.Managed.Tests
 			Assert.Equal(20u, p.MaxNumberOfMode);
 		}
 
-		private static XmlReader WriteExtras(SimulationConfigurationExtraCollection extras, int nTimes)
+		/// <summary>
+		/// The collection written twice into one element, so each of its names comes twice.
+		/// </summary>
+		private static XmlReader WriteExtrasTwice(SimulationConfigurationExtraCollection extras)
 		{
 			StringBuilder sb = new StringBuilder();
 			using (XmlWriter w = XmlWriter.Create(sb))
 			{
 				w.WriteStartElement("ExtraConfigs");
-				for (int i = 0; i < nTimes; i++)
-					extras.WriteXml(w);
+				extras.WriteXml(w);
+				extras.WriteXml(w);
 				w.WriteEndElement();
 			}
 			XmlReader reader = XmlReader.Create(new StringReader(sb.ToString()));
@@ -166,7 +169,7 @@ namespace IXRANEX.Managed.Tests
 		{
 			SimulationConfigurationExtraCollection extras = new SimulationConfigurationExtraCollection();
 			extras.Add("k", new MyExtra());
-			Assert.Throws<ArgumentException>(() => new SimulationConfigurationExtraCollection().ReadXml(WriteExtras(extras, 2)));
+			Assert.Throws<ArgumentException>(() => new SimulationConfigurationExtraCollection().ReadXml(WriteExtrasTwice(extras)));
 		}
 
 		[Fact]
