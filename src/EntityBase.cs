@@ -653,7 +653,7 @@ namespace IXRANEX.Managed
                     }
                     else
                     {
-                        if (null != ((ObjectBase)m_objLinkOwner).Document)
+                        if (null != ((ObjectBase)m_objLinkOwner).Document && null != ((IFileProperty)obBase.UntypedProperty).PropertyDocument)
                             ((IFileProperty)obBase.UntypedProperty).PropertyDocument.RemoveReferenceDocument(((ObjectBase)m_objLinkOwner).Document);
                     }
                 }
@@ -681,7 +681,7 @@ namespace IXRANEX.Managed
                     }
                     else
                     {
-                        if (null != ((ObjectBase)m_objLinkOwner).Document)
+                        if (null != ((ObjectBase)m_objLinkOwner).Document && null != ((IFileProperty)obBase.UntypedProperty).PropertyDocument)
                             ((IFileProperty)obBase.UntypedProperty).PropertyDocument.AddReferenceDocument(((ObjectBase)m_objLinkOwner).Document);
                     }
                 }

@@ -249,6 +249,35 @@ namespace IXRANEX.Managed.Tests
 		}
 
 		[Fact]
+		public void EntityInTheModelTakesItsPropertyFileAndUndoesIt()
+		{
+			Document3D doc = new Document3D();
+			Body b = new Body("F1");
+			MyProp own = b.Property;
+			doc.Add(b);
+			b.Comment = "c1";
+			doc.HistoryManager.Undo();
+			Assert.Null(b.Comment);
+			doc.HistoryManager.Redo();
+			Assert.Equal("c1", b.Comment);
+
+			string strDir = NewDir("f");
+			MyDoc pd = SavedPropertyDocument(strDir, "file");
+			b.Property = pd.Property;
+			Assert.False(pd.CanClose);
+			doc.HistoryManager.Undo();
+			Assert.Same(own, b.Property);
+			Assert.True(pd.CanClose);
+			doc.HistoryManager.Redo();
+			Assert.Same(pd.Property, b.Property);
+			Assert.False(pd.CanClose);
+
+			doc.Save(System.IO.Path.Combine(strDir, "f.model"));
+			Document3D doc2 = (Document3D)Document.Open(System.IO.Path.Combine(strDir, "f.model"), false);
+			Assert.Same(pd.Property, ((Body)doc2.FindLocal("F1")).Property);
+		}
+
+		[Fact]
 		public void LoadMatchesChildrenByKey()
 		{
 			MyDoc d = MyDoc.Make();
