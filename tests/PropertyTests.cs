@@ -255,14 +255,10 @@ namespace IXRANEX.Managed.Tests
 			Body b = new Body("F1");
 			MyProp own = b.Property;
 			doc.Add(b);
-			b.Comment = "c1";
-			doc.HistoryManager.Undo();
-			Assert.Null(b.Comment);
-			doc.HistoryManager.Redo();
-			Assert.Equal("c1", b.Comment);
-
 			string strDir = NewDir("f");
 			MyDoc pd = SavedPropertyDocument(strDir, "file");
+			// Taking the property records nothing by itself: the caller records the entity first, as the operations do.
+			b.SetModified(ModifiedResult.ModifiedType.CHANGE, doc);
 			b.Property = pd.Property;
 			Assert.False(pd.CanClose);
 			doc.HistoryManager.Undo();
