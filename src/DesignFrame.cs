@@ -462,9 +462,9 @@ namespace IXRANEX.Managed
 			VectorBase vecDirectionX = matTemporary[Coordinate.X];
 
 			writer.WriteStartElement("Transformation");
-			// The written element is marked as parameterized, and ReadTemplateImpl returns without
+			// A parameterized transformation is marked so, and ReadTemplateImpl returns without
 			// reading when it finds that flag set to true.
-			writer.WriteAttributeString("parameterized", true.ToString());
+			writer.WriteAttributeString("parameterized", Transformation.IsParameterized.ToString());
 			writer.WriteElementString("Position", vecPosition.ToString());
 			writer.WriteElementString("Z", vecDirectionZ.ToString());
 			writer.WriteElementString("X", vecDirectionX.ToString());
@@ -497,10 +497,12 @@ namespace IXRANEX.Managed
 				readertype.ReadToDescendant("Position");
 				string strPosition = readertype.ReadElementString();
 
-				readertype.ReadToNextSibling("Z");
+				// ReadElementString leaves the reader on the next element, or on the whitespace
+				// before it.
+				readertype.MoveToContent();
 				string strDirectionZ = readertype.ReadElementString();
 
-				readertype.ReadToNextSibling("X");
+				readertype.MoveToContent();
 				string strDirectionX = readertype.ReadElementString();
 
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Collections.Generic;
@@ -242,7 +243,8 @@ namespace IXRANEX.Managed
 			writer.WriteStartElement("Value");
             {
                 // write attributes
-                writer.WriteAttributeString("value", Value.ToString());
+                // The number is written round-trip and culture-independent, as it is read.
+                writer.WriteAttributeString("value", Value.ToString("R", CultureInfo.InvariantCulture));
                 // バリューオブジェクトの場合は式を含めない
                 if (!Variable.IsSimpleValue)
                 {
@@ -263,7 +265,7 @@ namespace IXRANEX.Managed
 				r.ReadToDescendant("Value");
 
 				r.MoveToAttribute("value");
-				Double dValue = Convert.ToDouble(r.Value);
+				Double dValue = Convert.ToDouble(r.Value, CultureInfo.InvariantCulture);
 
 				// An expression string in the template takes precedence over the numeric value.
 				if (r.MoveToAttribute("string"))

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace IXRANEX.Managed
 {
@@ -116,10 +117,10 @@ namespace IXRANEX.Managed
             return 0;
         }
 
-        /// <summary>"x, y, z" in the current culture; split on ", " to read it back.</summary>
+        /// <summary>"x, y, z", round-trip and culture-independent; split on ", " to read it back.</summary>
         public override string ToString()
         {
-            return X.ToString() + ", " + Y.ToString() + ", " + Z.ToString();
+            return X.ToString("R", CultureInfo.InvariantCulture) + ", " + Y.ToString("R", CultureInfo.InvariantCulture) + ", " + Z.ToString("R", CultureInfo.InvariantCulture);
         }
 
         internal static bool NearlyEqual(double dA, double dB)

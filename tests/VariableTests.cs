@@ -156,19 +156,36 @@ namespace IXRANEX.Managed.Tests
 			Assert.True(((ITemplateObject)b).SkipToUpdateSymmetric());
 			Assert.Null(DesignSubEntity.g_dicUpdatedDesignSubEntity);
 
+			// Templates written where the decimal separator is a comma read back here in full.
 			DesignPoint p = new DesignPoint("P");
-			p.Point = new PointExpression(1, 2, 3);
+			p.Point = new PointExpression(1.5, 2, 3);
+			DesignVariable c = AddDV(doc, "C", 0.1 + 0.2);
+			string strPoint;
+			CultureInfo old = Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				strPoint = Write(p);
+				strXml = Write(c);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = old;
+			}
 			DesignPoint q = new DesignPoint("Q");
-			Read(q, Write(p));
-			Assert.Equal(new Vector(1, 2, 3), q.Position);
+			Read(q, strPoint);
+			Assert.Equal(new Vector(1.5, 2, 3), q.Position);
+			Read(b, strXml);
+			Assert.Equal(0.1 + 0.2, b.Value);
 
 			DesignFrame f = new DesignFrame("F");
-			f.Transformation = new TransformMatrix(new TMatrix(new double[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, 1, 0, 0 }));
+			f.Transformation = new TransformMatrix(new TMatrix(new double[] { 0, 1, 0, -1, 0, 0, 0, 0, 1, 1, 0, 0 }));
 			DesignFrame g = new DesignFrame("G");
 			strXml = Write(f);
-			Assert.Contains("parameterized=\"True\"", strXml);
+			Assert.Contains("parameterized=\"False\"", strXml);
 			Read(g, strXml);
-			Assert.Equal(new Vector(0, 0, 0), g.Position);
+			Assert.Equal(new Vector(1, 0, 0), g.Position);
+			Assert.Equal(f.Orientation, g.Orientation);
 		}
 	}
 }
