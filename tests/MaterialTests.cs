@@ -32,6 +32,9 @@ namespace IXRANEX.Managed.Tests
 			ogden.Initialize(factor);
 			Assert.Equal(3, ogden.CountOfContents);
 			Assert.Equal(-0.01, ogden[2].Mu.Value, 12);
+			Ortho ortho = new Ortho("O1");
+			ortho.Initialize(factor);
+			Assert.True(ortho.PoissonRatio1.Value * ortho.PoissonRatio2.Value < 1);
 		}
 
 		[Fact]
@@ -40,7 +43,7 @@ namespace IXRANEX.Managed.Tests
 			ISO iso = new ISO("S1");
 			iso.Initialize(null);
 			Assert.Equal("1.0", iso.YoungsModulus.String);
-			Assert.Equal(0.0605, iso.ThermalConductivity.Value, 12);
+			Assert.Equal(60.5, iso.ThermalConductivity.Value, 12);
 			iso.YoungsModulus.Value = 5;
 			iso.Initialize(ToMillimetreTonne());
 			Assert.Equal(5.0, iso.YoungsModulus.Value);
@@ -146,6 +149,23 @@ namespace IXRANEX.Managed.Tests
 			og2.Initialize(null);
 			VariableTests.Read(og2, VariableTests.Write(og));
 			Assert.Equal(0.0012, og2[1].Mu.Value, 12);
+			// A template of four terms gives four, one of two gives two.
+			og.ArrayContent = new[] { og[0], og[1], og[2], new Ogden.Contents() };
+			og[3].Mu.Value = 4;
+			VariableTests.Read(og2, VariableTests.Write(og));
+			Assert.Equal(4.0, og2[3].Mu.Value);
+			og.ArrayContent = new[] { og[0], og[1] };
+			VariableTests.Read(og2, VariableTests.Write(og));
+			Assert.Equal(2, og2.CountOfContents);
+
+			// A foam with no spline writes its template, and reading it keeps the spline.
+			Foam foam = new Foam("F1");
+			foam.Initialize(null);
+			Foam foam2 = new Foam("F2");
+			foam2.Initialize(null);
+			new Document3D().Add(foam2);
+			VariableTests.Read(foam2, VariableTests.Write(foam));
+			Assert.Null(foam2.Spline);
 		}
 
 		[Fact]

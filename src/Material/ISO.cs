@@ -97,9 +97,8 @@ namespace IXRANEX.Managed.Material
             }
             if (ThermalConductivity == null)
             {
-                // The null-factor fallback "60.5e-3" differs from the unscaled 60.5 restored in
-                // OnDeserialization.
-                ThermalConductivity = new Variable(factor == null ? "60.5e-3" : (60.5 * factor["P/LK"]).ToString());
+                // The null-factor fallback is the unscaled 60.5, as restored in OnDeserialization.
+                ThermalConductivity = new Variable(factor == null ? "60.5" : (60.5 * factor["P/LK"]).ToString());
             }
             if (SpecificHeat == null)
             {

@@ -546,10 +546,10 @@ namespace IXRANEX.Managed.Material
 
             global::IXRANEX.Managed.ITemplateObjectImpl.WriteVariable("YModulus", YModulus, writer, false);
             global::IXRANEX.Managed.ITemplateObjectImpl.WriteVariable("DampingRatio", DampingRatio, writer, false);
-            // Only the spline's full name is written; writing throws if no spline is set.
+            // Only the spline's full name is written; with no spline set it is empty.
             writer.WriteStartElement("Spline");
             global::IXRANEX.Managed.INamed spline = Spline as global::IXRANEX.Managed.INamed;
-            writer.WriteElementString("FullName", spline.FullName);
+            writer.WriteElementString("FullName", null == spline ? string.Empty : spline.FullName);
             writer.WriteEndElement();
             writer.WriteEndElement();
         }

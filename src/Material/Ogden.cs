@@ -156,13 +156,16 @@ namespace IXRANEX.Managed.Material
                 {
                     do
                     {
-                        // This index is not checked against the number of existing terms, so the
-                        // template must hold no more "Content" elements than this model already
-                        // has.
+                        // A template with more terms than this model has adds a term for each.
+                        if (this.CountOfContents == _index)
+                            this.m_ContentCollection.Add(new Contents());
                         this.ArrayContent[_index].ReadTemplate(_reader);
                         ++_index;
                     } while (_reader.ReadToNextSibling("Content"));
                 }
+                // Terms past the template's own are dropped, so the model has the template's terms.
+                if (_index < this.CountOfContents)
+                    this.ArrayContent = new List<Contents>(this.ArrayContent).GetRange(0, _index).ToArray();
             }
             finally
             {

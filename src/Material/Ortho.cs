@@ -75,9 +75,9 @@ namespace IXRANEX.Managed.Material
                     (0.1 * 1e6 * factor["F/L^2"]).ToString() : "1.0");
 
             if (null == PoissonRatio1)
-                PoissonRatio1 = new Variable("2.0");
+                PoissonRatio1 = new Variable("0.2");
             if (null == PoissonRatio2)
-                PoissonRatio2 = new Variable("1.0");
+                PoissonRatio2 = new Variable("0.1");
 
             if (null == DampingRatio)
                 DampingRatio = new Variable("0.001");
