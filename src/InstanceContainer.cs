@@ -693,14 +693,15 @@ namespace IXRANEX.Managed
 
 			#region -----IEventProvider Members-----
 			/// <summary>
-			/// Clears whichever side was destroyed, then tells listeners. To is checked first, so
-			/// when both sides are the same object only To is cleared. A bind request from the To
-			/// side goes up to the owning container.
+			/// Tells listeners while the destroyed side is still set, so the container can find it,
+			/// then clears whichever side was destroyed, To checked first. A bind request from the
+			/// To side goes up to the owning container.
 			/// </summary>
 			public override void LinkRequestUpdate(object objNotifier, LinkEventArgs arg)
 			{
 				if (arg.Reason == NotifyReason.LINK_DESTROY)
 				{
+					base.raise_OnUpdate(objNotifier, new LinkEventArgs(NotifyReason.LINK_DESTROY));
 					if (ToReference == objNotifier)
 					{
 						ToReference = null;
@@ -709,8 +710,6 @@ namespace IXRANEX.Managed
 					{
 						FromReference = null;
 					}
-
-					base.raise_OnUpdate(objNotifier, new LinkEventArgs(NotifyReason.LINK_DESTROY));
 				}
 				else if (ToReference == objNotifier && Owner != null && arg.Reason == NotifyReason.REQ_BIND)
 				{

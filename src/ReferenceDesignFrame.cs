@@ -102,9 +102,8 @@ namespace IXRANEX.Managed
                         double[] arr = ((IOrientation)Object).Orientation.Array;
                         OMatrix o = new OMatrix(arr);
 
-                        // OwnerInstance is not null-checked here, unlike in Value. A null owner
-                        // throws inside the try and yields null.
-                        TMatrix Ti = OwnerInstance.Transformation.TransformationMatrix;
+                        // With no owner instance the target's orientation is kept, as in Value.
+                        TMatrix Ti = null == OwnerInstance ? new TMatrix() : OwnerInstance.Transformation.TransformationMatrix;
                         if (null != Ti)
                         {
                             o = o * Ti.Orientation;

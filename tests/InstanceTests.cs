@@ -148,6 +148,11 @@ namespace IXRANEX.Managed.Tests
 			part.Instance.Transformation = new TransformMatrix(new TMatrix(new double[] { 0, 1, 0, -1, 0, 0, 0, 0, 1, 10, 0, 0 }));
 			Assert.True(rp.Position == new Vector(10, 1000, 0));
 			Assert.Equal(2.5, ((IVariable)part.Find("DV1")).Value);
+
+			// A reference outside any instance reads its target's orientation as it is.
+			DesignFrame f = new DesignFrame("F1");
+			f.Transformation = new TransformMatrix(new TMatrix(new double[] { 0, 1, 0, -1, 0, 0, 0, 0, 1, 0, 0, 0 }));
+			Assert.Equal(f.Orientation, new ReferenceDesignFrame(f).Orientation);
 		}
 
 		[Fact]
@@ -263,6 +268,12 @@ namespace IXRANEX.Managed.Tests
 			model.FindLocal("P1").DestroyObject();
 			Assert.Same(rdv, Assert.Single(part.InterfaceTables).FromReference);
 			rdv.DestroyObject();
+			Assert.Null(part.InterfaceTables);
+
+			// A From reference that the container hears of only through its table.
+			Reference other = (Reference)Place(asm, "C2", "m.dfm", new TMatrix()).Find("DV1");
+			part.InterfaceTables = new[] { new InstanceContainer.InterfaceTable(other, Variable(asm, "DV8", "0")) };
+			other.DestroyObject();
 			Assert.Null(part.InterfaceTables);
 		}
 	}
