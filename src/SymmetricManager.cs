@@ -727,8 +727,8 @@ namespace IXRANEX.Managed
 
         /// <summary>
         /// Outside the Symmetry file format, the original gets matT and the twin its inverse, with
-        /// two position components copied from matT per plane: ZX keeps X and Y, YZ keeps Y and Z,
-        /// XY keeps X and Z. In Symmetry format both members get matT. Nothing moves when the
+        /// the two in-plane position components copied from matT: ZX keeps Z and X, YZ keeps Y and
+        /// Z, XY keeps X and Y. In Symmetry format both members get matT. Nothing moves when the
         /// original is not ITransformable.
         /// </summary>
         void ITransformable.Transform(TMatrix matT)
@@ -740,7 +740,7 @@ namespace IXRANEX.Managed
                 if (sym_plane == (Plane)Plane.ZX)
                 {
                     matInverse.Position.X = matT.Position.X;
-                    matInverse.Position.Y = matT.Position.Y;
+                    matInverse.Position.Z = matT.Position.Z;
                 }
                 else if (sym_plane == (Plane)Plane.YZ)
                 {
@@ -750,7 +750,7 @@ namespace IXRANEX.Managed
                 else if (sym_plane == (Plane)Plane.XY)
                 {
                     matInverse.Position.X = matT.Position.X;
-                    matInverse.Position.Z = matT.Position.Z;
+                    matInverse.Position.Y = matT.Position.Y;
                 }
 
                 if ((SymmetricType)SymmetricType.LEFT == SymType)

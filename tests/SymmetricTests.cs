@@ -161,6 +161,18 @@ namespace IXRANEX.Managed.Tests
 			((ITransformable)m).Transform(Translation(10, 5, 2));
 			Assert.Equal(new Vector(11, 7, 5), left.Position);
 			Assert.Equal(new Vector(-11, 7, 5), right.Position);
+
+			// The twin of the other planes moves mirrored in the axis normal to its plane.
+			doc.SymmetricPlane = Plane.ZX;
+			SymmetricManager zx = new SymmetricManager(AddPoint(doc, "P3:L", 1, 2, 3), doc);
+			doc.Add(zx);
+			((ITransformable)zx).Transform(Translation(10, 5, 2));
+			Assert.Equal(new Vector(11, -7, 5), ((DesignPoint)zx.Right).Position);
+			doc.SymmetricPlane = Plane.XY;
+			SymmetricManager xy = new SymmetricManager(AddPoint(doc, "P4:L", 1, 2, 3), doc);
+			doc.Add(xy);
+			((ITransformable)xy).Transform(Translation(10, 5, 2));
+			Assert.Equal(new Vector(11, 7, -5), ((DesignPoint)xy.Right).Position);
 		}
 
 		[Fact]
