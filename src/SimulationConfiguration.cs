@@ -77,7 +77,7 @@ namespace IXRANEX.Managed
             get { return m_MeshFreeAnalysisLevelGroup; }
             set
             {
-                if (m_MeshFreeAnalysisLevelGroup == null)
+                if (value == null)
                     throw new Exception("The Analysis Level Group object is null.");
                 m_MeshFreeAnalysisLevelGroup = value;
             }
@@ -431,9 +431,8 @@ namespace IXRANEX.Managed
             SimulationConfiguration srcSimulationConfiguration = (SimulationConfiguration)xSerializer.Deserialize(stream);
             // The name is set after the copy, so the clone never keeps the source's name.
             srcSimulationConfiguration.Name = strName;
-            // The clone is given the same nodal-output list instance, so adding or removing
-            // entries shows up in both configurations.
-            srcSimulationConfiguration.m_lstNodalOutput = m_lstNodalOutput;
+            // The clone gets its own links to the same nodal-output entities.
+            srcSimulationConfiguration.m_lstNodalOutput = m_lstNodalOutput.ConvertAll(link => new Link<ObjectBase, None, Update, None>(srcSimulationConfiguration, link.Object));
 
             return srcSimulationConfiguration;
         }

@@ -245,9 +245,9 @@ namespace IXRANEX.Managed
             }
             set
             {
-                // The old link is null unless loaded from older data, so setting this property on
-                // a new object throws.
-                m_lnkEnableTarget.Object = value.Object;
+                // Older data names the target here; it goes to the current link, as
+                // OnDeserialization moves it.
+                m_lnkScenarioTarget.Object = value.Object as ObjectBase;
             }
         }
 

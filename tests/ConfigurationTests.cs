@@ -60,9 +60,17 @@ namespace IXRANEX.Managed.Tests
 			c.ExtraConfigs.Add("a", new MyExtra { Mode = "x" });
 			c.ExtraConfigs.Add("b", new MyExtra { Mode = "y" });
 
+			DesignVariable dv = new DesignVariable("DV1");
+			c.NodalOutputs.Add(new Link<ObjectBase, LinkContainer.None, LinkContainer.Update, LinkContainer.None>(c, dv));
 			SimulationConfiguration clone = c.Clone("S2");
 			Assert.Equal(WriteXml(c).Replace("<Name>S1<", "<Name>S2<"), WriteXml(clone));
-			Assert.Same(c.NodalOutputs, clone.NodalOutputs);
+			// The clone has the same nodal outputs in a list of its own.
+			Assert.Equal(c.NodalOutputEntities, clone.NodalOutputEntities);
+			clone.NodalOutputs.Clear();
+			Assert.Same(dv, Assert.Single(c.NodalOutputEntities));
+
+			clone.MeshFreeAnalysisLevelGroup = new MeshFreeAnalysisLevelGroup();
+			Assert.NotNull(clone.MeshFreeAnalysisLevelGroup);
 
 			SimulationConfiguration target = new SimulationConfiguration();
 			target.InitializeConfig("T");
@@ -179,6 +187,11 @@ namespace IXRANEX.Managed.Tests
 			Assert.Equal("", s.GetTargetType());
 			s.EnableTarget = new Reference(new Body());
 			Assert.Equal("Body", s.GetTargetType());
+			// The older element names the target on the current link.
+			Body body = new Body();
+			SimulationScenario old = new SimulationScenario("SC2");
+			old._EnableTarget = new Linker<IEnableForSimulationScenario>(body);
+			Assert.Same(body, old.EnableTarget);
 
 			DesignVariable fn = new DesignVariable("F1");
 			s.Function = fn;
