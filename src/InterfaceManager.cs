@@ -327,8 +327,8 @@ namespace IXRANEX.Managed
 
         public void SetInterfaceNames(IInterface itf, ArraySegment<string> strList)
         {
-            // Passes the whole backing array and ignores the segment's offset and count.
-            SetInterfaceNames(itf, strList.Array);
+            // Only the segment's own elements are passed.
+            SetInterfaceNames(itf, (ICollection<string>)strList);
         }
         #endregion members
 

@@ -44,7 +44,7 @@ namespace IXRANEX.Managed.Tests
 			Assert.True(p.IsInterface);
 			string strXml = Assert.Single(doc.InterfaceXmls);
 			Assert.Contains("Name=\"P1\"", strXml);
-			itfs.SetInterfaceNames(p, new List<string> { "a", "b" });
+			itfs.SetInterfaceNames(p, new ArraySegment<string>(new[] { "x", "a", "b", "y" }, 1, 2));
 			Assert.Equal(new[] { "a", "b" }, itfs.GetInterfaceNames(p));
 
 			HistoryManager history = doc.HistoryManager;
