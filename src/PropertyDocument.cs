@@ -86,7 +86,7 @@ namespace IXRANEX.Managed
             MemoryStream memStm = new MemoryStream();
 
             System.Type type = m_prop.Object.GetType();
-            XmlSerializer ser = new XmlSerializer(type, new XmlRootAttribute(PropertyType.Name));
+            XmlSerializer ser = Serialization.GetSerializer(type, PropertyType.Name);
             ser.Serialize(memStm, m_prop.Object);
             memStm.Seek(0, SeekOrigin.Begin);
 
@@ -120,7 +120,8 @@ namespace IXRANEX.Managed
         }
         /// <summary>
         /// The document override is installed globally for the whole load, and the previous one is
-        /// restored in finally. Reload is reset after every load, whether it succeeds or fails.
+        /// restored in finally. Reload is reset after every load, whether it succeeds or fails; a
+        /// failure is thrown on to the caller.
         /// </summary>
         public override void Load(TextReader reader) 
         {
@@ -181,6 +182,7 @@ namespace IXRANEX.Managed
             {
                 Log.Trace(e.Message);
                 System.Diagnostics.Trace.WriteLine(e.StackTrace);
+                throw;
             }
             finally
             {

@@ -156,8 +156,7 @@ namespace IXRANEX.Managed
         /// <param name="strElementName">해당 xml element이름</param>
         protected static void SerializeObj<T>(System.Xml.XmlWriter writer, T ob, string strElementName)
         {
-            System.Xml.Serialization.XmlSerializer ser =
-                new System.Xml.Serialization.XmlSerializer(ob.GetType(), new System.Xml.Serialization.XmlRootAttribute(strElementName));
+            System.Xml.Serialization.XmlSerializer ser = Serialization.GetSerializer(ob.GetType(), strElementName);
             ser.Serialize(writer, ob);
         }
         /// <summary> 
@@ -170,8 +169,7 @@ namespace IXRANEX.Managed
         /// <returns>변경된 객체</returns>
         protected static T DeserializeObj<T>(System.Xml.XmlReader reader, string strElementName, System.Type type)
         {
-            System.Xml.Serialization.XmlSerializer ser =
-                new System.Xml.Serialization.XmlSerializer(type, new System.Xml.Serialization.XmlRootAttribute(strElementName));
+            System.Xml.Serialization.XmlSerializer ser = Serialization.GetSerializer(type, strElementName);
             return (T)ser.Deserialize(reader);
         }
 

@@ -154,6 +154,11 @@ namespace IXRANEX.Managed.Tests
 			Assert.Equal(nKey, d.Property.Key.ToUInt64());
 			Assert.Equal("saved", d.Property.Note);
 			Assert.Same(dv, d.FindLocal("DV1"));
+			// Saving and loading again loads no new serializer assembly.
+			int nAssemblies = AppDomain.CurrentDomain.GetAssemblies().Length;
+			d.Save(new StringWriter());
+			d.Load(new StringReader(strText));
+			Assert.Equal(nAssemblies, AppDomain.CurrentDomain.GetAssemblies().Length);
 
 			Document3D a = new Document3D();
 			d.AddReferenceDocument(a);
@@ -170,7 +175,7 @@ namespace IXRANEX.Managed.Tests
 		{
 			MyDoc d = MyDoc.Make();
 			d.Property.Note = "kept";
-			d.Load(new StringReader("<OtherProp><Property><Note>x</Note></Property></OtherProp>"));
+			Assert.Throws<InvalidOperationException>(() => d.Load(new StringReader("<OtherProp><Property><Note>x</Note></Property></OtherProp>")));
 			Assert.Equal("kept", d.Property.Note);
 		}
 

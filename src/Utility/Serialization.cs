@@ -237,14 +237,23 @@ namespace IXRANEX.Managed.Utility
 
 		private static object Deserialize(XmlElement element, Type type)
 		{
-			string strKey = type.AssemblyQualifiedName + "|" + element.Name;
+			return GetSerializer(type, element.Name).Deserialize(new XmlNodeReader(element));
+		}
+
+		/// <summary>
+		/// One serializer for each type and root name: a serializer made with a root attribute
+		/// builds an assembly of its own that is never unloaded.
+		/// </summary>
+		internal static XmlSerializer GetSerializer(Type type, string strRootName)
+		{
+			string strKey = type.AssemblyQualifiedName + "|" + strRootName;
 			XmlSerializer ser;
 			if (!g_dicSerializer.TryGetValue(strKey, out ser))
 			{
-				ser = new XmlSerializer(type, new XmlRootAttribute(element.Name));
+				ser = new XmlSerializer(type, new XmlRootAttribute(strRootName));
 				g_dicSerializer.Add(strKey, ser);
 			}
-			return ser.Deserialize(new XmlNodeReader(element));
+			return ser;
 		}
 
 		/// <summary>
