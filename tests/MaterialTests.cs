@@ -158,7 +158,11 @@ namespace IXRANEX.Managed.Tests
 			VariableTests.Read(og2, VariableTests.Write(og));
 			Assert.Equal(2, og2.CountOfContents);
 
-			// A foam with no spline writes its template, and reading it keeps the spline.
+			// A plastic with no material and a foam with no spline write their templates, and
+			// reading it keeps the spline.
+			PlasticBilinear plastic = new PlasticBilinear("P1");
+			plastic.Initialize(null);
+			Assert.Contains("<FullName />", VariableTests.Write(plastic));
 			Foam foam = new Foam("F1");
 			foam.Initialize(null);
 			Foam foam2 = new Foam("F2");

@@ -156,9 +156,8 @@ namespace IXRANEX.Managed.Material
 			ITemplateObjectImpl.WriteVariable("HardeningParameter", this.HardeningParameter, writer, false);
 			writer.WriteStartElement("Material");
 			INamed _Material = this.Material as INamed;
-			// Material is assumed to be set and to implement INamed; the link is stored by full
-			// name only.
-			writer.WriteElementString("FullName", _Material.FullName);
+			// The link is stored by full name only; with no material set it is empty.
+			writer.WriteElementString("FullName", null == _Material ? string.Empty : _Material.FullName);
 			writer.WriteEndElement();
 			writer.WriteEndElement();
 		}
