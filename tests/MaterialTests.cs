@@ -159,7 +159,7 @@ namespace IXRANEX.Managed.Tests
 			Assert.Equal(2, og2.CountOfContents);
 
 			// A plastic with no material and a foam with no spline write their templates, and
-			// reading it keeps the spline.
+			// reading the foam's keeps its spline.
 			PlasticBilinear plastic = new PlasticBilinear("P1");
 			plastic.Initialize(null);
 			Assert.Contains("<FullName />", VariableTests.Write(plastic));
