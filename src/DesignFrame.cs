@@ -90,7 +90,7 @@ namespace IXRANEX.Managed
 		{
 			DestroyEventArgs destroyArgs = arg as DestroyEventArgs;
 
-			if ((null != destroyArgs) && (DestroyType)destroyArgs.Type == DestroyType.BOTH)
+			if ((null != destroyArgs) && destroyArgs.Type == DestroyType.BOTH)
 			{
 				raise_OnUpdate(this, arg);
 
@@ -315,8 +315,7 @@ namespace IXRANEX.Managed
 			IconInfo ii = new IconInfo();
 			ii.Type = FrameIconName;
 
-			TMatrix tmTemp = m_transform.Object.TransformationMatrix;
-			ii.Transforms = new TMatrix[] { tmTemp };
+			ii.Transforms = new TMatrix[] { m_transform.Object.TransformationMatrix };
 
 			// The key is written as uppercase hexadecimal, for example 255 becomes "0xFF"; the
 			// navigator uses the same format.
@@ -474,36 +473,36 @@ namespace IXRANEX.Managed
 		protected override void ReadTemplateImpl(XmlReader reader)
 		{
 			reader.MoveToContent();
-			XmlReader readertype = reader.ReadSubtree();
+			XmlReader subtree = reader.ReadSubtree();
 
 			try
 			{
-				readertype.ReadToDescendant("Transformation");
-				if (readertype.MoveToAttribute("parameterized"))
+				subtree.ReadToDescendant("Transformation");
+				if (subtree.MoveToAttribute("parameterized"))
 				{
-					readertype.ReadAttributeValue();
-					bool bparammterized = System.Convert.ToBoolean(readertype.Value);
+					subtree.ReadAttributeValue();
+					bool bParameterized = System.Convert.ToBoolean(subtree.Value);
 
-					if (bparammterized)
+					if (bParameterized)
 					{
 						return;
 					}
 					else
 					{
-						readertype.MoveToElement();
+						subtree.MoveToElement();
 					}
 				}
 
-				readertype.ReadToDescendant("Position");
-				string strPosition = readertype.ReadElementString();
+				subtree.ReadToDescendant("Position");
+				string strPosition = subtree.ReadElementString();
 
 				// ReadElementString leaves the reader on the next element, or on the whitespace
 				// before it.
-				readertype.MoveToContent();
-				string strDirectionZ = readertype.ReadElementString();
+				subtree.MoveToContent();
+				string strDirectionZ = subtree.ReadElementString();
 
-				readertype.MoveToContent();
-				string strDirectionX = readertype.ReadElementString();
+				subtree.MoveToContent();
+				string strDirectionX = subtree.ReadElementString();
 
 
 				PointExpression pe = new PointExpression();
@@ -522,14 +521,13 @@ namespace IXRANEX.Managed
 
 				OrientationTwoDirections ot = new OrientationTwoDirections(new DirectionExpression(vecDirectionZ), new DirectionExpression(vecDirectionX));
 
-				TransformPointAndOrientation tpao = new TransformPointAndOrientation(pe, ot);
-				Transformation = tpao;
+				Transformation = new TransformPointAndOrientation(pe, ot);
 
 				raise_OnUpdate(this, new LinkEventArgs(NotifyReason.UNIT));
 			}
 			finally
 			{
-				readertype.Close();
+				subtree.Close();
 				// After the subtree reader is closed, the outer reader is moved past whitespace so
 				// the next element starts at content.
 				if (reader.NodeType == XmlNodeType.Whitespace)
@@ -601,8 +599,7 @@ namespace IXRANEX.Managed
 			// parameterized transform with a plain matrix.
 			TMatrix matTransform = transObject.TransformationMatrix * matT;
 
-			TransformMatrix transMatrix = new TransformMatrix(matTransform);
-			Transformation = transMatrix;
+			Transformation = new TransformMatrix(matTransform);
 		}
       
 

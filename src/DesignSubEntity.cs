@@ -63,7 +63,7 @@ namespace IXRANEX.Managed
 				// This branch handles a destroy request wrapped inside a link event.
 				if ((destroyArgs != null) && (EventCore != null))
 				{
-					if ((DestroyType)destroyArgs.Type == DestroyType.DESIGN || (DestroyType.BOTH == destroyArgs.Type))
+					if (destroyArgs.Type == DestroyType.DESIGN || (DestroyType.BOTH == destroyArgs.Type))
 					{
 						raise_OnUpdate(this, destroyArgs);
 
@@ -86,7 +86,7 @@ namespace IXRANEX.Managed
 				{
 					if (EventCore != null)
 					{
-						if ((DestroyType)destroyArgs.Type == DestroyType.DESIGN || (DestroyType.BOTH == destroyArgs.Type))
+						if (destroyArgs.Type == DestroyType.DESIGN || (DestroyType.BOTH == destroyArgs.Type))
 						{
 							// The document is read before the destroy event is raised, so
 							// SetModified still has a document when the entity is detached.

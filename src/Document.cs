@@ -41,7 +41,7 @@ namespace IXRANEX.Managed
 
 		public static Document Open(string strPath, bool b)
 		{
-			return Open(strPath, (string)null);
+			return Open(strPath, null);
 		}
 
 		/// <summary>

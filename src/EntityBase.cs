@@ -49,8 +49,7 @@ namespace IXRANEX.Managed
                 // before the field changes, so handlers still see the old name.
                 if (!string.IsNullOrEmpty(m_strName))
                 {
-                    string strOld = m_strName;
-                    ObjectBaseNameModifiedEvent.ObjectBaseNameModified(this, strOld, value);
+                    ObjectBaseNameModifiedEvent.ObjectBaseNameModified(this, m_strName, value);
                 }
 
                 string strPrev = m_strName;
@@ -532,10 +531,10 @@ namespace IXRANEX.Managed
                     }
                     else
                     {
-                        LoadSerializeContext context2 =
+                        LoadSerializeContext loadContext =
                             (LoadSerializeContext)context.Context;
                         Document doc = Document.TryOpen(
-                            info.GetString("Property"), context2.DirectoryName, false);
+                            info.GetString("Property"), loadContext.DirectoryName, false);
                         // A missing property file makes the whole load fail, not just this entity.
                         if (null == doc)
                             throw new FileNotFoundException();
@@ -549,7 +548,7 @@ namespace IXRANEX.Managed
                     {
                         nuint nKey = (nuint)info.GetUInt64("key");
                         if (UIntPtr.Zero != nKey)
-                            m_obj = ((ObjectBase)ObjectBase.GetObjectByKey(nKey)).UntypedEventCore;
+                            m_obj = ObjectBase.GetObjectByKey(nKey).UntypedEventCore;
                     }
                     else
                     {
@@ -575,17 +574,17 @@ namespace IXRANEX.Managed
                     if (typeof(UndoRedoSerializeContext).IsInstanceOfType(context.Context))
                     {
                         nuint nKey = 0;
-                        ObjectBase obj = Object as ObjectBase;
+                        ObjectBase obj = Object;
                         if (null != obj)
                             nKey = obj.Key;
                         info.AddValue("key", (ulong)nKey);
                     }
                     else
                     {
-                        SaveSerializeContext context2 =
+                        SaveSerializeContext saveContext =
                             (SaveSerializeContext)context.Context;
                         info.AddValue("Property",
-                            ((IFileProperty)Object).GetRelativePath(context2.DirectoryName));
+                            ((IFileProperty)Object).GetRelativePath(saveContext.DirectoryName));
                     }
                 }
                 else
@@ -593,7 +592,7 @@ namespace IXRANEX.Managed
                     if (typeof(UndoRedoSerializeContext).IsInstanceOfType(context.Context))
                     {
                         nuint nKey = 0;
-                        ObjectBase obj = Object as ObjectBase;
+                        ObjectBase obj = Object;
                         if (null != obj)
                             nKey = obj.Key;
                         info.AddValue("key", (ulong)nKey);
@@ -819,11 +818,11 @@ namespace IXRANEX.Managed
         {
             if (null != Property)
             {
-                string str = ((Property)Property).GetUnnamedObjectName(obUnnamed);
+                string strName = Property.GetUnnamedObjectName(obUnnamed);
                 // An empty result from the property means it has no name to give, so the base
                 // naming is used instead.
-                if (string.Empty != str)
-                    return str;
+                if (string.Empty != strName)
+                    return strName;
             }
 
             return base.GetUnnamedObjectName(obUnnamed);

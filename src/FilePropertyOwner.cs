@@ -26,8 +26,7 @@ namespace IXRANEX.Managed
         {
             // Initialize always replaces any existing property with a new one.
             Property = new TProp();
-            TProp prop = Property;
-            prop.Initialize(factor);
+            Property.Initialize(factor);
         }
 
         protected override void SetModified()

@@ -114,9 +114,9 @@ namespace IXRANEX.Managed
             dom.InsertBefore(decl, dom.DocumentElement);
             Serialization.EliminateKeyNode(dom.DocumentElement);
 
-            System.Xml.XmlTextWriter writer1 = new System.Xml.XmlTextWriter(writer);
-            writer1.Formatting = System.Xml.Formatting.Indented;
-            dom.WriteContentTo(writer1);
+            System.Xml.XmlTextWriter xmlWriter = new System.Xml.XmlTextWriter(writer);
+            xmlWriter.Formatting = System.Xml.Formatting.Indented;
+            dom.WriteContentTo(xmlWriter);
         }
         /// <summary>
         /// The document override is installed globally for the whole load, and the previous one is
@@ -143,8 +143,7 @@ namespace IXRANEX.Managed
                 Serialization.EnsureGetKeyNode(dom.DocumentElement, this.FilePropertyOwner.Key, ".");
 
                 // Keys
-                System.Xml.XmlElement ARS = dom.DocumentElement;
-                System.Xml.XmlElement AR = Serialization.EnsureGetKeyNode(ARS, this.Property.Key, "Property");
+                Serialization.EnsureGetKeyNode(dom.DocumentElement, this.Property.Key, "Property");
 
                 TextReader memReader = new StringReader(dom.InnerXml);
                 System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(memReader);

@@ -279,12 +279,12 @@ namespace IXRANEX.Managed
             this.OwnedList.Add(new Link<ObjectBase, LinkContainer.None, LinkContainer.None, LinkContainer.None>(this, ob));
             ob.OnDestroy += OnChildDestroied;
 
-            INavigatorItem navItem = (object)ob as INavigatorItem;
+            INavigatorItem navItem = ob as INavigatorItem;
             if (null != (object)navItem)
             {
                 DocumentEventArgs args = 
                     new DocumentEventArgs(
-                        (navItem as INavigatorItem).GetModelNavigatorInformation());
+                        navItem.GetModelNavigatorInformation());
                 raise_OnChildAdded(ob, args);
             }
         }
