@@ -249,8 +249,7 @@ namespace IXRANEX.Managed
             // DTD processing is prohibited and the resolver is null, so the input cannot pull in
             // external entities or files.
             XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
-            var config = x.Deserialize(XmlReader.Create(xmlReader, settings)) as SimulationConfiguration;
-            return config;
+            return x.Deserialize(XmlReader.Create(xmlReader, settings)) as SimulationConfiguration;
         }
 
         /// <summary>
@@ -293,19 +292,19 @@ namespace IXRANEX.Managed
                 // link seen for a Key wins, and later duplicates are removed from the list.
                 m_dicLnkDisable = new Dictionary<uint, Link<ObjectBase, None, Update, None>>();
 
-                System.Collections.Generic.List<Link<ObjectBase, None, Update, None>> lstUpdates = new System.Collections.Generic.List<Link<ObjectBase, None, Update, None>>();
+                System.Collections.Generic.List<Link<ObjectBase, None, Update, None>> lstDuplicates = new System.Collections.Generic.List<Link<ObjectBase, None, Update, None>>();
                 foreach (Link<ObjectBase, None, Update, None> link in m_lstLnkDisable)
                 {
                     if (m_dicLnkDisable.ContainsKey(link.Object.Key) == false)
                         m_dicLnkDisable.Add(link.Object.Key, link);
                     else
-                        lstUpdates.Add(link);
+                        lstDuplicates.Add(link);
                 }
                 // Duplicates are collected first and removed afterwards, because removing them
                 // inside the foreach would invalidate the list enumerator.
-                if (lstUpdates.Count != 0)
+                if (lstDuplicates.Count != 0)
                 {
-                    foreach (Link<ObjectBase, None, Update, None> link in lstUpdates)
+                    foreach (Link<ObjectBase, None, Update, None> link in lstDuplicates)
                         m_lstLnkDisable.Remove(link);
                 }
             }
@@ -428,13 +427,13 @@ namespace IXRANEX.Managed
             stream.Seek(0, SeekOrigin.Begin);
 
             xSerializer = new XmlSerializer(typeof(SimulationConfiguration));
-            SimulationConfiguration srcSimulationConfiguration = (SimulationConfiguration)xSerializer.Deserialize(stream);
+            SimulationConfiguration configClone = (SimulationConfiguration)xSerializer.Deserialize(stream);
             // The name is set after the copy, so the clone never keeps the source's name.
-            srcSimulationConfiguration.Name = strName;
+            configClone.Name = strName;
             // The clone gets its own links to the same nodal-output entities.
-            srcSimulationConfiguration.m_lstNodalOutput = m_lstNodalOutput.ConvertAll(link => new Link<ObjectBase, None, Update, None>(srcSimulationConfiguration, link.Object));
+            configClone.m_lstNodalOutput = m_lstNodalOutput.ConvertAll(link => new Link<ObjectBase, None, Update, None>(configClone, link.Object));
 
-            return srcSimulationConfiguration;
+            return configClone;
         }
 
         /// <summary>
@@ -678,7 +677,7 @@ namespace IXRANEX.Managed
         /// </summary>
         //----------------------------------------------------------------------------------
         public SimulationConfigurationExtraCollection ExtraConfigs
-        { get { return (SimulationConfigurationExtraCollection)m_ExtraConfigs; } set { m_ExtraConfigs.Object = value; } }
+        { get { return m_ExtraConfigs; } set { m_ExtraConfigs.Object = value; } }
 
         /// <summary>
         /// GINF 파일(최초 모델링 정보)의 절대 경로

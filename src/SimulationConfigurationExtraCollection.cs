@@ -133,7 +133,7 @@ namespace IXRANEX.Managed
             get
             {
                 // Throws KeyNotFoundException for a missing key, as a dictionary indexer does.
-                return (SimulationConfigurationExtraBase)this.m_dicSimConfigExtra[strKey];
+                return this.m_dicSimConfigExtra[strKey];
             }
             set
             {

@@ -282,10 +282,10 @@ namespace IXRANEX.Managed
 
             // For a Reference the target type is taken from its Prototype, not from the Reference
             // itself.
-            Reference refB = this.EnableTarget as Reference;
-            if (refB != null)
+            Reference refTarget = this.EnableTarget as Reference;
+            if (refTarget != null)
             {
-                objParent = refB.Prototype;
+                objParent = refTarget.Prototype;
             }
 
             IEnableForSimulationScenario objTarget = objParent as IEnableForSimulationScenario;

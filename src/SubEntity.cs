@@ -103,11 +103,9 @@ namespace IXRANEX.Managed
 			}
 			set
 			{
-				// The variable holds the current enabled state even though it is named as
-				// disabled.
-				bool bDisabled = IEnableImpl.GetEnabled(this);
+				bool bEnabled = IEnableImpl.GetEnabled(this);
 
-				if (bDisabled != value)
+				if (bEnabled != value)
 				{
 					IEnableImpl.SetEnabled(this, value);
 
