@@ -26,7 +26,7 @@ namespace IXRANEX.Managed.Material
         {
             get
             {
-                return (Variable)m_density;
+                return m_density;
             }
             set
             {
@@ -204,7 +204,7 @@ namespace IXRANEX.Managed.Material
         {
             get
             {
-                return (Variable)m_zeta;
+                return m_zeta;
             }
             set
             {
@@ -309,7 +309,7 @@ namespace IXRANEX.Managed.Material
         {
             get
             {
-                return (Variable)m_mu;
+                return m_mu;
             }
             set
             {
@@ -321,7 +321,7 @@ namespace IXRANEX.Managed.Material
         {
             get
             {
-                return (Variable)m_lamda;
+                return m_lamda;
             }
             set
             {
@@ -333,7 +333,7 @@ namespace IXRANEX.Managed.Material
         {
             get
             {
-                return (Variable)m_D;
+                return m_D;
             }
             set
             {
@@ -449,7 +449,7 @@ namespace IXRANEX.Managed.Material
         {
             get
             {
-                return (Variable)m_yModulus;
+                return m_yModulus;
             }
             set
             {
@@ -461,7 +461,7 @@ namespace IXRANEX.Managed.Material
         {
             get
             {
-                return (Variable)m_zeta;
+                return m_zeta;
             }
             set
             {
@@ -525,7 +525,7 @@ namespace IXRANEX.Managed.Material
         {
             get
             {
-                return (Linker<ISpline>)this.m_lnkSpline;
+                return this.m_lnkSpline;
             }
             set
             {
@@ -569,12 +569,12 @@ namespace IXRANEX.Managed.Material
                 // The spline is looked up by full name in the document; when it is not found the
                 // current spline is kept.
                 tempReader.ReadToDescendant("FullName");
-                string name = tempReader.ReadElementString();
-                ObjectBase obj = ((Container)base.Document).Find(name);
+                string strFullName = tempReader.ReadElementString();
+                ObjectBase ob = ((Container)base.Document).Find(strFullName);
                 // The spline is assigned only when it changes, so no needless link update is
                 // raised.
-                if (obj != null && Spline != obj)
-                    Spline = (ISpline)obj;
+                if (ob != null && Spline != ob)
+                    Spline = (ISpline)ob;
             }
             finally
             {

@@ -137,8 +137,8 @@ namespace IXRANEX.Managed.Material
 
 		#region Data
 
-        public Variable C10 { get { return (Variable)this.m_C10; } set { this.m_C10.Object = value; } }
-        public Variable D { get { return (Variable)this.m_D; } set { this.m_D.Object = value; } }
+        public Variable C10 { get { return this.m_C10; } set { this.m_C10.Object = value; } }
+        public Variable D { get { return this.m_D; } set { this.m_D.Object = value; } }
 		#endregion
 	}
 }

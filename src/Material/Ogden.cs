@@ -151,7 +151,6 @@ namespace IXRANEX.Managed.Material
                 // were written.
                 _reader.ReadToNextSibling("Contents");
                 int _index = 0;
-                Contents[] _ar = this.ArrayContent;
                 if (_reader.ReadToDescendant("Content"))
                 {
                     do
@@ -255,9 +254,9 @@ namespace IXRANEX.Managed.Material
             }
             #endregion	//	implements of template
             #region Definitions : Data
-            public Variable Mu { get { return (Variable)this.m_mu; } set { this.m_mu.Object = value; } }
-            public Variable Alpha { get { return (Variable)this.m_alpha; } set { this.m_alpha.Object = value; } }
-            public Variable D { get { return (Variable)this.m_D; } set { this.m_D.Object = value; } }
+            public Variable Mu { get { return this.m_mu; } set { this.m_mu.Object = value; } }
+            public Variable Alpha { get { return this.m_alpha; } set { this.m_alpha.Object = value; } }
+            public Variable D { get { return this.m_D; } set { this.m_D.Object = value; } }
             #endregion	//	Definitions : Data
             #region implements override of ILinkContainer
             /// <summary>

@@ -163,32 +163,32 @@ namespace IXRANEX.Managed.Material
         protected override void ReadTemplateImpl(XmlReader reader)
         {
             reader.MoveToContent();
-            XmlReader s2 = reader.ReadSubtree();
+            XmlReader tempReader = reader.ReadSubtree();
             try
             {
-                s2.ReadToDescendant("Ortho");
+                tempReader.ReadToDescendant("Ortho");
 
-                s2.ReadToDescendant("Base");
-                base.ReadTemplateImpl(s2);
+                tempReader.ReadToDescendant("Base");
+                base.ReadTemplateImpl(tempReader);
 
                 // Only the first variable needs positioning. Each ReadVariable is expected to
                 // leave the reader on the next element.
-                s2.ReadToNextSibling("YoungsModulus1");
+                tempReader.ReadToNextSibling("YoungsModulus1");
                 ITemplateObjectImpl.
-                                ReadVariable("YoungsModulus1", YoungsModulus1, s2, false);
+                                ReadVariable("YoungsModulus1", YoungsModulus1, tempReader, false);
 
-                ITemplateObjectImpl.ReadVariable("YoungsModulus2", YoungsModulus2, s2, false);
+                ITemplateObjectImpl.ReadVariable("YoungsModulus2", YoungsModulus2, tempReader, false);
 
-                ITemplateObjectImpl.ReadVariable("ShearModulus", ShearModulus, s2, false);
+                ITemplateObjectImpl.ReadVariable("ShearModulus", ShearModulus, tempReader, false);
 
-                ITemplateObjectImpl.ReadVariable("PoissonRatio1", PoissonRatio1, s2, false);
-                ITemplateObjectImpl.ReadVariable("PoissonRatio2", PoissonRatio2, s2, false);
+                ITemplateObjectImpl.ReadVariable("PoissonRatio1", PoissonRatio1, tempReader, false);
+                ITemplateObjectImpl.ReadVariable("PoissonRatio2", PoissonRatio2, tempReader, false);
 
-                ITemplateObjectImpl.ReadVariable("DampingRatio", DampingRatio, s2, false);
+                ITemplateObjectImpl.ReadVariable("DampingRatio", DampingRatio, tempReader, false);
             }
             finally
             {
-                s2.Close();
+                tempReader.Close();
 
                 if (reader.NodeType == XmlNodeType.Whitespace)
                     reader.MoveToContent();
@@ -200,41 +200,41 @@ namespace IXRANEX.Managed.Material
         // Young's modulus of orthotropic material. E1
         public Variable YoungsModulus1
         {
-            get { return (Variable)m_arYModulus[0]; }
-            set { m_arYModulus[0].Object = (Variable)value; }
+            get { return m_arYModulus[0]; }
+            set { m_arYModulus[0].Object = value; }
         }
         // Young's modulus of orthotropic material. E2
         public Variable YoungsModulus2
         {
-            get { return (Variable)m_arYModulus[1]; }
-            set { m_arYModulus[1].Object = (Variable)value; }
+            get { return m_arYModulus[1]; }
+            set { m_arYModulus[1].Object = value; }
         }
 
         // Shear modulus of orthotropic material. G
         public Variable ShearModulus
         {
-            get { return (Variable)m_sModulus; }
+            get { return m_sModulus; }
             set { m_sModulus.Object = value; }
         }
 
         // Poisson's Ratio of orthotropic material. nv1
         public Variable PoissonRatio1
         {
-            get { return (Variable)m_arPoiRatio[0]; }
-            set { m_arPoiRatio[0].Object = (Variable)value; }
+            get { return m_arPoiRatio[0]; }
+            set { m_arPoiRatio[0].Object = value; }
         }
         // poisson's Ratio of orthotropic material nv2
         public Variable PoissonRatio2
         {
-            get { return (Variable)m_arPoiRatio[1]; }
-            set { m_arPoiRatio[1].Object = (Variable)value; }
+            get { return m_arPoiRatio[1]; }
+            set { m_arPoiRatio[1].Object = value; }
         }
 
         // Damping ratio of orthotropic material.
         public Variable DampingRatio
         {
-            get { return (Variable)m_zeta; }
-            set { m_zeta.Object = (Variable)value; }
+            get { return m_zeta; }
+            set { m_zeta.Object = value; }
         }
         #endregion
     }

@@ -118,9 +118,9 @@ namespace IXRANEX.Managed.Material
 				if (arg != null)
 					if (arg.InnerEventArgument != null)
 						_arg = arg.InnerEventArgument;
-				DestroyEventArgs _arg1 = _arg as DestroyEventArgs;
-				if (_arg1 != null)
-					if (DestroyType.Unknown == _arg1.Type || DestroyType.Variable == _arg1.Type)
+				DestroyEventArgs _destroyArg = _arg as DestroyEventArgs;
+				if (_destroyArg != null)
+					if (DestroyType.Unknown == _destroyArg.Type || DestroyType.Variable == _destroyArg.Type)
 					{
 						base.LinkRequestDestroy(this, _arg);
 						return;
@@ -155,9 +155,9 @@ namespace IXRANEX.Managed.Material
 			ITemplateObjectImpl.WriteVariable("InitialYieldingStress", this.InitialYieldingStress, writer, false);
 			ITemplateObjectImpl.WriteVariable("HardeningParameter", this.HardeningParameter, writer, false);
 			writer.WriteStartElement("Material");
-			INamed _Material = this.Material as INamed;
+			INamed _namedMaterial = this.Material as INamed;
 			// The link is stored by full name only; with no material set it is empty.
-			writer.WriteElementString("FullName", null == _Material ? string.Empty : _Material.FullName);
+			writer.WriteElementString("FullName", null == _namedMaterial ? string.Empty : _namedMaterial.FullName);
 			writer.WriteEndElement();
 			writer.WriteEndElement();
 		}
@@ -182,9 +182,9 @@ namespace IXRANEX.Managed.Material
 				// The name is resolved through the document, and the link is reassigned only when
 				// the material is found and differs, so an unknown name keeps the current
 				// material.
-				ObjectBase _Material = this.Document.Find(_strFullName);
-				if ((_Material != null) && (Material != _Material))
-					Material = (IMaterial)_Material;
+				ObjectBase _obMaterial = this.Document.Find(_strFullName);
+				if ((_obMaterial != null) && (Material != _obMaterial))
+					Material = (IMaterial)_obMaterial;
 			}
 			finally
 			{
@@ -216,7 +216,7 @@ namespace IXRANEX.Managed.Material
         {
             get
             {
-                return (Linker<IMaterial>)this.m_lnkMaterial;
+                return this.m_lnkMaterial;
             }
             set
             {
@@ -225,8 +225,8 @@ namespace IXRANEX.Managed.Material
                 this.m_lnkMaterial.Object = value.Object;
             }
         }
-        public Variable InitialYieldingStress { get { return (Variable)this.m_initialYieldingStress; } set { this.m_initialYieldingStress.Object = value; } }
-        public Variable HardeningParameter { get { return (Variable)this.m_hardeningParameter; } set { this.m_hardeningParameter.Object = value; } }
+        public Variable InitialYieldingStress { get { return this.m_initialYieldingStress; } set { this.m_initialYieldingStress.Object = value; } }
+        public Variable HardeningParameter { get { return this.m_hardeningParameter; } set { this.m_hardeningParameter.Object = value; } }
         
         public double DensityValue
         {
@@ -335,7 +335,7 @@ namespace IXRANEX.Managed.Material
 		}
         #endregion	//	implements ITemplateObject
         #region Data
-        public Variable PlasticHardeningModulus { get { return (Variable)this.m_plasticHardeningModulus; } set { this.m_plasticHardeningModulus.Object = value; } }
+        public Variable PlasticHardeningModulus { get { return this.m_plasticHardeningModulus; } set { this.m_plasticHardeningModulus.Object = value; } }
         #endregion
         #region Method
         public override void CheckLinearMaterial()
