@@ -54,8 +54,8 @@ namespace IXRANEX.Managed
 				throw new FileNotFoundException();
 			}
 
-			Instance refer = new Instance(doc.CreateAssembly(), transf);
-			m_Instance = new Child<Instance, Update>(this, refer);
+			Instance instance = new Instance(doc.CreateAssembly(), transf);
+			m_Instance = new Child<Instance, Update>(this, instance);
 			m_lstInterfaceTable = new List<Child<InterfaceTable, Update>>();
 
 			InitInterfaceTable();
@@ -97,7 +97,7 @@ namespace IXRANEX.Managed
 				InterfaceTable[] ret = new InterfaceTable[m_lstInterfaceTable.Count];
 				for (int i = 0; i < m_lstInterfaceTable.Count; i++)
 				{
-					ret[i] = (InterfaceTable)m_lstInterfaceTable[i];
+					ret[i] = m_lstInterfaceTable[i];
 				}
 
 				return ret;
@@ -110,7 +110,7 @@ namespace IXRANEX.Managed
 			{
 				foreach (Child<InterfaceTable, Update> child in m_lstInterfaceTable)
 				{
-					InterfaceTable table = (InterfaceTable)child;
+					InterfaceTable table = child;
 					table.FromReference = null;
 					table.ToReference = null;
 				}
@@ -324,9 +324,8 @@ namespace IXRANEX.Managed
 		protected virtual void MakeReferenceImpl(LinkedList<Reference> lstRef)
 		{
 			lstRef.AddLast(new Reference(this)); //자신을 추가
-			Reference[] ar = Instance.References;
 
-			foreach (Reference r in ar)
+			foreach (Reference r in Instance.References)
 			{
 				((IReferencable)r).MakeReference(lstRef); //Make reference -- recursive				
 			}
@@ -430,11 +429,11 @@ namespace IXRANEX.Managed
 		{
 			if (!Instance.Transformation.IsParameterized)
 			{ // 파라메트릭 설계가 아닐 경우 single
-				query.AddData(query.Single, (ITransformable)this);
+				query.AddData(query.Single, this);
 			}
 			else
 			{ // 파라메트릭 설계일 경우 singleparam
-				query.AddData(query.SingleParam, (ITransformable)this);
+				query.AddData(query.SingleParam, this);
 			}
 		}
 
@@ -473,7 +472,7 @@ namespace IXRANEX.Managed
 
 			foreach (Reference refer in Instance.References)
 			{
-				List<IEventProvider> lstInstanceRefersTarget = ((ObjectBase)refer).GetTargetListForUpdate();
+				List<IEventProvider> lstInstanceRefersTarget = refer.GetTargetListForUpdate();
 				foreach (IEventProvider ob in lstInstanceRefersTarget)
 				{
 					if (!lst.Contains(ob) && !ob.SkipUpdateObject())
@@ -482,7 +481,7 @@ namespace IXRANEX.Managed
 					}
 				}
 
-				List<ObjectBase> containers = ((ObjectBase)refer).UntypedEventCore.GetInvocationDestroyTargetList();
+				List<ObjectBase> containers = refer.UntypedEventCore.GetInvocationDestroyTargetList();
 				foreach (ObjectBase ob in containers)
 				{
 					if (!ob.SkipUpdateObjectImpl())

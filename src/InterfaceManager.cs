@@ -150,7 +150,7 @@ namespace IXRANEX.Managed
                                    "InterfaceKeys",
                                    CopyOfInterfaceKeys(),
                                    new IUpdateDocAddOn[] { addon },
-                                   (object[])((object[])new object[] { itf, StateType.Rename.ToString() }),
+                                   new object[] { itf, StateType.Rename.ToString() },
                                    new DocumentSimpleValueModifiedEvent<List<InterfaceInfoForUndo>>.PostExecuteCallback(PostExecute));
                             }     
                         }
@@ -273,7 +273,7 @@ namespace IXRANEX.Managed
         {
             List<string> lstStr = new List<string>();
             foreach (InterfaceInfo info in m_lstInterfaces)
-                if ((object)info.InterfaceObject.Object == itf)
+                if (info.InterfaceObject.Object == itf)
                 {
                     foreach (string strName in info.InterfaceNames)
                         lstStr.Add(strName);
@@ -374,19 +374,19 @@ namespace IXRANEX.Managed
             object[] objTemp = objParam as Object[];
 
             StateType type = (StateType)Enum.Parse(typeof(StateType), objTemp[1].ToString());
-            string name = MakeXml(objTemp[0]);
+            string strItfXml = MakeXml(objTemp[0]);
 
             // The document comes from the interface object, not from this manager.
             Document3D doc = (objTemp[0] as IOwned).Document as Document3D;
             if (type == StateType.Add || type == StateType.Remove)
             {
                 if (IsInterface(objTemp[0] as IInterface))
-                    doc.AddInterface(name);
+                    doc.AddInterface(strItfXml);
                 else
-                    doc.RemoveInterface(name);
+                    doc.RemoveInterface(strItfXml);
             }
             else
-                doc.RenameInterface(name);
+                doc.RenameInterface(strItfXml);
 
             doc.ReInitInterfaceForAssembly();
         }
