@@ -59,27 +59,27 @@ namespace IXRANEX.Managed
         {
             if (docOwner == null)
                 throw new ArgumentNullException(Resource.GetText("ID_MSG_DoNotSupportSymmetric"));
-            else if (((Document3D)docOwner).UseSymmetric == false)
+            else if (docOwner.UseSymmetric == false)
                 throw new ArgumentException(Resource.GetText("ID_MSG_DoNotSupportSymmetric"));
 
             this.lnkLeft = new Link<ObjectBase, ObjectBase.Update, ObjectBase.Update, ObjectBase.None>(this);
             this.lnkRight = new Link<ObjectBase, ObjectBase.Update, ObjectBase.Update, ObjectBase.None>(this);
 
-            this.sym_plane = ((Document3D)docOwner).SymmetricPlane;
+            this.sym_plane = docOwner.SymmetricPlane;
 
             INamed inmdObj = Obj as INamed;
             SymType = INamedImpl.GetSymmetricTypeFromName(inmdObj.FullName);
-            if ((SymmetricType)SymmetricType.UNKNOWN == SymType)
+            if (SymmetricType.UNKNOWN == SymType)
                 throw new ArgumentException(string.Format(Resource.GetText("ID_MSG_InvalidSymmetricObject"), inmdObj.FullName));
 
             this.Name = inmdObj.NonSymmetricName;
 
-            if ((SymmetricType)SymmetricType.LEFT == SymType)
+            if (SymmetricType.LEFT == SymType)
                 Left = Obj;
             else
                 Right = Obj;
 
-            if (this.UpdateSymmetric((Document)docOwner) == false)
+            if (this.UpdateSymmetric(docOwner) == false)
                 throw new ArgumentException(Resource.GetText("ID_MSG_CouldNotSymmetricUpdate"));
 
             m_bNonSymmetric = false;
@@ -123,7 +123,7 @@ namespace IXRANEX.Managed
             get
             {
                 // Any SymType other than LEFT, including UNKNOWN, yields Right.
-                if ((SymmetricType)SymmetricType.LEFT != SymType)
+                if (SymmetricType.LEFT != SymType)
                     return Right;
                 else
                     return Left;
@@ -142,7 +142,7 @@ namespace IXRANEX.Managed
                     m_bNonSymmetric = value;
                     // Switching back to symmetric resyncs the twin at once, unless the manager is
                     // being deleted.
-                    if (m_bNonSymmetric == false && (ObjectStateType)ObjectStateType.DELETE != ObjectState)
+                    if (m_bNonSymmetric == false && ObjectStateType.DELETE != ObjectState)
                     {
                         UpdateSymmetric();
                     }
@@ -188,7 +188,7 @@ namespace IXRANEX.Managed
         /// </summary>
         public void UpdateSymmetric(ObjectBase objTarget)
         {
-            if ((SymmetricType)SymmetricType.LEFT == SymType)
+            if (SymmetricType.LEFT == SymType)
                 Left = objTarget;
             else
                 Right = objTarget;
@@ -204,11 +204,11 @@ namespace IXRANEX.Managed
             try
             {
                 // The original is on the side SymType names; the twin is on the opposite side.
-                ObjectBase tool = ((SymmetricType)SymmetricType.LEFT == SymType) ? Left : Right;
+                ObjectBase tool = (SymmetricType.LEFT == SymType) ? Left : Right;
 
                 string sym_name;
 
-                if ((SymmetricType)SymmetricType.LEFT == SymType)
+                if (SymmetricType.LEFT == SymType)
                 {
                     sym_name = INamedImpl.MakeOppositeSymmetricName((tool as INamed).FullName);
                     // An object already in the document under the opposite name wins over the
@@ -343,15 +343,15 @@ namespace IXRANEX.Managed
                 {
                     ((ILinkContainer)Left).SetModifiedAllLink();
                     INamed inmdLeft = Left as INamed;
-                    string temp = inmdLeft.Name;
-                    inmdLeft.Name = Name + temp.Substring(temp.IndexOf(':'));
+                    string strName = inmdLeft.Name;
+                    inmdLeft.Name = Name + strName.Substring(strName.IndexOf(':'));
                 }
                 if ((Right as INamed) != null)
                 {
                     ((ILinkContainer)Right).SetModifiedAllLink();
                     INamed inmdRight = Right as INamed;
-                    string temp = inmdRight.Name;
-                    inmdRight.Name = Name + temp.Substring(temp.IndexOf(':'));
+                    string strName = inmdRight.Name;
+                    inmdRight.Name = Name + strName.Substring(strName.IndexOf(':'));
                 }
             }
 
@@ -381,27 +381,27 @@ namespace IXRANEX.Managed
             if (doc == null)
                 return;
 
-            if ((SymmetricType)SymmetricType.LEFT == SymType)
+            if (SymmetricType.LEFT == SymType)
             {
                 if (doc.Find((Right as INamed).FullName) == null)
                     return; // 추가 완료하고 바꾼다.
 
-                ISymmetricUpdater cur_isb = SymmetricUpdater[this.Left];
-                ISymmetricUpdaterAfterAddDoc isbAfterAddManager = cur_isb as ISymmetricUpdaterAfterAddDoc;
+                ISymmetricUpdater updater = SymmetricUpdater[this.Left];
+                ISymmetricUpdaterAfterAddDoc updaterAfterAddDoc = updater as ISymmetricUpdaterAfterAddDoc;
 
-                if (isbAfterAddManager != null)
-                    isbAfterAddManager.UpdateAfterAddDoc(this.Left, this.Right, SymType, sym_plane, doc);
+                if (updaterAfterAddDoc != null)
+                    updaterAfterAddDoc.UpdateAfterAddDoc(this.Left, this.Right, SymType, sym_plane, doc);
             }
-            else if ((SymmetricType)SymmetricType.RIGHT == SymType)
+            else if (SymmetricType.RIGHT == SymType)
             {
                 if (doc.Find((Left as INamed).FullName) == null)
                     return;// 추가 완료하고 바꾼다.
 
-                ISymmetricUpdater cur_isb = SymmetricUpdater[this.Right];
-                ISymmetricUpdaterAfterAddDoc isbAfterAddManager = cur_isb as ISymmetricUpdaterAfterAddDoc;
+                ISymmetricUpdater updater = SymmetricUpdater[this.Right];
+                ISymmetricUpdaterAfterAddDoc updaterAfterAddDoc = updater as ISymmetricUpdaterAfterAddDoc;
 
-                if (isbAfterAddManager != null)
-                    isbAfterAddManager.UpdateAfterAddDoc(this.Left, this.Right, SymType, sym_plane, doc);
+                if (updaterAfterAddDoc != null)
+                    updaterAfterAddDoc.UpdateAfterAddDoc(this.Left, this.Right, SymType, sym_plane, doc);
             }
         }
         #endregion
@@ -425,7 +425,7 @@ namespace IXRANEX.Managed
 
                 Linker<ObjectBase> linker = new Linker<ObjectBase>((ObjectBase)sl.Deserialize(rd));
 
-                linker.Object.Initialize((Unit.ConvertFactor)null);
+                linker.Object.Initialize(null);
 
                 rd.Close();
                 wr.Close();
@@ -610,18 +610,18 @@ namespace IXRANEX.Managed
         /// </summary>
         public override void LinkRequestUpdate(object objNotifier, LinkEventArgs arg)
         {
-            if (arg.Reason == (NotifyReason)NotifyReason.INFORMATION_CHANGED) 
-                raise_OnUpdate(this, new LinkEventArgs((NotifyReason)NotifyReason.INFORMATION_CHANGED, arg));
-            else if(arg.Reason == (NotifyReason)NotifyReason.SHAPE_CHANGED)
-                raise_OnUpdate(this, new LinkEventArgs((NotifyReason)NotifyReason.SHAPE_CHANGED, arg));
-            else if (arg.Reason == (NotifyReason)NotifyReason.LINK_CHANGED)
-                raise_OnUpdate(this, new LinkEventArgs((NotifyReason)NotifyReason.LINK_CHANGED, arg));
-            else if (arg.Reason == (NotifyReason)NotifyReason.ADDED_TO_DOC)
-                raise_OnUpdate(this, new LinkEventArgs((NotifyReason)NotifyReason.ADDED_TO_DOC));
+            if (arg.Reason == NotifyReason.INFORMATION_CHANGED) 
+                raise_OnUpdate(this, new LinkEventArgs(NotifyReason.INFORMATION_CHANGED, arg));
+            else if(arg.Reason == NotifyReason.SHAPE_CHANGED)
+                raise_OnUpdate(this, new LinkEventArgs(NotifyReason.SHAPE_CHANGED, arg));
+            else if (arg.Reason == NotifyReason.LINK_CHANGED)
+                raise_OnUpdate(this, new LinkEventArgs(NotifyReason.LINK_CHANGED, arg));
+            else if (arg.Reason == NotifyReason.ADDED_TO_DOC)
+                raise_OnUpdate(this, new LinkEventArgs(NotifyReason.ADDED_TO_DOC));
 
             // When either member is destroyed, its link is cleared and the manager destroys
             // itself. The inner DestroyEventArgs is passed on when present.
-            if (arg.Reason == (NotifyReason)NotifyReason.DESTROYED)
+            if (arg.Reason == NotifyReason.DESTROYED)
             {
                 if (objNotifier == Left)
                     Left = null;
@@ -653,51 +653,51 @@ namespace IXRANEX.Managed
             {
                 if (Left == null)
                 {
-                    ObjectBase temp = Right;
+                    ObjectBase obRight = Right;
                     Right = null;
-                    if (temp != null)
+                    if (obRight != null)
                     {
                         DestroyEventArgs additionalArg = arg as DestroyEventArgs;
                         if (additionalArg != null)
-                            temp.DestroyObject(additionalArg);
+                            obRight.DestroyObject(additionalArg);
                         else
-                            temp.DestroyObject();
+                            obRight.DestroyObject();
                     }
                 }
                 else if (Right == null)
                 {
-                    ObjectBase temp = Left;
+                    ObjectBase obLeft = Left;
                     Left = null;
-                    if (temp != null)
+                    if (obLeft != null)
                     {
                         DestroyEventArgs additionalArg = arg as DestroyEventArgs;
                         if (additionalArg != null)
-                            temp.DestroyObject(additionalArg);
+                            obLeft.DestroyObject(additionalArg);
                         else
-                            temp.DestroyObject();
+                            obLeft.DestroyObject();
                     }
                 }
                 else
                 {
-                    ObjectBase temp = Left;
-                    ObjectBase temp2 = Right;
+                    ObjectBase obLeft = Left;
+                    ObjectBase obRight = Right;
                     Left = null;
                     Right = null;
-                    if (temp != null)
+                    if (obLeft != null)
                     {
                         DestroyEventArgs additionalArg = arg as DestroyEventArgs;
                         if (additionalArg != null)
-                            temp.DestroyObject(additionalArg);
+                            obLeft.DestroyObject(additionalArg);
                         else
-                            temp.DestroyObject();
+                            obLeft.DestroyObject();
                     }
-                    if (temp2 != null)
+                    if (obRight != null)
                     {
                         DestroyEventArgs additionalArg = arg as DestroyEventArgs;
                         if (additionalArg != null)
-                            temp2.DestroyObject(additionalArg);
+                            obRight.DestroyObject(additionalArg);
                         else
-                            temp2.DestroyObject();
+                            obRight.DestroyObject();
                     }
                 }
 
@@ -734,26 +734,26 @@ namespace IXRANEX.Managed
         void ITransformable.Transform(TMatrix matT)
         {
             Document3D doc = Document as Document3D;
-            if (doc.Format != (Document3D.FileFormat)Document3D.FileFormat.Symmetry)
+            if (doc.Format != Document3D.FileFormat.Symmetry)
             {
                 TMatrix matInverse = matT.InverseTransformationMatrix;
-                if (sym_plane == (Plane)Plane.ZX)
+                if (sym_plane == Plane.ZX)
                 {
                     matInverse.Position.X = matT.Position.X;
                     matInverse.Position.Z = matT.Position.Z;
                 }
-                else if (sym_plane == (Plane)Plane.YZ)
+                else if (sym_plane == Plane.YZ)
                 {
                     matInverse.Position.Y = matT.Position.Y;
                     matInverse.Position.Z = matT.Position.Z;
                 }
-                else if (sym_plane == (Plane)Plane.XY)
+                else if (sym_plane == Plane.XY)
                 {
                     matInverse.Position.X = matT.Position.X;
                     matInverse.Position.Y = matT.Position.Y;
                 }
 
-                if ((SymmetricType)SymmetricType.LEFT == SymType)
+                if (SymmetricType.LEFT == SymType)
                 {
                     if (Left is ITransformable)
                     {
@@ -762,7 +762,7 @@ namespace IXRANEX.Managed
                         return;
                     }
                 }
-                else if ((SymmetricType)SymmetricType.RIGHT == SymType)
+                else if (SymmetricType.RIGHT == SymType)
                 {
                     if (Right is ITransformable)
                     {
@@ -774,7 +774,7 @@ namespace IXRANEX.Managed
             }
             else
             {
-                if ((SymmetricType)SymmetricType.LEFT == SymType)
+                if (SymmetricType.LEFT == SymType)
                 {
                     if (Left is ITransformable)
                     {
@@ -783,7 +783,7 @@ namespace IXRANEX.Managed
                         return;
                     }
                 }
-                else if ((SymmetricType)SymmetricType.RIGHT == SymType)
+                else if (SymmetricType.RIGHT == SymType)
                 {
                     if (Right is ITransformable)
                     {
@@ -814,7 +814,7 @@ namespace IXRANEX.Managed
 
             reader.MoveToAttribute("key");
             string key = reader.Value;
-            this.Key = (ObjectBase.ConvertKey)new UIntPtr(Convert.ToUInt64(key, 16));
+            this.Key = new UIntPtr(Convert.ToUInt64(key, 16));
             reader.MoveToElement();
             reader.Skip();
 
@@ -833,20 +833,20 @@ namespace IXRANEX.Managed
             SymType = (SymmetricType)Enum.Parse(typeof(SymmetricType), strSymType, true);
 
             reader.MoveToAttribute("key");
-            string strKey = reader.Value;
+            string strLeftKey = reader.Value;
             // Members are resolved by key among objects already loaded. An unknown key leaves that
             // side unchanged, and full_name is not read.
-            ObjectBase obj = ObjectBase.GetObjectByKey(new UIntPtr(Convert.ToUInt64(strKey, 16)));
-            if (obj != null)
-                Left = obj;
+            ObjectBase obLeft = ObjectBase.GetObjectByKey(new UIntPtr(Convert.ToUInt64(strLeftKey, 16)));
+            if (obLeft != null)
+                Left = obLeft;
             reader.MoveToElement();
             reader.Skip();
 
             reader.MoveToAttribute("key");
-            string strKey2 = reader.Value;
-            ObjectBase obj2 = ObjectBase.GetObjectByKey(new UIntPtr(Convert.ToUInt64(strKey2, 16)));
-            if (obj2 != null)
-                Right = obj2;
+            string strRightKey = reader.Value;
+            ObjectBase obRight = ObjectBase.GetObjectByKey(new UIntPtr(Convert.ToUInt64(strRightKey, 16)));
+            if (obRight != null)
+                Right = obRight;
             reader.MoveToElement();
             reader.Skip();
 
