@@ -132,9 +132,9 @@ namespace IXRANEX.Managed.Utility
 				XmlAttribute attr = element.Attributes[strAttr];
 				if (null == attr)
 					return;
-				XmlElement text = element.OwnerDocument.CreateElement("Value");
-				text.InnerText = attr.Value;
-				value = Deserialize(text, type);
+				XmlElement valueElement = element.OwnerDocument.CreateElement("Value");
+				valueElement.InnerText = attr.Value;
+				value = Deserialize(valueElement, type);
 			}
 			else
 			{
